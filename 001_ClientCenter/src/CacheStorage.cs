@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace ClientCenter
+{
+    public class CacheStorage : List<Licence>
+    {
+    }
+}
