@@ -1,0 +1,16 @@
+// Stand-in for ICSharpCode.AvalonEdit CodeCompletion (not served): only the members this project uses.
+using System;
+using System.Windows.Media;
+using ICSharpCode.AvalonEdit.Document;
+using ICSharpCode.AvalonEdit.Editing;
+
+namespace ICSharpCode.AvalonEdit.CodeCompletion {
+	public interface ICompletionData {
+		ImageSource Image { get; }
+		string Text { get; }
+		object Content { get; }
+		object Description { get; }
+		double Priority { get; }
+		void Complete(TextArea textArea, ISegment completionSegment, EventArgs insertionRequestEventArgs);
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for ICSharpCode.AvalonEdit Document (not served): only the members this project uses.
+namespace ICSharpCode.AvalonEdit.Document {
+	public sealed class DocumentLine : ISegment {
+		private readonly TextDocument _document;
+
+		internal DocumentLine(TextDocument document, int lineNumber, int offset, int length) {
+			_document = document;
+			LineNumber = lineNumber;
+			Offset = offset;
+			Length = length;
+		}
+
+		public int LineNumber { get; }
+		public int Offset { get; }
+		public int Length { get; }
+		public int EndOffset => Offset + Length;
+
+		public DocumentLine NextLine => LineNumber < _document.LineCount ? _document.GetLineByNumber(LineNumber + 1) : null;
+	}
+}
