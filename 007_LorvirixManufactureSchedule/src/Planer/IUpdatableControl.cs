@@ -1,0 +1,9 @@
+namespace Lorvirix.Manufacture.Schedule.Planer
+{
+    public interface IUpdatableControl
+    {
+        void BeginUpdate();
+
+        void EndUpdate();
+    }
+}

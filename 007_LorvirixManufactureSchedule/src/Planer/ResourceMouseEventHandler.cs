@@ -1,0 +1,4 @@
+namespace Lorvirix.Manufacture.Schedule.Planer
+{
+    public delegate void ResourceMouseEventHandler(object sender, ResourceMouseEventArgs e);
+}
