@@ -1,5 +1,4 @@
 using System.Windows;
-using Lorvirix.Manufacture.Schedule.Properties;
 using Worm.Ui.Wpf;
 
 namespace Lorvirix.Manufacture.Schedule.CalendarDef {
