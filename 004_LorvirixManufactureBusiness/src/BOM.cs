@@ -3,7 +3,6 @@ using System.Linq;
 using Lorvirix.Manufacture.Business.Schedules;
 using Worm;
 using Worm.Authentication;
-using Worm.Locking;
 using Worm.Notification;
 using Worm.Serializers;
 
@@ -365,6 +364,9 @@ namespace Lorvirix.Manufacture.Business
         {
             return line1.LineNr.CompareTo(line2.LineNr);
         }
+
+        public static Result CopyLines(IBOM sourceBom, IBOM destBom, WorkOrderLine workOrderLine, decimal destBatchSize)
+            => CopyLines(sourceBom, destBom, workOrderLine, destBatchSize, 0, null, null);
 
         /// <summary>
         /// Kopiowanie linii struktury

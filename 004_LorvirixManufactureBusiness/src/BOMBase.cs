@@ -902,6 +902,8 @@ namespace Lorvirix.Manufacture.Business
             return AddLine(item, null, quantity, 0, input, output);
         }
 
+        public BOMLine AddLine(Item item, decimal quantity) => AddLine(item, quantity, true, false);
+
         public BOMLine AddLine(Item item, int? parentLineId, decimal quantity, decimal scrap, bool input, bool output)
         {
             int newLineNr = Lines.Any() ? Lines.Max(line2 => line2.LineNr) : 0;
@@ -1409,6 +1411,8 @@ namespace Lorvirix.Manufacture.Business
 
             return result;
         }
+
+        public static Result CheckAvailableLines(IBOM bom, decimal quantity) => CheckAvailableLines(bom, quantity, 0);
 
         public static Result CheckAvailableLines(IBOM bom, decimal quantity, int level)
         {

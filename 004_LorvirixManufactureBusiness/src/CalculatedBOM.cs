@@ -7,7 +7,7 @@ namespace Lorvirix.Manufacture.Business
     /// <summary>
     /// Costing structure stored in the shared BOM table, distinguished by Type 5.
     /// </summary>
-    [DbTable("BOM", "(Type = 5)"), Permission(Permission.ManufactureCalculatedBOM)]
+    [DbTable("BOM", "(Type = 5)"), Permission(Permission.CalulatedBoms)]
     public class CalculatedBOM : BOMBase<CalculatedBOM>
     {
         #region Properties

@@ -7,7 +7,6 @@ using Worm.Attachments;
 using Worm.Authentication;
 using Worm.Features;
 using Worm.Revisions;
-using Worm.Validation;
 
 namespace Lorvirix.Manufacture.Business
 {
@@ -16,7 +15,7 @@ namespace Lorvirix.Manufacture.Business
     /// </summary>
     [Serializable]
     [DbTable("Item", "(Type = 2)", TableFlags.None)]
-    [Permission(UniBusinessObcjects.Component)]
+    [Permission(Permission.Components)]
     public class Component : ItemBase<Component>
     {
         private decimal _orderqty;

@@ -6,7 +6,7 @@ using Worm.Queryable;
 namespace Lorvirix.Manufacture.Business
 {
     [DbTable("Employee")]
-    [Permission((int)P.Employees)]
+    [Permission((int)Permission.Employees)]
     public class Employee : MRPObjectBase<Employee>
     {
         private string _firstName;

@@ -11,7 +11,7 @@ namespace Lorvirix.Manufacture.Business
     /// and that value must stay consistent with this filter.
     /// </summary>
     [DbTable("EmployeeAllocation", "(Type = 4)")]
-    [Permission((int)P.EmployeeLabors)]
+    [Permission((int)Permission.EmployeeLabors)]
     public class EmployeeLabor : LaborBase<EmployeeLabor>, IManufactureLabor
     {
         private RoutingLine _routingLine;
@@ -63,7 +63,7 @@ namespace Lorvirix.Manufacture.Business
 
         public EmployeeLabor()
         {
-            Type = EmployeeAllocationType.Labor;
+            Type = 4;
             // The start time comes from Factory.DbNow rather than the local clock.
             StartDate = Factory.DbNow;
         }

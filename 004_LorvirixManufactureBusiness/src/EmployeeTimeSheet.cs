@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Linq.Expressions;
-using ClientCenter.Enova;
 using Lorvirix.Manufacture;
 using Worm;
 

@@ -335,7 +335,10 @@ namespace Lorvirix.Manufacture.Business
     IssueLine = 1,
     PhantomLine,
     RoutingLine,
-    InstrumentationLine
+    InstrumentationLine,
+    SubstituteBOMLine,
+    Special,
+    RecipeLine
   }
 
   public enum BOMLineKind
@@ -394,6 +397,10 @@ namespace Lorvirix.Manufacture.Business
     Finished,
     [Description("Zamknięte")]
     Closed,
+    [Description("W planie")]
+    InPlan,
+    [Description("Poza planem")]
+    NotInPlan,
   }
 
   /// <summary>

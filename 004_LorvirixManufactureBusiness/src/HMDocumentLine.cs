@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Worm;
 using Worm.Features;
-using Worm.Features.Business;
 using Hydra.Core;
 using Hydra.Enova;
 

@@ -1,6 +1,5 @@
 using Worm;
 using Worm.Features;
-using Worm.Features.Business;
 using Hydra.Core;
 using Hydra.Enova;
 

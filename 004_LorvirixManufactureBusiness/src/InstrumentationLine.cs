@@ -8,7 +8,7 @@ namespace Lorvirix.Manufacture.Business
     /// Rows share the BOMItem table and are told apart by the filter Type = 4.
     /// </summary>
     [Serializable]
-    [Permission(Rights.Edit)]
+    [Permission(Permission.Instrumentation)]
     [DbTable("BOMItem", "(Type = 4)")] // InstrumentationLine
     public class InstrumentationLine : LineBase<InstrumentationLine>
     {

@@ -11,7 +11,7 @@ namespace Lorvirix.Manufacture.Business
     [Serializable]
     [PermissionAttribute(1007)]
     [DbTable("Item")]
-    public class Item : ItemBase<Item>
+    public class Item : ItemBase<Item>, IBomLineSubject
     {
         /// <summary>
         /// Finds the item whose shortcut matches exactly; the result is null when none matches.

@@ -70,13 +70,13 @@ namespace Lorvirix.Manufacture.Business
                         var soId = (_context as SalesOrder).Id;
                         _allLabors = DbObject<WorkOrderLabor>.WhereIn(wl => wl.WorkOrderLineId,
                             DbObject<SalesOrderLink>.Where(lnk => lnk.SalesOrderId == soId)
-                                .GetVector<int>(nameof(SalesOrderLink.WorkOrderItemId)).Distinct());
+                                .GetVector<int>("WorkOrderItemID").Distinct());
                         break;
                     case LaborWorkerType.SalesOrderLine:
                         var solId = (_context as SalesOrderLine).Id;
                         _allLabors = DbObject<WorkOrderLabor>.WhereIn(wl => wl.WorkOrderLineId, DbObject<SalesOrderLink>
                             .Where(lnk => lnk.SalesOrderLineId == solId)
-                            .GetVector<int>(nameof(SalesOrderLink.WorkOrderItemId)).Distinct());
+                            .GetVector<int>("WorkOrderItemID").Distinct());
                         break;
                     default:
                         // Reached for every kind apart from the two sales order kinds; the context
@@ -105,13 +105,13 @@ namespace Lorvirix.Manufacture.Business
                         // RoutingLine.WorkOrderLineId.
                         _allRoutings = DbObject<RoutingLine>.WhereIn(wl => wl.WorkOrderLineId,
                             DbObject<SalesOrderLink>.Where(lnk => lnk.SalesOrderId == soId)
-                                .GetVector<int?>(nameof(SalesOrderLink.WorkOrderItemId)).Distinct());
+                                .GetVector<int?>("WorkOrderItemID").Distinct());
                         break;
                     case LaborWorkerType.SalesOrderLine:
                         var solId = (_context as SalesOrderLine).Id;
                         _allRoutings = DbObject<RoutingLine>.WhereIn(wl => wl.WorkOrderLineId, DbObject<SalesOrderLink>
                             .Where(lnk => lnk.SalesOrderLineId == solId)
-                            .GetVector<int?>(nameof(SalesOrderLink.WorkOrderItemId)).Distinct());
+                            .GetVector<int?>("WorkOrderItemID").Distinct());
                         break;
                     default:
                         _allRoutings = labors.RoutingLinesCommand;
@@ -134,25 +134,25 @@ namespace Lorvirix.Manufacture.Business
                         var soId = (_context as SalesOrder).Id;
                         _allManufacture = DbObject<Manufacture>.WhereIn(wl => wl.WorkOrderLineId,
                             DbObject<SalesOrderLink>.Where(lnk => lnk.SalesOrderId == soId)
-                                .GetVector<int?>(nameof(SalesOrderLink.WorkOrderItemId)).Distinct());
+                                .GetVector<int?>("WorkOrderItemID").Distinct());
                         break;
                     case LaborWorkerType.SalesOrderLine:
                         var solId = (_context as SalesOrderLine).Id;
                         _allManufacture = DbObject<Manufacture>.WhereIn(wl => wl.WorkOrderLineId, DbObject<SalesOrderLink>
                             .Where(lnk => lnk.SalesOrderLineId == solId)
-                            .GetVector<int?>(nameof(SalesOrderLink.WorkOrderItemId)).Distinct());
+                            .GetVector<int?>("WorkOrderItemID").Distinct());
                         break;
                     case LaborWorkerType.WorkOrder:
                         var woId = (_context as WorkOrder).Id;
                         _allManufacture = DbObject<Manufacture>.WhereIn(wl => wl.WorkOrderLineId,
                             DbObject<SalesOrderLink>.Where(lnk => lnk.WorkOrderId == woId)
-                                .GetVector<int?>(nameof(SalesOrderLink.WorkOrderItemId)).Distinct());
+                                .GetVector<int?>("WorkOrderItemID").Distinct());
                         break;
                     case LaborWorkerType.WorkOrderLine:
                         var wolId = (_context as WorkOrderLine).Id;
                         _allManufacture = DbObject<Manufacture>.WhereIn(wl => wl.WorkOrderLineId,
                             DbObject<SalesOrderLink>.Where(lnk => lnk.WorkOrderLineId == wolId)
-                                .GetVector<int?>(nameof(SalesOrderLink.WorkOrderItemId)).Distinct());
+                                .GetVector<int?>("WorkOrderItemID").Distinct());
                         break;
                 }
                 return _allManufacture;

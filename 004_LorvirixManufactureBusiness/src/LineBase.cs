@@ -14,7 +14,7 @@ namespace Lorvirix.Manufacture.Business
 	/// phantom or a tooling item; T is the concrete line type, so the static Where/Select helpers
 	/// yield that type.
 	/// </summary>
-	public abstract class LineBase<T> : MRPObject<T>, ITreeLine, INumberedLine where T : LineBase<T>, new()
+	public abstract class LineBase<T> : MRPObject<T>, ITreeLine, INumberedLine, IMrpObject where T : LineBase<T>, new()
 	{
 		#region Fields
 

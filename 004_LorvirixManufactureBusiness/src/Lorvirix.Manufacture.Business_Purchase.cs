@@ -156,7 +156,7 @@ namespace Lorvirix.Manufacture.Business
 			var result = new Result();
 			result += ClearManufacturePurchase(manufacture);
 
-			if (manufacture.LineState != LineState.Normal
+			if (manufacture.LineState != LineState.Active
 			|| manufacture.ToDoQty <= 0)
 				return result;
 
@@ -202,7 +202,7 @@ namespace Lorvirix.Manufacture.Business
 			var manufactures = DbObject<Manufacture>.Where(mrp => mrp.CompletedQty < mrp.PlanQty).Load();
 			foreach(var manufacture in manufactures)
 			{
-				if (manufacture.LineState != LineState.Normal)
+				if (manufacture.LineState != LineState.Active)
 				{
 					ClearManufacturePurchase(manufacture);
 					continue;
@@ -294,7 +294,7 @@ namespace Lorvirix.Manufacture.Business
 			var purchases = All().Load();
 			result.Append(purchases.Delete());
 
-			var needItems = DbObject<Item>.Where(c => c.Type != Hydra.Enova.Kernel.ItemType.Service && c.RequiredQty > 0M).Load();
+			var needItems = DbObject<Item>.Where(c => c.Type != (ItemType)Hydra.Enova.Kernel.ItemType.Service && c.RequiredQty > 0M).Load();
 			needItems.ForEach(c => c.RequiredQty = 0);
 			result.Append(needItems.Save());
 

@@ -7,7 +7,7 @@ using Worm.Ui.Core;
 
 namespace Lorvirix.Manufacture.Business {
 	[DbTable("Machine")]
-	[Permission(Permissions.Machines)]
+	[Permission(Permission.Machines)]
 	public class Machine : MRPUnitObject<Machine> {
 
 		private WorkCenter _workCenter;

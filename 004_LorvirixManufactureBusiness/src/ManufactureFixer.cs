@@ -4,9 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
-using ClientCenter.SolutionCenter;
-using Lorvirix.Manufacture.Business.Mods;
-using Lorvirix.Manufacture.Business.Utils;
 using Worm;
 using Worm.Authentication;
 using Worm.Features;
@@ -70,7 +67,7 @@ namespace Lorvirix.Manufacture.Business
         {
             // Marks material-request lines of the default active master schedule as purchases. The
             // info message appears only when at least one row changed.
-            int count = Provider.ExecuteNonQuery(string.Format("UPDATE Manufacture.MasterScheduleLine SET IsPurchase = 1 WHERE ScheduleType = {0} AND MasterScheduleId IN (SELECT Id FROM Manufacture.MasterSchedule ms WHERE ms.IsDefault = 1 AND ms.Status = {1})", (int)ScheduleType.MaterialRequest, (int)MasterScheduleStatus.Active));
+            int count = Provider.ExecuteNonQuery(string.Format("UPDATE Manufacture.MasterScheduleLine SET IsPurchase = 1 WHERE ScheduleType = {0} AND MasterScheduleId IN (SELECT Id FROM Manufacture.MasterSchedule ms WHERE ms.IsDefault = 1 AND ms.Status = {1})", (int)ScheduleType.PurchaseSchedule, (int)MasterScheduleState.Accept));
             if (count > 0)
             {
                 result.AddInfo("Zaktualizowano dane domyślnego Harmonogramu Zgrubnego");
@@ -142,8 +139,8 @@ namespace Lorvirix.Manufacture.Business
                 var prevRpQtyExceedColumnName = nameof(Process.PrevRpQtyExceed);
                 // Every process row gets the Enabled policy, whatever its current value. Any
                 // exception is reported through the result rather than thrown.
-                Provider.ExecuteNonQuery(string.Format("Update manufacture.Process set {0} = {1}", woQtyExceedColumnName, (int)QtyExceedPolicy.Enabled));
-                Provider.ExecuteNonQuery(string.Format("Update manufacture.Process set {0} = {1}", prevRpQtyExceedColumnName, (int)QtyExceedPolicy.Enabled));
+                Provider.ExecuteNonQuery(string.Format("Update manufacture.Process set {0} = {1}", woQtyExceedColumnName, (int)ChoiceOption.Allow));
+                Provider.ExecuteNonQuery(string.Format("Update manufacture.Process set {0} = {1}", prevRpQtyExceedColumnName, (int)ChoiceOption.Allow));
                 result.AddInfo("Ustawiono domyślne wartości dla WoQtyExceed oraz PrevRpQtyExceed");
             }
             catch (Exception e)
@@ -938,7 +935,7 @@ namespace Lorvirix.Manufacture.Business
             // Collects items referenced by BOM lines that are currently of the Manufactured type.
             // The update below changes those items to Purchase.
             var subSelect =
-                $"SELECT DISTINCT {itemIdField} FROM {Provider.ObjectName(bomLineAdapter.TableName)} BL INNER JOIN (SELECT * FROM {tableName}) AS IT ON IT.{idField}=BL.{itemIdField} WHERE IT.{typeField}={(int)ItemType.Manufactured}";
+                $"SELECT DISTINCT {itemIdField} FROM {Provider.ObjectName(bomLineAdapter.TableName)} BL INNER JOIN (SELECT * FROM {tableName}) AS IT ON IT.{idField}=BL.{itemIdField} WHERE IT.{typeField}={(int)ItemType.Manufacture}";
 
             var sql = $"UPDATE {tableName} SET {typeField} = {(int) ItemType.Purchase} WHERE {idField} IN ({subSelect})";
 
@@ -1141,7 +1138,7 @@ namespace Lorvirix.Manufacture.Business
                     var columnBinding = uiDataGrid.Columns.FirstOrDefault(c => c.Binding == "IsDuplex");
                     if (columnBinding != null)
                     {
-                        columnBinding.Binding = nameof(Substitute.IsReciprocal);
+                        columnBinding.Binding = nameof(SubstituteItem.IsReciprocal);
                     }
                     changed = true;
                 }

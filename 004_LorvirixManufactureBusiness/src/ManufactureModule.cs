@@ -23,6 +23,9 @@ namespace Lorvirix.Manufacture.Business
     {
         public const string AppId = "Lorvirix Produkcja";
         public const int ProductId = 2013;
+        public const string AcShowCreateWorkOrders = "ShowCreateWorkOrders";
+        public const string AcShowCreateAggregateWorkOrders = "ShowCreateAggregateWorkOrders";
+        public const string AcAddToManufactureGroupByProduct = "AddToManufactureGroupByProduct";
 
         private static readonly ConcurrentDictionary<string, bool> __iEditableTypes = new ConcurrentDictionary<string, bool>();
 

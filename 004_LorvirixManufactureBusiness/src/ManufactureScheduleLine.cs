@@ -86,7 +86,7 @@ namespace Lorvirix.Manufacture.Business
         /// The calculated BOM is used only when the schedule is past the Basic state and the module
         /// setting enables it.
         /// </summary>
-        private bool UseCalculatedBomMasterSchedule => MasterSchedule.ScheduleState != ManufactureScheduleState.Basic &&
+        private bool UseCalculatedBomMasterSchedule => MasterSchedule.ScheduleState != MasterScheduleState.Buffer &&
                                                        ManufactureModule.Settings.UseCalculatedBomInMasterSchedule;
 
         public decimal EstimatedCost => (UseCalculatedBomMasterSchedule ?

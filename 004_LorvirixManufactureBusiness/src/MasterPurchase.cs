@@ -11,7 +11,7 @@ namespace Lorvirix.Manufacture.Business
     /// master purchases, which the constructor sets.
     /// </summary>
     [DbTable("Purchase", "(Type in (1))")]
-    [Permission(ManufacturePermission.MasterPurchase)]
+    [Permission(Permission.Purchases)]
     public class MasterPurchase : PurchaseBase<MasterPurchase>
     {
         public MasterPurchase()

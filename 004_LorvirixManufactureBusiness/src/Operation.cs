@@ -3,7 +3,6 @@ using System.Linq;
 using System.Data;
 using Worm;
 using Worm.Features;
-using Worm.Features.Business;
 
 namespace Lorvirix.Manufacture.Business
 {    

@@ -10,7 +10,7 @@ using Worm.Ui.Core;
 namespace Lorvirix.Manufacture.Business {
 
 	[DbTable("Process")]
-	[Permission(Permissions.Processes)]
+	[Permission(Permission.Processes)]
 	[SubjectSubtypeOrder(1)]
 	public class Process : MRPObject<Process>, IBomLineSubject {
 

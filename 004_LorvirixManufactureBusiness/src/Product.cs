@@ -8,7 +8,6 @@ using Worm.Attachments;
 using Worm.Authentication;
 using Worm.Features;
 using Worm.Revisions;
-using Worm.Validation;
 
 namespace Lorvirix.Manufacture.Business
 {
@@ -18,7 +17,7 @@ namespace Lorvirix.Manufacture.Business
     /// </summary>
     [Serializable]
     [DbTable("Item", "(Type = 1)", TableFlags.None)]
-    [Permission(UniBusinessObcjects.Product)]
+    [Permission(Permission.Products)]
     public class Product : ItemBase<Product>
     {
         /// <summary>

@@ -178,6 +178,9 @@ namespace Lorvirix.Manufacture.Business
             return GetPurchase<TP>(manufacture, bom, manufacture.ToDoQty, 0);
         }
 
+        public static DbSet<TP> GetPurchase<TP>(Manufacture manufacture, IBOM bom, decimal planQty) where TP : PurchaseBase<TP>, new()
+            => GetPurchase<TP>(manufacture, bom, planQty, 0);
+
         public static DbSet<TP> GetPurchase<TP>(Manufacture manufacture, IBOM bom, decimal planQty, int level)
             where TP : PurchaseBase<TP>, new()
         {

@@ -6,7 +6,6 @@ using Worm.Features;
 using Hydra.Core;
 using Hydra.Enova;
 using Lorvirix.Manufacture.Business.Schedules;
-using Lorvirix.Manufacture.Business.WorkOrders;
 
 namespace Lorvirix.Manufacture.Business
 {

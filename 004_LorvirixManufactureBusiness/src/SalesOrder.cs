@@ -8,7 +8,6 @@ using Worm.Features;
 using Worm.Attachments;
 using Hydra.Core;
 using Hydra.Enova;
-using Lorvirix.Manufacture.Business.WorkOrders;
 using Lorvirix.Manufacture.Business.Schedules;
 using Lorvirix.Manufacture.Business.Extensions;
 

@@ -329,6 +329,12 @@ namespace Lorvirix.Manufacture.Business
             set { base.Set("WorkOrder.Issue.ShowWindow", value); }
         }
 
+        public bool IssueDocumentsImmediately
+        {
+            get { return base.Get<bool>("System.IssueDocumentsImmediately"); }
+            set { base.Set("System.IssueDocumentsImmediately", value); }
+        }
+
         public bool AddScrapToIssueQty
         {
             get { return base.Get<bool>("WorkOrder.Issue.AddScrapToIssueQty"); }

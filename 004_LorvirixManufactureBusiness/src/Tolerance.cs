@@ -20,7 +20,7 @@ namespace Lorvirix.Manufacture.Business
         {
             // Keep this value matching the (Type = 4) filter, or saved rows will not load back as
             // tolerances.
-            Type = ItemType.Tolerance;
+            Type = (ItemType)4;
         }
     }
 

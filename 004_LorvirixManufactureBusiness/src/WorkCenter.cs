@@ -7,7 +7,7 @@ using Worm.Authentication;
 namespace Lorvirix.Manufacture.Business
 {
 	[DbTable("WorkCenter")]
-	[Permission(PredefinedPermission.WorkCenters)]
+	[Permission(Permission.WorkCenters)]
 	public class WorkCenter : MRPUnitObject<WorkCenter>
 	{
         private Calendar _calendar;

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using Hydra.Core;
 using Hydra.Enova;
 using Lorvirix.Manufacture.Business.Schedules;
-using Lorvirix.Manufacture.Business.Settings;
 using Worm;
 using Worm.Authentication;
 using Worm.Ui;

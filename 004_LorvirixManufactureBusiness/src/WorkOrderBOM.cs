@@ -9,7 +9,7 @@ namespace Lorvirix.Manufacture.Business
     /// <summary>
     /// Work-order structure stored in the shared BOM table, distinguished by Type 2.
     /// </summary>
-    [DbTable("BOM", "(Type = 2)"), Permission(Permission.ManufactureWorkOrderBOM)]
+    [DbTable("BOM", "(Type = 2)"), Permission(Permission.WorkOrderBoms)]
     public class WorkOrderBOM : BOMBase<WorkOrderBOM>
     {
         public WorkOrderBOM()

@@ -15,7 +15,7 @@ namespace Lorvirix.Manufacture.Business
 	/// </summary>
 	[Serializable]
 	[DbTable("WorkOrderLabor")]
-	[Permission(PredefinedPermission.WorkOrderLabor)]
+	[Permission(Permission.WorkOrderLabors)]
 	[XmlInclude(typeof(RoutingLine))]
 	[XmlInclude(typeof(WorkCenter))]
 	[XmlInclude(typeof(Machine))]

@@ -15,7 +15,7 @@ namespace Lorvirix.Manufacture.Business
     /// <summary>
     /// Linia zlecenia produkcyjnego
     /// </summary>
-    [DbTable("WorkOrderItem"), Permission(PermissionCode.WorkOrderLine)]
+    [DbTable("WorkOrderItem"), Permission(Permission.WorkOrderLines)]
     [XmlInclude(typeof(Item))]
     [XmlInclude(typeof(BOM))]
     [XmlInclude(typeof(WorkOrderIssue))]

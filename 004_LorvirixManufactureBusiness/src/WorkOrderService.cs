@@ -14,7 +14,7 @@ namespace Lorvirix.Manufacture.Business
     /// An outside service bought for a work order, with its cost, contractor and purchase document.
     /// </summary>
     [DbTable]
-    [Permission(PermissionType.WorkOrderService)]
+    [Permission(Permission.WorkOrderServices)]
     public class WorkOrderService : MRPUnitBase<WorkOrderService>
     {
         #region Constructors

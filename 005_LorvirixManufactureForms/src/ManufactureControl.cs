@@ -95,7 +95,7 @@ namespace Lorvirix.Manufacture.Forms
 		{
 			var createWorkOrdersWindow = new CreateWorkOrderWindow(_businessObjects)
 			                             {
-				                             GenerateType = WorkOrderGenerateType.CreateWorkOrders
+				                             GenerateType = WorkOrderGenerateType.ManyWorkOrdersOneLine
 			                             };
 			if (createWorkOrdersWindow.ShowDialog() == true)
 				OnRefresh();
@@ -122,7 +122,7 @@ namespace Lorvirix.Manufacture.Forms
 
 			var createWorkOrdersWindow = new CreateWorkOrderWindow(_businessObjects)
 			                             {
-				                             GenerateType = WorkOrderGenerateType.CreateAggregateWorkOrders
+				                             GenerateType = WorkOrderGenerateType.OneWorkOrderManyLines
 			                             };
 			if (createWorkOrdersWindow.ShowDialog() == true)
 				OnRefresh();
@@ -409,7 +409,7 @@ namespace Lorvirix.Manufacture.Forms
 		{
 			var result = new Result();
 			var articles = _businessObjects.OfType<Article>();
-			result += CreateItems(articles, ItemType.Purchased);
+			result += CreateItems(articles, ItemType.Purchase);
 	
 			var sqlData = _businessObjects.OfType<SalesOrderLine>();
 			foreach (var line in sqlData)
@@ -419,7 +419,7 @@ namespace Lorvirix.Manufacture.Forms
 					var item = new Item
 					{
 						Article = (Article)line.Article,
-						Type = ItemType.OwnProduction
+						Type = ItemType.Manufacture
 					};
 
 					var itemResult = item.Save();
@@ -542,7 +542,7 @@ namespace Lorvirix.Manufacture.Forms
 					var newBom = new Business.BOM()
 					{
 						Item = line.Item,
-						Type = BOMType.Primary
+						Type = BOMType.BaseBOM
 					};
 
 					var res = newBom.Save();
@@ -566,7 +566,7 @@ namespace Lorvirix.Manufacture.Forms
 			Result result = new Result();
 			// Only own-production and product items get a BOM. Their default BOM is reused when
 			// one exists.
-			if (item.Type == ItemType.OwnProduction || item.Type == ItemType.Product)
+			if (item.Type == ItemType.Manufacture)
 			{
 				var bomId = 0;   
 				if (item.ExistsBOM)
@@ -579,7 +579,7 @@ namespace Lorvirix.Manufacture.Forms
 					var newBom = new Business.BOM()
 					{
 						Item = item,
-						Type = BOMType.Primary
+						Type = BOMType.BaseBOM
 					};
 
 					var res = newBom.Save();
@@ -852,12 +852,12 @@ namespace Lorvirix.Manufacture.Forms
 				{
 					item = new Item();
 					item.Article = (Article)recipe.Article;
-					item.Type = ItemType.OwnProduction;
+					item.Type = ItemType.Manufacture;
 					result += item.Save();
 				}
 				var bom = new Business.BOM();
 				bom.Item = item;
-				bom.Type = BOMType.Primary;
+				bom.Type = BOMType.BaseBOM;
 				bom.Shortcut = recipe.Shortcut;
 				bom.Name = recipe.Name;
 				bom.BatchSize = 1;
@@ -881,7 +881,7 @@ namespace Lorvirix.Manufacture.Forms
 						{
 							component = new Item();
 							component.Article = (Article)line.Article;
-							component.Type = ItemType.Component;
+							component.Type = ItemType.Purchase;
 							result += component.Save();
 						}
 						// Lines are added after the first save and stored by a second save. Only
@@ -933,15 +933,15 @@ namespace Lorvirix.Manufacture.Forms
 			// Each work order is validated, fed to the stock check and issued on its own, so one
 			// failing order never blocks the others in the same selection.
 			var result = new Result();
-			result.Append(ValidateBomLines(workOrder.BomLines.Where(bl => bl.Type == BOMLineType.BomLine)));
+			result.Append(ValidateBomLines(workOrder.BomLines.Where(bl => bl.Type == BOMLineType.IssueLine)));
 
 			if (result.Succeed)
 			{
 				foreach (var bomLine in workOrder.BomLines.Where(line => line.Input))
 				{
-					if (bomLine.Type == BOMLineType.BomLine)
+					if (bomLine.Type == BOMLineType.IssueLine)
 					{
-						if (bomLine.Item.Type != ItemType.OwnProduction || ManufactureModule.Settings.GetSubmanufacturesInMoveInProgress)
+						if (bomLine.Item.Type != ItemType.Manufacture || ManufactureModule.Settings.GetSubmanufacturesInMoveInProgress)
 						{
 							AddComponent(bomLine, components, result);
 						}

@@ -45,7 +45,7 @@ namespace Lorvirix.Manufacture.Location
         /// </summary>
         public StockIssueType StockType {
             get {
-                if (this._stockType == StockIssueType.Default) {
+                if (this._stockType == StockIssueType.None) {
                     this._stockType = Stock.IssueMethod;
                 }
                 return this._stockType;

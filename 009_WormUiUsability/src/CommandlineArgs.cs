@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Worm.Core;
 using Worm.Orm;
-using Worm.Verification;
 using Mono.Options;
 
 namespace Worm.Ui.Usability

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using Lorvirix.ViewModels;
 using Worm;
 
 namespace Lorvirix.Manufacture.Business.Schedules {

@@ -34,7 +34,7 @@ namespace Lorvirix.Manufacture.Business.Schedules {
 
         public CalendarTemplate Template {
             // The template is loaded lazily from TemplateId on first access.
-            get => _template ?? (_template = Get(TemplateId));
+            get => _template ?? (_template = DbObject<CalendarTemplate>.Get(TemplateId));
             set {
                 // TemplateId is updated only when the template reference actually changes. A null
                 // template gives ZeroId.

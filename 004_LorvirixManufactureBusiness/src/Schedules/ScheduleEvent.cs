@@ -1,6 +1,4 @@
 using System;
-using Lorvirix.Manufacture.Metadata;
-using Lorvirix.ViewModels;
 using Worm;
 
 namespace Lorvirix.Manufacture.Business.Schedules {

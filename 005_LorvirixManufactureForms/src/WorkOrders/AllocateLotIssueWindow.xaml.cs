@@ -99,7 +99,7 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
 
                 var lotsSelector = DbObject<Lot>.Where(li => li.ArticleId == _item.ArticleId && li.StoreId == _store.Id && li.Available > 0);
                 if (ManufactureModule.Settings.WorkOrderIssueChooseNotAcceptedLotBehavior ==
-                    ChoiceOption.Avoid)
+                    ChoiceOption.Block)
                     lotsSelector.Where(li => li.Accepted == 1);
                 lots = lotsSelector.Load();
             }
@@ -233,7 +233,7 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
             // The allocations are rebuilt from scratch from the non-zero rows.
             LotIssues.Clear();
             if (ManufactureModule.Settings.WorkOrderIssueChooseNotAcceptedLotBehavior ==
-                ChoiceOption.Confirm)
+                ChoiceOption.Warn)
             {
                 // Collects the rows with a quantity whose lot is not accepted, so the user can
                 // confirm them by shortcut before saving.

@@ -56,9 +56,9 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
 
         private static readonly Dictionary<WorkOrderState, string> statesNames = new Dictionary<WorkOrderState, string>()
         {
-            {WorkOrderState.InProgress, WorkOrderState.InProgress.GetDescription() },
-            {WorkOrderState.New, WorkOrderState.New.GetDescription()},
-            {WorkOrderState.Planned, WorkOrderState.Planned.GetDescription() }
+            {WorkOrderState.Released, WorkOrderState.Released.GetDescription() },
+            {WorkOrderState.Buffer, WorkOrderState.Buffer.GetDescription()},
+            {WorkOrderState.Accept, WorkOrderState.Accept.GetDescription() }
         };
 
         public Dictionary<WorkOrderState, string> States => statesNames;
@@ -67,7 +67,7 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
         public WorkOrderState WorkOrderState
         {
             // Until the user picks a state, New is used.
-            get => workOrderState ?? WorkOrderState.New;
+            get => workOrderState ?? WorkOrderState.Buffer;
             set
             {
                 if ((WorkOrderState)value == workOrderState) return;
@@ -126,14 +126,14 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
                     var toWorkOrder = manufactures.Except(haveWorkOrderMnf).ToArray();
                     switch (GenerateType)
                     {
-                        case WorkOrderGenerateType.SingleOrder:
+                        case WorkOrderGenerateType.OneWorkOrderManyLines:
                             res.Append(WorkOrder.CreateWorkOrder(toWorkOrder, group.WorkOrderType, WorkOrderState, Description));
                             // Succeed reflects everything appended so far, so the new order number
                             // is recorded only when no earlier step has failed.
                             if (res.Succeed && res.Data != null)
                                 WorkOrderList.Add(Convert.ToInt32(res.Data));
                             break;
-                        case WorkOrderGenerateType.MultipleOrders:
+                        case WorkOrderGenerateType.ManyWorkOrdersOneLine:
                             foreach (var manufacture in toWorkOrder)
                             {
                                 // In per-plan mode an empty user description falls back to each

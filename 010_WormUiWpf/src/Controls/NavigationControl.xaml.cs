@@ -8,7 +8,6 @@ using System.Windows.Media;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.NavBar;
 using Worm.Authentication;
-using Worm.Authentication.Base;
 using Worm.Ui.Core;
 using Worm.Ui.Core.Templates;
 using Worm.Ui.Wpf.Helpers;

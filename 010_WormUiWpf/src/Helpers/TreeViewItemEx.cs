@@ -1,11 +1,6 @@
-using Entity;
 using System;
 using System.Windows;
-using Worm.Orm;
-using Worm.Criteria.Joins;
-using Worm.Orm.Dynamic;
-using Worm.GenerationTools.Meta;
-using Worm.Expressions;
+using System.Windows.Controls;
 
 namespace Worm.Ui.Wpf.Helpers
 {
@@ -23,5 +18,21 @@ namespace Worm.Ui.Wpf.Helpers
         Definition,
         Item,
         Extended
+    }
+
+    /// <summary>
+    /// Node of a field tree: the member it stands for (FullName, its Type and the ParentType that
+    /// declares it), its binding path from the root object and its depth.
+    /// </summary>
+    public class TreeViewItemEx : TreeViewItem
+    {
+        public Type Type { get; set; }
+        public Type ParentType { get; set; }
+        public string Binding { get; set; }
+        public string FullName { get; set; }
+        public TreeViewItemType ItemType { get; set; }
+        public int Level { get; set; }
+        public bool IsSystem { get; set; }
+        public object ItemObject { get; set; }
     }
 }

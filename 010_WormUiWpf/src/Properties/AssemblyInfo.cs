@@ -1,0 +1,3 @@
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://hell.com/hell", "Worm.Ui.Wpf")]

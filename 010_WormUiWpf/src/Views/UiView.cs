@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace Worm.Ui.Wpf.Views
+{
+    public class UiView : UserControl
+    {
+    }
+}

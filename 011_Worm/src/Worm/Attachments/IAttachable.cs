@@ -1,0 +1,7 @@
+namespace Worm.Attachments {
+	/// <summary>An object with files attached.</summary>
+	public interface IAttachable {
+		DbSet<Attachment> Attachments { get; }
+		bool HasAttachments { get; }
+	}
+}

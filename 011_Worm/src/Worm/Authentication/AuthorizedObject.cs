@@ -1,0 +1,31 @@
+using System;
+using Worm.Resource;
+
+namespace Worm.Authentication {
+	/// <summary>An object whose saves and deletes need the logged user's rights to its class's Permission id.</summary>
+	public abstract class AuthorizedObject<T> : DbObject<T> where T : AuthorizedObject<T>, new() {
+		/// <summary>True when the type has no Permission, nobody is logged, or the logged user has the rights.</summary>
+		public static bool CanAccess(Type type, AccessRights rights) {
+			int? permission = PermissionAttribute.Get(type);
+			IUser user = Session.LoggedUser;
+			return permission == null || user == null || user.HasAccess(permission.Value, rights);
+		}
+
+		private Result Check(AccessRights rights) {
+			var result = new Result();
+			if (!CanAccess(GetType(), rights))
+				result.AddError("Permission", string.Format(Strings.AccessDenied, rights, GetType().Name));
+			return result;
+		}
+
+		public override Result Save() {
+			Result result = Check(IsNew ? AccessRights.Create : AccessRights.Update);
+			return result.Fail ? result : base.Save();
+		}
+
+		public override Result Delete() {
+			Result result = Check(AccessRights.Delete);
+			return result.Fail ? result : base.Delete();
+		}
+	}
+}

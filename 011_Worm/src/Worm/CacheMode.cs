@@ -1,0 +1,6 @@
+namespace Worm {
+	public enum CacheMode {
+		Disabled,
+		Enabled
+	}
+}

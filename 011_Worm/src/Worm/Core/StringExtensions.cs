@@ -1,0 +1,8 @@
+namespace Worm.Core {
+	public static class StringExtensions {
+		/// <summary>Cuts the string to at most maxLength characters; null stays null.</summary>
+		public static string Truncate(this string value, int maxLength) {
+			return value == null || value.Length <= maxLength ? value : value.Substring(0, maxLength);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Worm.Features {
+	/// <summary>A mapped object with user-defined features.</summary>
+	public interface IFeaturable : IDbObject {
+		FeatureSet Features { get; }
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+
+namespace Worm {
+	/// <summary>A query of objects of one type, not yet run; every method returns a new query.</summary>
+	public interface IDbObjectCommand<T> : IDbObjectCommand, IEnumerable<T> {
+		IDbObjectCommand<T> Where(Expression<Func<T, bool>> predicate);
+		IDbObjectCommand<T> OnLoad(Action<T> action);
+		DbSet<T> Load();
+		T Get();
+		TValue GetScalar<TValue>(string expression);
+		List<TValue> GetVector<TValue>(string expression);
+		Result Delete();
+	}
+}

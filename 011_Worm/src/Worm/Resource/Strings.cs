@@ -1,0 +1,14 @@
+namespace Worm.Resource {
+	/// <summary>The framework's messages.</summary>
+	public static class Strings {
+		public static string TableCreated => "Utworzono tabelę {0}";
+		public static string TableFieldAdding => "Dodawanie kolumny {0} do tabeli {1}";
+		public static string TableFieldRemoving => "Usuwanie kolumny {0} z tabeli {1}";
+		public static string TableFieldUpdating => "Zmiana kolumny {0} w tabeli {1}";
+		public static string ObjectNotFound => "Nie znaleziono obiektu {0} o Id {1}";
+		public static string FieldIsRequired => "Pole {0} jest wymagane";
+		public static string WrongLoginOrPassword => "Nieprawidłowy login lub hasło";
+		public static string MaxSessionsReached => "Osiągnięto maksymalną liczbę sesji ({0})";
+		public static string AccessDenied => "Brak uprawnień ({0}) do obiektu {1}";
+	}
+}

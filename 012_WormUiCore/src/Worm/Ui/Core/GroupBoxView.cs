@@ -1,0 +1,7 @@
+namespace Worm.Ui.Core {
+	public enum GroupBoxView {
+		GroupBox,
+		Simple,
+		Tabs
+	}
+}

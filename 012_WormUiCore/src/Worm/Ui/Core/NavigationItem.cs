@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Worm.Ui.Core {
+	/// <summary>A menu entry opening the view ViewName of the template TemplateName.</summary>
+	[DbTable("NavigationItem")]
+	public class NavigationItem : DbObject<NavigationItem>, INavigationItem {
+		private NavigationGroup _group;
+		private Action _saveCustomAction;
+
+		[DbField(200)] public string Name { get; set; }
+		[DbField(100)] public string TemplateName { get; set; }
+		[DbField(100)] public string ViewName { get; set; }
+		/// <summary>The group; null for an item of a user's own list.</summary>
+		[DbField(FieldFlags.Nullable | FieldFlags.Indexed)] public int? ParentId { get; set; }
+		[DbField(FieldFlags.Nullable)] public int? UserId { get; set; }
+		[DbField] public int Priority { get; set; }
+
+		public TemplateType Type => TemplateType.Item;
+		public int PermissionId => (TemplateName + "." + ViewName).GetUniquePermitionId();
+
+		public NavigationGroup Group {
+			get => _group ?? (_group = NavigationGroup.Get(ParentId));
+			set { _group = value; ParentId = value?.Id; }
+		}
+
+		/// <summary>The default view the item opens.</summary>
+		public UserView UserView => UserView.Where(uv => uv.ViewName == ViewName && uv.UserId == null && uv.RoleId == null).Get();
+
+		/// <summary>Every stored view of the item's view name (default, per user, per role).</summary>
+		public IEnumerable<UserView> UserViews => UserView.Where(uv => uv.ViewName == ViewName).Load();
+
+		public void SetName(string name) {
+			Name = name;
+			Save();
+		}
+
+		/// <summary>Work done instead of saving the item itself (e.g. saving the roles its rights live on).</summary>
+		public void SetSaveCustomAction(Action action) => _saveCustomAction = action;
+
+		public override Result Save() {
+			if (_saveCustomAction == null) return base.Save();
+			_saveCustomAction();
+			return new Result();
+		}
+
+		/// <summary>A saved item of the group (created when missing) opening the container's view.</summary>
+		public static NavigationItem Create(UiContainer container, string groupName) {
+			var group = NavigationGroup.GetOrCreate(groupName);
+			if (group.IsNew) group.Save();
+			var item = new NavigationItem {
+				Name = container.Text, TemplateName = container.ObjectName, ViewName = container.Name,
+				Group = group, Priority = group.Children.Count()
+			};
+			item.Save();
+			NavigationGroup.ClearCache();
+			return item;
+		}
+
+		public static void ClearCache() => NavigationGroup.ClearCache();
+	}
+}

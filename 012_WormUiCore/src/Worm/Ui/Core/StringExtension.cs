@@ -1,0 +1,21 @@
+using System.Threading;
+
+namespace Worm.Ui.Core {
+	public static class StringExtension {
+		private static long _counter = System.DateTime.UtcNow.Ticks / 10000;
+
+		/// <summary>The prefix followed by a number not given before in this process, e.g. "AC638712...".</summary>
+		public static string GetUniqueName(this string prefix) {
+			return prefix + Interlocked.Increment(ref _counter);
+		}
+
+		/// <summary>A permission id that stays the same for the same name in every run (FNV-1a of the text).</summary>
+		public static int GetUniquePermitionId(this string name) {
+			unchecked {
+				var hash = 2166136261;
+				foreach (var c in name) hash = (hash ^ c) * 16777619;
+				return (int)(hash & 0x7FFFFFFF);
+			}
+		}
+	}
+}

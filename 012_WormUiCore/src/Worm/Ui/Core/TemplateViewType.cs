@@ -1,0 +1,9 @@
+namespace Worm.Ui.Core {
+	public enum TemplateViewType {
+		ListView,
+		FormView,
+		DataForm,
+		Designer,
+		Custom
+	}
+}

@@ -1,0 +1,9 @@
+namespace Worm.Ui.Core {
+	public enum UiActionType {
+		Default,
+		Workspace,
+		Object,
+		Script,
+		Window
+	}
+}

@@ -1,0 +1,11 @@
+namespace Worm.Ui.Core {
+	public enum UiButtonPlace {
+		Default,
+		Menu,
+		ToolBar,
+		GridMenu,
+		ContextMenu,
+		Row,
+		Property
+	}
+}

@@ -1,0 +1,8 @@
+namespace Worm.Ui.Core {
+	public enum UiColumnChooserType {
+		None,
+		List,
+		LookUp,
+		Window
+	}
+}

@@ -1,0 +1,12 @@
+namespace Worm.Ui.Core {
+	public enum UiColumnGroupInterval {
+		Default,
+		Value,
+		Date,
+		DateMonth,
+		DateYear,
+		DateRange,
+		Alphabetical,
+		DisplayText
+	}
+}

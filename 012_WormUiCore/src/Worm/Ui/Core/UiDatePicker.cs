@@ -1,0 +1,7 @@
+using System.Xml.Serialization;
+
+namespace Worm.Ui.Core {
+	public class UiDatePicker : UiControl, INullabeInput {
+		[XmlAttribute] public bool AllowNullInput { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Worm.Ui.Core.UiElements {
+	public enum AnalogGaugeType {
+		Circular,
+		Linear
+	}
+}

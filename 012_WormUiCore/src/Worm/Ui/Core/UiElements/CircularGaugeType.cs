@@ -1,0 +1,8 @@
+namespace Worm.Ui.Core.UiElements {
+	public enum CircularGaugeType {
+		Full,
+		HalfUp,
+		Ring,
+		ColorRange
+	}
+}

@@ -1,0 +1,12 @@
+namespace Worm.Ui.Core.UiElements {
+	public enum GaugeModel {
+		Classic,
+		CleanWhite,
+		Cosmic,
+		IStyle,
+		MagicLight,
+		Progressive,
+		Smart,
+		YellowSubmarine
+	}
+}

@@ -1,0 +1,8 @@
+namespace Worm.Ui.Core.UiElements {
+	public enum LabelPostion {
+		Top,
+		Bootom,
+		NearBar,
+		InsideBar
+	}
+}

@@ -1,0 +1,4 @@
+namespace Worm.Ui.Core {
+	public class UiExpressionEditor : UiControl {
+	}
+}

@@ -1,0 +1,8 @@
+namespace Worm.Ui.Core {
+	public enum UiFieldArea {
+		RowArea,
+		ColumnArea,
+		FilterArea,
+		DataArea
+	}
+}

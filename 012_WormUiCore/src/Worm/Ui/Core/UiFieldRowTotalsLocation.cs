@@ -1,0 +1,7 @@
+namespace Worm.Ui.Core {
+	public enum UiFieldRowTotalsLocation {
+		Near,
+		Far,
+		Tree
+	}
+}

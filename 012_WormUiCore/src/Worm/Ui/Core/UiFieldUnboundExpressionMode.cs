@@ -1,0 +1,8 @@
+namespace Worm.Ui.Core {
+	public enum UiFieldUnboundExpressionMode {
+		Default,
+		DataSource,
+		UseSummaryValues,
+		UseAggregateFunctions
+	}
+}

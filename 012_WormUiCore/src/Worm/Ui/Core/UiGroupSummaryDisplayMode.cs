@@ -1,0 +1,6 @@
+namespace Worm.Ui.Core {
+	public enum UiGroupSummaryDisplayMode {
+		Default,
+		AlignByColumns
+	}
+}

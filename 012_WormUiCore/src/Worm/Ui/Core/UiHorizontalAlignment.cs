@@ -1,0 +1,8 @@
+namespace Worm.Ui.Core {
+	public enum UiHorizontalAlignment {
+		Stretch,
+		Left,
+		Center,
+		Right
+	}
+}

@@ -1,0 +1,8 @@
+namespace Worm.Ui.Core {
+	public enum UiImageStretch {
+		None,
+		Fill,
+		Uniform,
+		UniformToFill
+	}
+}

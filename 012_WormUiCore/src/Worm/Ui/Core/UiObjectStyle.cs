@@ -1,0 +1,6 @@
+namespace Worm.Ui.Core {
+	public enum UiObjectStyle {
+		LookUp,
+		Link
+	}
+}

@@ -1,0 +1,7 @@
+namespace Worm.Ui.Core {
+	public enum UiOrientation {
+		Horizontal,
+		Vertical,
+		Verticall = Vertical
+	}
+}

@@ -1,0 +1,4 @@
+namespace Worm.Ui.Core {
+	public class UiPrintReport : UiBasePrintReport {
+	}
+}

@@ -1,0 +1,8 @@
+namespace Worm.Ui.Core {
+	public enum UiVerticalAlignment {
+		Stretch,
+		Top,
+		Center,
+		Bottom
+	}
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace Worm.Ui.Core {
+	/// <summary>The module of the model-driven UI: its tables, the template assemblies and the database providers offered.</summary>
+	public class WormUiModule : WormModule {
+		private static Settings _settings;
+		private readonly Type[] _transactionProviders;
+
+		/// <param name="templateAssemblies">Assemblies whose resources hold templates; missing ones are skipped.</param>
+		/// <param name="providers">Provider types the connection window offers.</param>
+		/// <param name="transactionProviders">Provider types that run saves in transactions.</param>
+		public WormUiModule(string[] templateAssemblies, Type[] providers, Type[] transactionProviders) {
+			AvaliableProviders = providers;
+			_transactionProviders = transactionProviders;
+			foreach (var name in templateAssemblies) {
+				Assembly assembly;
+				try {
+					assembly = Assembly.Load(name);
+				} catch (FileNotFoundException) {
+					continue;
+				}
+				if (TemplateModule.AssemblyResources.All(r => r.Assembly != assembly))
+					TemplateModule.AssemblyResources.Add(new AssemblyResources(assembly));
+			}
+		}
+
+		public static IEnumerable<Type> AvaliableProviders { get; private set; } = Type.EmptyTypes;
+
+		public static Settings Settings => _settings ?? (_settings = new Settings());
+
+		/// <summary>Drops the settings read so far; the next use reads them again.</summary>
+		public static void ReloadSettings() {
+			_settings = null;
+		}
+
+		public override IEnumerable<TableAdapter> RegisteredAdapters => new TableAdapter[] {
+			DbObject<UserView>.Adapter, DbObject<Template>.Adapter, DbObject<NavigationGroup>.Adapter, DbObject<NavigationItem>.Adapter
+		};
+
+		protected override Result Init() {
+			if (Factory.Provider != null && _transactionProviders.Contains(Factory.Provider.GetType()))
+				Factory.Provider.UseTransactions = true;
+			return new Result();
+		}
+	}
+}

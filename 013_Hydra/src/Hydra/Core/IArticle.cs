@@ -1,0 +1,6 @@
+namespace Hydra.Core {
+	public interface IArticle {
+		int Id { get; }
+		string Shortcut { get; }
+	}
+}

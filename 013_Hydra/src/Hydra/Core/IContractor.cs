@@ -1,0 +1,6 @@
+namespace Hydra.Core {
+	public interface IContractor {
+		int Id { get; }
+		string Shortcut { get; }
+	}
+}

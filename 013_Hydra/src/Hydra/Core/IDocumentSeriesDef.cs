@@ -1,0 +1,6 @@
+namespace Hydra.Core {
+	public interface IDocumentSeriesDef {
+		int Id { get; }
+		string Shortcut { get; }
+	}
+}

@@ -1,0 +1,8 @@
+using Worm;
+
+namespace Hydra.Enova {
+	/// <summary>A price definition, e.g. Podstawowa, Ostatnia zakupu (table DefCen).</summary>
+	[DbTable("DefCen", Schema = "")]
+	public class PriceDef : NamedEnovaObject<PriceDef> {
+	}
+}

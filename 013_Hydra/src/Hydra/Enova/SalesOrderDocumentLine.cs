@@ -1,0 +1,6 @@
+using Hydra.Core;
+
+namespace Hydra.Enova {
+	public class SalesOrderDocumentLine : DocumentLine<SalesOrderDocument, SalesOrderDocumentLine> {
+	}
+}

@@ -1,0 +1,29 @@
+// Stand-in for DevExpress Report Designer localization (commercial, not served): only the members this project uses.
+// The string ids are the ones this project's resources translate.
+using DevExpress.Utils.Localization;
+
+namespace DevExpress.Xpf.Reports.UserDesigner.Localization
+{
+	public enum ReportDesignerStringId
+	{
+		Add, All, BringToFront_Caption, Cell, CenterHorizontally_Caption, Chart_DataFiltersEditor_And, Chart_DataFiltersEditor_Or, Chart_PalettesEditor_Add,
+		Chart_PalettesEditor_Load, Chart_PalettesEditor_Save, Chart_PatternEditor_Format, Chart_PatternEditor_Format_Currency,
+		Chart_PatternEditor_Format_DateTime, Chart_PatternEditor_Format_Number, Chart_PatternEditor_Format_Percent, Chart_PatternEditor_Format_Special,
+		Chart_PatternEditor_Pattern, Chart_SeriesEditor_ArgumentColumn, Chart_SeriesEditor_ColorColumn, Chart_SeriesEditor_PointsTab,
+		Chart_SeriesEditor_PropertiesTab, Chart_SeriesEditor_ValueColumn, Chart_SummaryFunctionEditor_Argument_Caption,
+		Chart_SummaryFunctionEditor_NoFunctionIsSelected_Text, ChartDesigner_AxisElements_AddConstantLine_Caption, ChartDesigner_ChangeChartType_Hint,
+		ChartDesigner_ChartElements_AddChartTitle_Caption, ChartDesigner_ChartElements_AddLegend_Caption, ChartDesigner_ChartElements_AddPane_Caption,
+		ChartDesigner_DataTab_ArgumentDropTargetControlText, ChartDesigner_DataTab_ColorDropTargetControlText, ChartDesigner_DataTab_Header,
+		ChartDesigner_DataTab_NoDataTargetControlText, ChartDesigner_DataTab_NoDataToDisplay_Caption, ChartDesigner_DataTab_SeriesDropTargetControlText,
+		ChartDesigner_DataTab_ValueDropTargetControlText, ChartDesigner_Msg3DRotationActionName, ChartDesigner_Msg3DZoomInActionName,
+		ChartDesigner_Msg3DZoomOutActionName, ChartDesigner_OptionsTab_Header, ChartDesigner_PropertiesTab_Header, ChartDesigner_Redo_Hint,
+		ChartDesigner_SeriesElements_AddSeriesTitle_Caption, ChartDesigner_Tree_AnnotationCollection, ChartDesigner_Tree_Chart,
+		ChartDesigner_Tree_ChartTitle, ChartDesigner_Tree_ChartTitleCollection, ChartDesigner_Tree_ConstantLineCollection,
+		ChartDesigner_Tree_IndicatorCollection, ChartDesigner_Tree_Legend, ChartDesigner_Tree_RadarDiagram, ChartDesigner_Tree_SeriesCollection,
+		ChartDesigner_Tree_SeriesLabel, ChartDesigner_Tree_SeriesPointCollection, ChartDesigner_Tree_SeriesTitle, ChartDesigner_Tree_SeriesTitleCollection,
+		ChartDesigner_Tree_StripCollection, ChartDesigner_Undo_Hint, Clear, ColorEditor_Custom, ColorEditor_None, Column, ContextMenu_Edit, Copy,
+		Copy_Caption, Cut, Cut_Caption, Delete, Delete_Caption, Detail, Editors_NullValue_Text, Error, ExpressionEditor_Fields_Caption
+	}
+
+	public class ReportDesignerLocalizer : XtraLocalizer<ReportDesignerStringId> { }
+}

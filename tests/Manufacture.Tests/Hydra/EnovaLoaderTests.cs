@@ -1,0 +1,33 @@
+using System;
+using Hydra.Enova;
+using Xunit;
+
+namespace Manufacture.Tests.Hydra
+{
+    [Collection("Enova loader")]
+    public class EnovaLoaderTests
+    {
+        [Fact]
+        public void LoadAsync_OpensTheCompanyThroughTheHost()
+        {
+            EnovaLoader.SetConnection("Firma demo", "Administrator", "haslo", false);
+            EnovaLoader.WithExtensions = true;
+
+            EnovaLoader.LoadAsync().Wait();
+
+            Assert.Equal("Firma demo", EnovaLoader.Host.Company);
+            Assert.Equal("Administrator", EnovaLoader.Host.OperatorName);
+            Assert.True(EnovaLoader.Host.IsLoaded && EnovaLoader.Host.ExtensionsLoaded);
+        }
+
+        [Fact]
+        public void LoadAsync_WithoutACompany_Fails()
+        {
+            EnovaLoader.SetConnection(null, null, null, true);
+
+            var error = Assert.Throws<AggregateException>(() => EnovaLoader.LoadAsync().Wait());
+
+            Assert.IsType<InvalidOperationException>(error.InnerException);
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Linq;
+using Forte.Api;
+using Worm;
+using Xunit;
+
+namespace Manufacture.Tests.Hydra
+{
+    /// <summary>The Forte program (COM host HMF.AppIni) is not on this machine.</summary>
+    public class ForteTests
+    {
+        [Fact]
+        public void PoolInitialize_ReportsEveryInstanceThatFailed()
+        {
+            var pool = new AppPool(new Credential("localhost", "firma", "admin", "admin"));
+
+            Result result = pool.Initialize(2);
+
+            Assert.Equal(2, result.Messages.Count(m => m.Type == ResultMessageType.Error));
+            Assert.Contains("nr:2", result.Messages[1].Text);
+            Assert.Contains("Nie udało się pobrać typu HMF.AppIni", result.Messages[1].Text);
+        }
+
+        [Fact]
+        public void PoolInvokeAction_WithoutInstances_IsRefused()
+        {
+            Result result = new AppPool(null).InvokeAction(factory => new Result());
+
+            Assert.Equal("Brak otwartych instancji Handlu.", Assert.Single(result.Messages).Text);
+        }
+    }
+}
