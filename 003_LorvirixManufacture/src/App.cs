@@ -34,7 +34,7 @@ namespace Lorvirix.Manufacture
 		#region Main
 
 		[STAThread]
-		private static void Main()
+		private static void Main(string[] args)
 		{
 			UserType = typeof(User);
 			AppHelper = new AppHelper();
@@ -48,6 +48,7 @@ namespace Lorvirix.Manufacture
 			WormModule.RegisterModules(new WormModule[] {new WormUiModule(new[] {"Worm.Ui.Usability", "Lorvirix.Manufacture", "Lorvirix.Manufacture32"}, new[] {typeof(MsSqlProvider), typeof(PervasiveProvider), typeof(MySqlProvider)}, new[] {typeof(MsSqlProvider)}), new ManufactureModule(2012), new PropertyPermissionModule(), new LocationModule(), new PluginModule(null), new ScheduleModule()});
 			BusinessObject.ExcludeType(typeof(User), typeof(PervasiveProvider.DbTableInfo), typeof(PervasiveProvider.DbFieldInfo), typeof(Worm.Provider.MsSqlProvider.DbFieldInfo));
 			Factory.Provider = new MsSqlProvider("(local)", "Produkcja", null, null);
+			if (args.Length > 0) ProcessArgs(args);
 			AppTheme.Current = AppTheme.DefaultTheme;
 			SetSplashScreen(new ManufactureSplash.ManufactureSplash());
 
@@ -60,7 +61,7 @@ namespace Lorvirix.Manufacture
 
 				var mi = ManufactureModule.CompanyName;
 				var app = "LORVIRIX Produkcja - " + mi;
-				Logo = WpfProvider.GetBitmapSource(Resources.up64?.ToBitmap());
+				Logo = WpfProvider.GetBitmapSource(Lorvirix.Manufacture.Properties.Resources.up64?.ToBitmap());
 
 				// Transactions are only switched on when the provider is exactly MsSqlProvider. A
 				// subclass does not match this exact type test.

@@ -102,6 +102,8 @@ namespace Worm.Provider {
 		private static string TableKey(string tableName) => tableName.Replace(".", "_");
 
 		public override string FormatValue(object value) {
+			if (value is byte[] bytes)
+				return "X'" + Convert.ToHexString(bytes) + "'";
 			return value is string s ? "'" + s.Replace("\\", "\\\\").Replace("'", "''") + "'" : base.FormatValue(value);
 		}
 

@@ -1,11 +1,5 @@
-using Worm.Entities;
-using Worm.Orm;
-using Worm.Ui.MessageBoxes;
 using DevExpress.Xpf.Core;
 using Worm.Ui.Core;
-using Worm.Ui.CustomControls;
-using Worm.Ui.ViewModel;
-using Worm.Ui.WindowContainer;
 
 namespace Worm.Ui.Usability
 {

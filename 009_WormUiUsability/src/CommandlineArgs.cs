@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Worm.Core;
-using Worm.Orm;
 using Mono.Options;
 
 namespace Worm.Ui.Usability

@@ -1,4 +1,3 @@
-using Worm.Orm;
 
 namespace Worm.Ui.Usability
 {

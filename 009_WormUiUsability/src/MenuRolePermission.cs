@@ -2,11 +2,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Worm.Authentication;
-using Worm.Entities;
-using Worm.Orm;
 using Worm.Ui.Core;
-using Worm.Ui.CustomControls;
-using Worm.Ui.WindowContainer;
 using System.Collections.Generic;
 
 namespace Worm.Ui.Usability

@@ -7,6 +7,7 @@ using DevExpress.Xpf.Editors;
 using Worm.Cache;
 using Worm.Provider;
 using Worm.Ui.Core;
+using Worm.Ui.Wpf.Forms;
 using Worm.Ui.Wpf.Views;
 
 namespace Worm.Ui.Wpf.UiControls

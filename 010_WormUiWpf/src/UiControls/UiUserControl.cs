@@ -313,6 +313,6 @@ namespace Worm.Ui.Wpf.UiControls
         /// </summary>
         /// <param name="propertyName">Nazwa właściwości</param>
         [NotifyPropertyChangedInvocator]
-        protected virtual void OnPropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        protected virtual void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }

@@ -38,6 +38,11 @@ namespace DevExpress.Xpf.Charts
 		public object Item { get; set; }
 	}
 
+	public class BarSideBySideSeries2D : Series { }
+	public class LineSeries2D : Series { }
+	public class AreaSeries2D : Series { }
+	public class PieSeries2D : Series { }
+
 	public class Diagram : Control
 	{
 		public Series SeriesTemplate { get; set; } = new Series();

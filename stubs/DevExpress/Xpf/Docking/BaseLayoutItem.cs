@@ -14,6 +14,7 @@ namespace DevExpress.Xpf.Docking
 
 		public object Caption { get => GetValue(CaptionProperty); set => SetValue(CaptionProperty, value); }
 		public bool IsClosed { get => (bool)GetValue(IsClosedProperty); internal set => SetValue(IsClosedProperty, value); }
+		public bool Closed { get => IsClosed; set => IsClosed = value; }
 		public ImageSource CaptionImage { get; set; }
 		public DataTemplate CaptionTemplate { get; set; }
 		public bool AllowClose { get; set; } = true;

@@ -131,9 +131,11 @@ namespace DevExpress.Xpf.Editors
 			var e = new OpenPopupEventArgs();
 			PopupOpening?.Invoke(this, e);
 			IsPopupOpen = !e.Cancel;
+			if (IsPopupOpen) PopupOpened?.Invoke(this, new RoutedEventArgs());
 		}
 
 		public event OpenPopupEventHandler PopupOpening;
+		public event RoutedEventHandler PopupOpened;
 		public event ClosePopupEventHandler PopupClosing;
 		public event ClosePopupEventHandler PopupClosed;
 	}

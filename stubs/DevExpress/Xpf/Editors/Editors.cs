@@ -61,6 +61,7 @@ namespace DevExpress.Xpf.Editors
 	public class BaseEditStyleSettings : DependencyObject { }
 	public class CheckedComboBoxStyleSettings : BaseEditStyleSettings { }
 	public class DateEditNavigatorStyleSettings : BaseEditStyleSettings { }
+	public class DateEditNavigatorWithTimePickerStyleSettings : DateEditNavigatorStyleSettings { }
 	public class ImageEditToolButton : System.Windows.Controls.Button { }
 
 	public delegate void ValidationEventHandler(object sender, ValidationEventArgs e);

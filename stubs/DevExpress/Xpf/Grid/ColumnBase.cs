@@ -82,6 +82,13 @@ namespace DevExpress.Xpf.Grid
 		protected virtual List<object> GetDefaultItems(bool addShowAllItem) => new List<object>();
 	}
 
+	public class CustomComboBoxItem
+	{
+		public object DisplayValue { get; set; }
+		public object EditValue { get; set; }
+		public override string ToString() => DisplayValue?.ToString() ?? "";
+	}
+
 	public class CheckedListColumnFilterInfo : ColumnFilterInfoBase { public CheckedListColumnFilterInfo(ColumnBase column) : base(column) { } }
 	public class CustomColumnFilterInfo : ColumnFilterInfoBase { public CustomColumnFilterInfo(ColumnBase column) : base(column) { } }
 	public class ExcelColumnFilterInfo : ColumnFilterInfoBase { public ExcelColumnFilterInfo(ColumnBase column) : base(column) { } }

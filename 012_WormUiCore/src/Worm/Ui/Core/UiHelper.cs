@@ -150,7 +150,15 @@ namespace Worm.Ui.Core {
 		}
 
 		/// <summary>The types of every registered table.</summary>
-		public static IEnumerable<Type> AllDbObjectsTypes => Factory.RegisteredAdapters.Select(a => a.ObjectType).Distinct();
+		public static IEnumerable<Type> AllDbObjectsTypes => Factory.RegisteredAdapters.Select(a => a.ObjectType).Distinct()
+			.Where(t => t.GetCustomAttribute<InvisibleInBusinessObjectListAttribute>(true) == null);
+
+		/// <summary>An interface derived from ISubject, standing for several mapped types.</summary>
+		public static bool IsSubjectIface(this Type type) => type.IsInterface && typeof(ISubject).IsAssignableFrom(type) && type != typeof(ISubject);
+
+		/// <summary>The registered mapped types that implement the subject interface.</summary>
+		public static IEnumerable<Type> GetSubTypes(this Type type) =>
+			Factory.RegisteredAdapters.Select(a => a.ObjectType).Distinct().Where(t => !t.IsAbstract && type.IsAssignableFrom(t));
 
 		/// <summary>The name shown for the type: its DisplayName or Description, else its name.</summary>
 		public static string GetName(Type type) =>

@@ -38,7 +38,7 @@ namespace Worm.Ui.Core {
 		}
 
 		public override IEnumerable<TableAdapter> RegisteredAdapters => new TableAdapter[] {
-			DbObject<UserView>.Adapter, DbObject<Template>.Adapter, DbObject<NavigationGroup>.Adapter, DbObject<NavigationItem>.Adapter
+			DbObject<UserView>.Adapter, DbObject<Template>.Adapter, DbObject<NavigationGroup>.Adapter, DbObject<NavigationItem>.Adapter, DbObject<Events.ActionScript>.Adapter
 		};
 
 		protected override Result Init() {
