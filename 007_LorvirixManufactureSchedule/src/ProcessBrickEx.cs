@@ -24,7 +24,7 @@ namespace Lorvirix.Manufacture.Schedule
 
     public override int ProcessNr => 0;
 
-    public override LineState LineState => Schedule?.LineState ?? LineState.Active;
+    public override LineState LineState => LineState.Active;
 
     public override bool IsDerived => false;
 

@@ -9,14 +9,20 @@ namespace Lorvirix.Manufacture.Schedule
   /// </summary>
   public sealed class ScheduleBrickEx : BrickEx
   {
+    private readonly WorkOrderLine _workOrderLine;
+
+    /// <summary>
+    /// The line is kept, so split parts with new schedules still point at the planned instance.
+    /// </summary>
     public ScheduleBrickEx(Schedule schedule)
     {
       Schedule = schedule;
+      _workOrderLine = schedule.WorkOrderLine;
     }
 
     public override RoutingLine RoutingLine => Schedule.RoutingLine;
 
-    public override WorkOrderLine WorkOrderLine => Schedule.WorkOrderLine;
+    public override WorkOrderLine WorkOrderLine => _workOrderLine;
 
     public override Process Process => Schedule.Process;
 

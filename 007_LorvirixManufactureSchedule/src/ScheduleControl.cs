@@ -233,6 +233,8 @@ namespace Lorvirix.Manufacture.Schedule
 
       timeline.ScaleChanged += TimelineScaleChanged;
       timeline.Click += TimelineClick;
+      timeline.MouseClick += TimelineMouseClick;
+      timeline.BrickDoubleClick += Timeline_BrickDoubleClick;
 
       WorkCenter.Adapter.ObjectChanged += OnWorkCenterChanged;
       Machine.Adapter.ObjectChanged += OnMachineChanged;
@@ -990,10 +992,10 @@ namespace Lorvirix.Manufacture.Schedule
       if (_clickedBrick == null)
         return;
 
-      var window = new BrickPropertiesForm(new BrickPropertiesModel(_clickedBrick, timeline)
+      var window = new BrickPropertiesForm(new BrickPropertiesModel(_clickedBrick, timeline))
         {
           OnOk = model => EnableSaveButton()
-        });
+        };
 
       window.Show();
     }

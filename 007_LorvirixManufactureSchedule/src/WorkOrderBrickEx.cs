@@ -23,13 +23,16 @@ namespace Lorvirix.Manufacture.Schedule
 
     public override WorkOrderLine WorkOrderLine => _workOrderLine;
 
-    public override Process Process => _routingLine.Process;
+    /// <summary>
+    /// Null: only free processes store their process, which marks them when loaded.
+    /// </summary>
+    public override Process Process => null;
 
     public override Item Item => _workOrderLine.Item;
 
     public override int ProcessNr => _routingLine.LineNr;
 
-    public override LineState LineState => Schedule?.LineState ?? _workOrderLine.LineState;
+    public override LineState LineState => _workOrderLine.LineState;
 
     public override bool IsDerived => _derivedFrom != null && _derivedFrom.Id != _workOrderLine.Id;
 

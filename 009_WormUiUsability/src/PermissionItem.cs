@@ -41,12 +41,12 @@ namespace Worm.Ui.Usability
             if (permission == null)
                 _role.Permissions.Add(Permission, permission = new RolePermission());
             permission.Rights = value ? permission.Rights | accessRights : permission.Rights & ~accessRights;
-            OnEditValueChanged(this, null);
+            // An empty name tells the grid that every flag of the row may have changed.
+            OnPropertyChanged(string.Empty);
         }
 
         public void OnEditValueChanged(IPermissionItem permItem, EditValueChangedEventArgs e)
         {
-            // An empty name tells the grid that every flag of the row may have changed.
             permItem?.OnPropertyChanged(string.Empty);
         }
 

@@ -1,7 +1,10 @@
 namespace Worm.Ui.Wpf
 {
-    /// <summary>Base of the display format sets (e.g. TimeSpanFormat).</summary>
-    internal class Format
+    /// <summary>
+    /// The cell format of the program's conditional formatting (colouring rules); the display
+    /// format sets such as TimeSpanFormat derive from it.
+    /// </summary>
+    public class Format : DevExpress.Xpf.Core.ConditionalFormatting.Format
     {
     }
 }

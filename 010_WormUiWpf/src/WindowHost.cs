@@ -26,6 +26,7 @@ using Worm.Authentication;
 using Worm.Features;
 using Worm.Settings;
 using Worm.Ui.Core;
+using DockType = DevExpress.Xpf.Layout.Core.DockType;
 using Worm.Ui.Core.Templates;
 using Worm.Ui.Wpf.Controls;
 using Worm.Ui.Wpf.Forms;

@@ -11,7 +11,7 @@ namespace Lorvirix.Manufacture.Forms.Routing
 {
     /// <summary>
     /// Schedules routing lines of one work center on a chosen machine of that center: the lines
-    /// follow one another from the start date, each taking its labour time still to do.
+    /// follow one another from the start date, each taking its norm's time for the quantity to do.
     /// </summary>
     public partial class AddRoutingLineToScheduleWindow : UiBaseWindow
     {
@@ -39,6 +39,8 @@ namespace Lorvirix.Manufacture.Forms.Routing
             var startDate = dateStart.DateTime;
             foreach (var line in _routingLines)
             {
+                // The time still to do comes from the line's norm for the quantity not yet issued.
+                line.ToDoLaborTime = line.Norms.FirstOrDefault()?.GetLaborTime(line.ToDoLaborQty, true) ?? TimeSpan.Zero;
                 line.AddToSchedule(machine, startDate);
                 result.Append(line.Save());
                 startDate += line.ToDoLaborTime;

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using DevExpress.Xpf.Editors;
 
 using Worm.Ui.Core;
-using Worm.Ui.Core.Menu;
-using Worm.Ui.Wpf.CustomControls;
 using Worm.Ui.Wpf.Forms;
 using Worm.ExpressionVisitors;
 using Worm.Provider;
 using Worm.Ui.Wpf;
-using Worm.Ui.Wpf.Extensions;
-using Worm.Ui.Wpf.Query;
 
 namespace Worm.Ui.Usability.CustomControls
 {

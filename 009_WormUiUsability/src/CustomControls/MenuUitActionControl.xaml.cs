@@ -114,7 +114,7 @@ namespace Worm.Ui.Usability.CustomControls
             var databaseMenuItem = new System.Windows.Controls.MenuItem() { Header = "Wczytaj z bazy danych", IsEnabled = false};
             // The database is queried once, when the control loads; templates added afterwards
             // appear only after a reload.
-            foreach (var containersName in Template.Where(t => t.Type == TemplateType.Uit).Load().Select(u => u.Name))
+            foreach (var containersName in Core.Template.Where(t => t.Type == TemplateType.Uit).Load().Select(u => u.Name))
             {
                 databaseMenuItem.IsEnabled = true;
                 var menuItem = new System.Windows.Controls.MenuItem() { Header = containersName };

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 
-using AppBase;
 
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;

@@ -10,7 +10,6 @@ using Worm.Authentication;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Bars;
 using System.Windows.Media.Imaging;
-using Worm.Ui.Wpf.Controls.ReportDesigner;
 using Worm.Ui.Wpf.Forms;
 using Worm.Ui.Wpf.Views;
 using Worm.Ui.Wpf.UiControls;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using Worm.Entities;
-using Torvemex.Unity;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.UiControls;
 using Worm.Ui.Wpf.Views;

@@ -32,6 +32,12 @@ namespace Worm.Ui.Wpf.Forms
         public WindowState WindowState { get; set; }
         public bool IsDock { get; set; }
 
+        public string Title
+        {
+            get => Caption as string;
+            set => Caption = value;
+        }
+
         public event EventHandler Closed;
 
         /// <summary>Runs the closing checks and tells whether one of them vetoed the close.</summary>

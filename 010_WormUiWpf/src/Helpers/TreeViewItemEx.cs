@@ -34,5 +34,15 @@ namespace Worm.Ui.Wpf.Helpers
         public int Level { get; set; }
         public bool IsSystem { get; set; }
         public object ItemObject { get; set; }
+
+        public static readonly DependencyProperty IsCheckedProperty =
+            DependencyProperty.Register("IsChecked", typeof(bool), typeof(TreeViewItemEx), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        /// <summary>Whether the node's check box (in its header) is checked.</summary>
+        public bool IsChecked
+        {
+            get => (bool)GetValue(IsCheckedProperty);
+            set => SetValue(IsCheckedProperty, value);
+        }
     }
 }

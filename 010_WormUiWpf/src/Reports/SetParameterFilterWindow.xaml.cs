@@ -10,6 +10,7 @@ using DevExpress.Xpf.Editors;
 
 using Worm.Features;
 using Worm.Ui.Core;
+using RowDefinition = System.Windows.Controls.RowDefinition;
 using Worm.Ui.Core.Reports;
 using Worm.Ui.Wpf.UiControls;
 

@@ -8,7 +8,7 @@ namespace Worm.Ui.Wpf.UiControls
     /// A pivot field made from a template field (UiField), which it keeps so the template's other
     /// settings survive a save; its allowed areas are read and set in template terms.
     /// </summary>
-    public class LazyFilterPivotGridField : PivotGridField
+    public class LazyFilterPivotGridField : PivotGridField, Controls.IField
     {
         public LazyFilterPivotGridField(Field field)
         {
@@ -34,6 +34,12 @@ namespace Worm.Ui.Wpf.UiControls
         }
 
         public Field UiField { get; }
+
+        public UiColumnBase FieldTemplate => UiField;
+
+        /// <summary>The type of the field's values, read through the pivot control showing it.</summary>
+        public Type DataType =>
+            (PivotGrid as CustomEditors.PrintablePivotGrid)?.UiPivotControl?.GetFieldDataType(UiHelper.GetGenericObjectType(PivotGrid.DataSource), this);
 
         public new UiAllowedAreas AllowedAreas
         {

@@ -32,6 +32,7 @@ using Worm.Core;
 using Worm.Features;
 using Worm.Settings;
 using Worm.Ui.Core;
+using DockType = DevExpress.Xpf.Layout.Core.DockType;
 using Worm.Ui.Core.Events;
 using Worm.Ui.Wpf.Attachments;
 using Worm.Ui.Wpf.Controls;
@@ -326,7 +327,7 @@ namespace Worm.Ui.Wpf.UiControls
                     AllowFloat = false,
                     AllowHide = false
                 };
-                var dockType = UiGridTemplate.PreviewDock;
+                var dockType = (DockType)UiGridTemplate.PreviewDock;
                 _dockingLayout.DockController.Dock(_previewPanel, _dockingLayout.LayoutRoot, dockType);
                 // PreviewSize is a height when docked top or bottom and a width otherwise.
                 // SetTabStates saves it the same way.
@@ -373,7 +374,7 @@ namespace Worm.Ui.Wpf.UiControls
                 // None is treated as Right. Other values are cast between the two DockType enums,
                 // so the two enums must share their numeric values.
                 var dock = (DockType) (UiGridTemplate.AttachmentDock == Core.DockType.None
-                    ? DockType.Right
+                    ? Core.DockType.Right
                     : UiGridTemplate.AttachmentDock);
                 _dockingLayout.DockController.Dock(_attachmentPanel, _dockingLayout.LayoutRoot, dock);
                 var size = new GridLength(UiGridTemplate.AttachemntSize);
@@ -410,7 +411,7 @@ namespace Worm.Ui.Wpf.UiControls
 
             if (UiGridTemplate.FeatureState)
             {
-                var dock = UiGridTemplate.FeatureDock;
+                var dock = (DockType)UiGridTemplate.FeatureDock;
                 _dockingLayout.DockController.Dock(_featurePanel, _dockingLayout.LayoutRoot, dock);
                 var size = new GridLength(UiGridTemplate.FeatureSize);
                 if (dock == DockType.Bottom || dock == DockType.Top)
@@ -1300,7 +1301,7 @@ namespace Worm.Ui.Wpf.UiControls
             if (previewVisible)
             {
                 var dockType = DockSituation.GetDockSituation(_previewPanel).Type;
-                UiGridTemplate.PreviewDock = dockType;
+                UiGridTemplate.PreviewDock = (Core.DockType)dockType;
                 if (dockType == DockType.Bottom || dockType == DockType.Top)
                     UiGridTemplate.PreviewSize = _previewPanel.ActualHeight;
                 else
@@ -1310,7 +1311,7 @@ namespace Worm.Ui.Wpf.UiControls
             if (featureVisible)
             {
                 var dockType = DockSituation.GetDockSituation(_featurePanel).Type;
-                UiGridTemplate.FeatureDock = dockType;
+                UiGridTemplate.FeatureDock = (Core.DockType)dockType;
                 if (dockType == DockType.Bottom || dockType == DockType.Top)
                     UiGridTemplate.FeatureSize = _featurePanel.ActualHeight;
                 else
@@ -1320,7 +1321,7 @@ namespace Worm.Ui.Wpf.UiControls
             if (attVisible)
             {
                 var dockType = DockSituation.GetDockSituation(_attachmentPanel).Type;
-                UiGridTemplate.AttachmentDock = dockType;
+                UiGridTemplate.AttachmentDock = (Core.DockType)dockType;
                 if (dockType == DockType.Bottom || dockType == DockType.Top)
                     UiGridTemplate.AttachemntSize = _attachmentPanel.ActualHeight;
                 else UiGridTemplate.AttachemntSize = _attachmentPanel.ActualWidth;

@@ -196,7 +196,7 @@ namespace Worm.Ui.Wpf.UiControls {
             return tableView;
         }
 
-        protected override void SetDetailView( DependencyObject view, UiDataGrid detailGrid ) { MasterDetailHelper.SetDetail( view, this.DetailGridDataTemplate.Generate( detailGrid ) ); }
+        protected override void SetDetailView( DependencyObject view, UiDataGrid detailGrid ) { MasterDetailHelper.SetDetail( view, DetailGridDataTemplate.Generate( detailGrid ) ); }
 
         public override void SetUiTemplateProperties() {
             base.SetUiTemplateProperties();

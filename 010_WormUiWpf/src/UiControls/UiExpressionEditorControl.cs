@@ -21,7 +21,7 @@ namespace Worm.Ui.Wpf.UiControls
             if (_textBox.IsReadOnly)
                 return;
             var editor = new ExpressionEditorControl(null) { Expression = _textBox.Text ?? "" };
-            new ExpressionEditorWindow(editor, Window.GetWindow(this), result =>
+            new ExpressionEditorWindow(editor, System.Windows.Window.GetWindow(this), result =>
             {
                 if (result == true)
                     _textBox.EditValue = editor.Expression;

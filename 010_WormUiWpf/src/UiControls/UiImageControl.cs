@@ -104,7 +104,7 @@ namespace Worm.Ui.Wpf.UiControls
         {
             _imageEdit = CreateUiControl<ImageEdit>(UiImageTemplate, DataContext);
             _imageEdit.ShowMenu = UiImageTemplate.ShowMenu;
-            _imageEdit.ShowMenuMode = UiImageTemplate.ShowMenuMode;
+            _imageEdit.ShowMenuMode = (DevExpress.Xpf.Editors.ShowMenuMode)UiImageTemplate.ShowMenuMode;
 
             _imageEdit.ShowLoadDialogOnClickMode = ShowLoadDialogOnClickMode.Always;
             _imageEdit.ShowBorder = false;

@@ -172,7 +172,7 @@ namespace Worm.Ui.Wpf.UiControls
         protected override void SetBaseProperties()
         {
             // Keeps the editor focused until the entered value validates.
-            _innerControl.InvalidValueBehavior = InvalidValueBehavior.WaitForValidValue;
+            ((BaseEdit)_innerControl).InvalidValueBehavior = InvalidValueBehavior.WaitForValidValue;
             base.SetBaseProperties();
         }
 

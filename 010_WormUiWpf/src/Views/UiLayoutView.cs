@@ -7,6 +7,7 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.LayoutControl;
+using LayoutGroup = DevExpress.Xpf.LayoutControl.LayoutGroup;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.Controls;
 using Worm.Ui.Wpf.Helpers;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -19,7 +17,7 @@ namespace Worm.Ui.Wpf.Views
     /// A screen rendered from a UiContainer template: it turns the template's elements into
     /// controls (CreateUserControls), keeps the view controls it made and opens object forms.
     /// </summary>
-    public class UiView : UserControl, INotifyPropertyChanged
+    public class UiView : UiUserControl
     {
         public UiView()
         {
@@ -44,22 +42,31 @@ namespace Worm.Ui.Wpf.Views
             Forms.FirstOrDefault(f => Equals(f.UiViewContent?.SourceObject, obj) || Equals(f.UiViewContent?.Object, obj));
 
         /// <summary>
-        /// Builds the form of the object: a floating dock form when the main window hosts it, a
-        /// form window otherwise. Null when the object has no form the user may read.
+        /// Builds the form of the object: a floating dock form when the main window hosts the
+        /// program, a form window otherwise. Null when the user may not read the object's form.
         /// </summary>
-        public static IUiForm CreateFormView(object obj, UiDataGridControlBase gridControl = null, bool asWindow = false)
+        public static IUiForm CreateFormView(object obj) =>
+            CreateFormView(obj, WindowHost.Instance?.IsLoaded == true);
+
+        /// <summary>
+        /// Builds the form of the object from the named form (or preview) template of its type,
+        /// as a dock form or a form window; gridControl is the grid it was opened from.
+        /// </summary>
+        public static IUiForm CreateFormView(object obj, bool dockForm, UiDataGridControlBase gridControl = null, string formName = null, bool isPreview = false)
         {
             if (obj == null)
                 return null;
-            var container = UserView.GetForm(obj.GetType(), null, false);
+            var container = UserView.GetForm(UiHelper.GetGenericObjectType(obj), formName, isPreview);
             if (container != null && !container.CanRead)
             {
                 UiMessageBox.Show("Brak uprawnień do podglądu obiektu.", "Uprawnienia", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return null;
             }
-            if (asWindow || WindowHost.Instance == null || !WindowHost.Instance.IsLoaded)
-                return new UiForm(obj, gridControl);
-            return new UiDockForm(obj, gridControl);
+            IUiForm form = dockForm ? new UiDockForm(obj, gridControl) : (IUiForm)new UiForm(obj, gridControl);
+            var view = WpfProvider.CreateFormView(obj, form.BarManager, false, container);
+            form.UiViewContent = view;
+            form.Title = view.Title;
+            return form;
         }
 
         /// <summary>
@@ -78,7 +85,7 @@ namespace Worm.Ui.Wpf.Views
                 opened.BringToFront();
                 return opened;
             }
-            var form = CreateFormView(obj, gridControl, showDialog);
+            var form = CreateFormView(obj, !showDialog && WindowHost.Instance?.IsLoaded == true, gridControl);
             if (form == null)
                 return null;
             form.AllowEdit = allowEdit;
@@ -95,7 +102,6 @@ namespace Worm.Ui.Wpf.Views
 
         public string TemplateName { get; set; }
         public UiContainer Container { get; set; }
-        public UiElement ControlTemplate { get; set; }
         public object Object { get; set; }
         public object SourceObject { get; set; }
         public bool DesignMode { get; set; }
@@ -108,9 +114,7 @@ namespace Worm.Ui.Wpf.Views
 
         public UiDataGridControlBase DataGridControl => ViewUserControls.OfType<UiDataGridControlBase>().FirstOrDefault();
 
-        public UiForm ParentForm => WpfProvider.FindVisualParent<UiForm>(this);
-
-        public object Window => (object)WpfProvider.FindVisualParent<Window>(this) ?? WpfProvider.FindVisualParent<UiFloatWindow>(this);
+        public new object Window => (object)WpfProvider.FindVisualParent<Window>(this) ?? WpfProvider.FindVisualParent<UiFloatWindow>(this);
 
         protected T FillControl<T>(object obj, UiContainer container) where T : UiView
         {
@@ -309,18 +313,18 @@ namespace Worm.Ui.Wpf.Views
         }
 
         /// <summary>Refreshes every control of the view.</summary>
-        public void Refresh()
+        public override void Refresh()
         {
             Refresh(null);
         }
 
         /// <summary>Refreshes the controls after triggeredProperty changed (all of them for null).</summary>
-        public void Refresh(string triggeredProperty)
+        public override void Refresh(string triggeredProperty)
         {
             UpdateTriggerProperty = triggeredProperty;
             try
             {
-                foreach (var control in WpfProvider.FindVisualChildren<UiUserControl>(this).ToList())
+                foreach (var control in WpfProvider.FindVisualChildren<UiUserControl>(this).Where(c => c != this && !(c is UiView)).ToList())
                 {
                     if (triggeredProperty == null)
                         control.Refresh();
@@ -343,11 +347,6 @@ namespace Worm.Ui.Wpf.Views
         {
             grid.RefreshData();
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         /// <summary>Reloads the data of the view's grids.</summary>
         public void Reload()

@@ -30,6 +30,15 @@ namespace Worm {
 		/// <summary>Whether a property was set since the object was loaded or saved.</summary>
 		public virtual bool IsChanged { get; protected set; }
 
+		/// <summary>Set while SaveWithoutValidate runs: the object's own checks are skipped.</summary>
+		protected bool _suppressValidation;
+
+		/// <summary>Whether the object was deleted (or marked so by SetDeleted).</summary>
+		public bool WasDeleted { get; private set; }
+
+		/// <summary>Whether the class's table cannot be written (a read-only or custom-query class).</summary>
+		public virtual bool IsReadOnly => GetAdapter().IsReadOnly;
+
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		public abstract TableAdapter GetAdapter();
@@ -84,7 +93,20 @@ namespace Worm {
 
 		public virtual Result Save() => Save(true);
 
-		public Result SaveWithoutValidate() => Save(false);
+		public Result SaveWithoutValidate() {
+			_suppressValidation = true;
+			try {
+				return Save(false);
+			} finally {
+				_suppressValidation = false;
+			}
+		}
+
+		/// <summary>Marks the object deleted, so holders of this instance see it.</summary>
+		public void SetDeleted() {
+			WasDeleted = true;
+			OnPropertyChanged(nameof(WasDeleted));
+		}
 
 		private Result Save(bool validate) {
 			var result = new Result();
@@ -95,9 +117,11 @@ namespace Worm {
 						result.Append(Validate());
 					if (result.Succeed)
 						OnBeforeSave(result);
+					bool isNew = IsNew;
+					if (result.Succeed)
+						adapter.OnObjectChanging(isNew ? OperationType.Insert : OperationType.Update, this, result);
 					if (result.Fail)
 						return result;
-					bool isNew = IsNew;
 					if (isNew)
 						adapter.Provider.Insert(this, result);
 					else
@@ -126,6 +150,8 @@ namespace Worm {
 			try {
 				using (TransactionScope scope = adapter.Provider.UseTransactions ? adapter.Provider.CreateTransactionScope() : null) {
 					OnBeforeDelete(result);
+					if (result.Succeed)
+						adapter.OnObjectChanging(OperationType.Delete, this, result);
 					if (result.Fail)
 						return result;
 					adapter.Provider.Delete(this, result);
@@ -134,6 +160,7 @@ namespace Worm {
 					if (result.Fail)
 						return result;
 					scope?.Complete();
+					WasDeleted = true;
 					adapter.Cache.Remove(Id);
 					adapter.OnObjectChanged(OperationType.Delete, this);
 				}

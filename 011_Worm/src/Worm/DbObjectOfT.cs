@@ -35,6 +35,9 @@ namespace Worm {
 
 		public static DbObjectSelector<T> All() => new DbObjectSelector<T>(true);
 
+		/// <summary>A query that finds nothing.</summary>
+		public static DbObjectSelector<T> None() => All().Where("1=0");
+
 		public static DbObjectSelector<T> Where(Expression<Func<T, bool>> predicate) => All().Where(predicate);
 
 		public static DbObjectSelector<T> Where(string sqlCondition) => All().Where(sqlCondition);

@@ -19,6 +19,7 @@ namespace Worm {
 		private List<KeyValuePair<string, Func<SqlWhereBuilder, string>>> _conditions = new List<KeyValuePair<string, Func<SqlWhereBuilder, string>>>();
 		private List<KeyValuePair<LambdaExpression, bool>> _orderBy = new List<KeyValuePair<LambdaExpression, bool>>();
 		private List<Action<T>> _onLoad = new List<Action<T>>();
+		private List<KeyValuePair<string, Func<T, bool>>> _tests = new List<KeyValuePair<string, Func<T, bool>>>();
 		private string _nextOperator = " AND ";
 		private int? _top;
 
@@ -39,25 +40,27 @@ namespace Worm {
 			copy._conditions = _conditions.ToList();
 			copy._orderBy = _orderBy.ToList();
 			copy._onLoad = _onLoad.ToList();
+			copy._tests = _tests.ToList();
 			return copy;
 		}
 
-		private DbObjectSelector<T> AddCondition(Func<SqlWhereBuilder, string> condition) {
+		private DbObjectSelector<T> AddCondition(Func<SqlWhereBuilder, string> condition, Func<T, bool> test = null) {
 			return Change(s => {
 				s._conditions.Add(new KeyValuePair<string, Func<SqlWhereBuilder, string>>(s._nextOperator, condition));
+				s._tests.Add(new KeyValuePair<string, Func<T, bool>>(s._nextOperator, test));
 				s._nextOperator = " AND ";
 			});
 		}
 
 		#region Building
 
-		public DbObjectSelector<T> Where(Expression<Func<T, bool>> predicate) => AddCondition(b => b.Translate(predicate));
+		public DbObjectSelector<T> Where(Expression<Func<T, bool>> predicate) => AddCondition(b => b.Translate(predicate), predicate.Compile());
 
 		/// <summary>An SQL condition given as text (kept as the caller wrote it).</summary>
 		public DbObjectSelector<T> Where(string sqlCondition) => AddCondition(b => sqlCondition);
 
 		public DbObjectSelector<T> WhereIn<TValue>(Expression<Func<T, TValue>> member, IEnumerable<TValue> values) =>
-			AddCondition(b => b.In(member, values));
+			AddCondition(b => b.In(member, values), o => values.Contains(member.Compile()(o)));
 
 		internal DbObjectSelector<T> WhereId(int id) => AddCondition(b => b.Column((Expression<Func<T, int>>)(o => o.Id)) + " = " + b.Parameter(id, typeof(int)));
 
@@ -69,6 +72,14 @@ namespace Worm {
 
 		public DbObjectSelector<T> OrderBy<TKey>(Expression<Func<T, TKey>> key) => Change(s => s._orderBy.Add(new KeyValuePair<LambdaExpression, bool>(key, false)));
 		public DbObjectSelector<T> OrderByDesc<TKey>(Expression<Func<T, TKey>> key) => Change(s => s._orderBy.Add(new KeyValuePair<LambdaExpression, bool>(key, true)));
+		/// <summary>Orders by the mapped field of that column (or member) name.</summary>
+		public DbObjectSelector<T> OrderBy(string fieldName) {
+			FieldDef field = Adapter.GetFieldDefByDbName(fieldName) ?? Adapter.GetFieldDefByClrName(fieldName)
+				?? throw new WormException("Klasa " + typeof(T).Name + " nie ma pola " + fieldName);
+			ParameterExpression row = Expression.Parameter(typeof(T), "o");
+			return Change(s => s._orderBy.Add(new KeyValuePair<LambdaExpression, bool>(Expression.Lambda(Expression.MakeMemberAccess(row, field.Member), row), false)));
+		}
+
 		public DbObjectSelector<T> Top(int count) => Change(s => s._top = count);
 
 		/// <summary>An action run on every object this query loads.</summary>
@@ -107,7 +118,7 @@ namespace Worm {
 		public DbSet<T> Load() {
 			var parameters = new List<KeyValuePair<string, TypedValue>>();
 			string query = Select("*", parameters, true);
-			var set = new DbSet<T>(Adapter.Provider.Load<T>(Adapter, query, parameters));
+			var set = new DbSet<T>(Adapter.Provider.Load<T>(Adapter, query, parameters)) { Command = Copy() };
 			foreach (T obj in set)
 				foreach (Action<T> action in _onLoad)
 					action(obj);
@@ -117,6 +128,13 @@ namespace Worm {
 		public T Get() => Copy().Top(1).Load().FirstOrDefault();
 
 		public T GetOrCreate() => Get() ?? new T();
+
+		/// <summary>Tests the object against the expression conditions joined by AND; null when an SQL text, OR or the table's (pre)filter takes part.</summary>
+		public bool? IsMatch(T obj) {
+			if (_tests.Any(t => t.Value == null || t.Key != " AND ") || Adapter.Prefilter != "1=1" || _useFilter && !string.IsNullOrEmpty(Adapter.Filter))
+				return null;
+			return _tests.All(t => t.Value(obj));
+		}
 
 		/// <summary>The first object, taken from the adapter's cache when its id is there.</summary>
 		public T GetCachedOrGet() {
@@ -188,6 +206,12 @@ namespace Worm {
 
 		IDbObjectCommand<T> IDbObjectCommand<T>.Where(Expression<Func<T, bool>> predicate) => Where(predicate);
 		IDbObjectCommand<T> IDbObjectCommand<T>.OnLoad(Action<T> action) => OnLoad(action);
+		IDbObjectCommand<T> IDbObjectCommand<T>.OrderBy<TKey>(Expression<Func<T, TKey>> key) => OrderBy(key);
+		IDbObjectCommand<T> IDbObjectCommand<T>.OrderByDesc<TKey>(Expression<Func<T, TKey>> key) => OrderByDesc(key);
+		IDbObjectCommand<T> IDbObjectCommand<T>.Top(int count) => Top(count);
+		IDbSet IDbObjectCommand.Load() => Load();
+		IEnumerable<IDbObject> IDbObjectCommand.AsEnumerable() => Load().Cast<IDbObject>();
+		bool? IDbObjectCommand.IsMatch(object obj) => obj is T item ? IsMatch(item) : false;
 
 		#endregion
 	}

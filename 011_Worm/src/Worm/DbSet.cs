@@ -1,9 +1,14 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 
 namespace Worm {
-	/// <summary>A loaded list of objects.</summary>
-	public class DbSet<T> : List<T>, IDbSet {
+	/// <summary>A loaded list of objects; it remembers the query that loaded it (Reload, IsMatch) and tells of items added and removed through it.</summary>
+	public class DbSet<T> : List<T>, IDbSet, INotifyCollectionChanged {
+		private readonly List<Action<T>> _onAdd = new List<Action<T>>();
+
 		public DbSet() { }
 
 		public DbSet(IEnumerable<T> items) : base(items) { }
@@ -12,6 +17,66 @@ namespace Worm {
 		public DbSet(IEnumerable<T> items, IComparer<T> comparer) : base(items) {
 			if (comparer != null)
 				Sort(comparer);
+		}
+
+		public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+		/// <summary>The query the set was loaded by (null for a set made from items).</summary>
+		public IDbObjectCommand<T> Command { get; internal set; }
+
+		public static DbSet<T> Create() => new DbSet<T>();
+
+		/// <summary>Runs the action for every item added later through the set.</summary>
+		public DbSet<T> OnAdd(Action<T> action) {
+			_onAdd.Add(action);
+			return this;
+		}
+
+		public new void Add(T item) {
+			base.Add(item);
+			_onAdd.ForEach(a => a(item));
+			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, Count - 1));
+		}
+
+		int IList.Add(object value) {
+			Add((T)value);
+			return Count - 1;
+		}
+
+		public new bool Remove(T item) {
+			int index = IndexOf(item);
+			if (index < 0)
+				return false;
+			RemoveAt(index);
+			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
+			return true;
+		}
+
+		void IList.Remove(object value) => Remove((T)value);
+
+		/// <summary>Fills the set again by its query (nothing changes for a set made from items).</summary>
+		public void Reload() {
+			if (Command == null)
+				return;
+			Clear();
+			AddRange(Command.Load());
+			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+		}
+
+		/// <summary>Whether the object meets the conditions of the set's query (null when unknown).</summary>
+		public bool? IsMatch(object obj) => obj is T item && Command != null ? Command.IsMatch(item) : null;
+
+		/// <summary>The first item meeting the condition (tested in memory), or null.</summary>
+		public T Get(Func<T, bool> predicate) => this.FirstOrDefault(predicate);
+
+		/// <summary>The first item meeting the condition, or a new one added to the set.</summary>
+		public T GetOrCreate(Func<T, bool> predicate) {
+			T item = Get(predicate);
+			if (item == null) {
+				item = Activator.CreateInstance<T>();
+				Add(item);
+			}
+			return item;
 		}
 
 		/// <summary>Saves every object of the list; the results are joined.</summary>

@@ -3,6 +3,7 @@ namespace Worm {
 	public interface IDbObject {
 		int Id { get; }
 		bool IsNew { get; }
+		bool IsReadOnly { get; }
 		TableAdapter GetAdapter();
 		Result Save();
 		Result Delete();

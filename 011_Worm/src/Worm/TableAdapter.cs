@@ -13,6 +13,7 @@ namespace Worm {
 		private readonly Dictionary<string, FieldDef> _byClrName = new Dictionary<string, FieldDef>();
 		private DbProvider _provider;
 		private string _tableSchema;
+		private readonly string _inheritedSchema;
 		private bool _schemaSet;
 		private string _prefilter;
 
@@ -23,12 +24,17 @@ namespace Worm {
 		public string Filter { get; set; }
 		public ObjectCache Cache { get; } = new ObjectCache();
 		public event EventHandler<ObjectChangedEventArgs> ObjectChanged;
+		/// <summary>Raised before an object of the class is inserted, updated or deleted; an error in the result stops it.</summary>
+		public event EventHandler<ObjectChangingEventArgs> ObjectChanging;
 
 		protected TableAdapter(Type objectType) {
 			ObjectType = objectType;
 			_table = objectType.GetCustomAttribute<DbTableAttribute>(true) ?? new DbTableAttribute();
 			_customQueries = objectType.GetCustomAttributes<DbCustomQueryAttribute>(true).ToArray();
 			Name = _table.Name ?? objectType.Name;
+			// A class that names no schema keeps the one its mapped base class names.
+			for (Type t = objectType; t != null && _inheritedSchema == null; t = t.BaseType)
+				_inheritedSchema = t.GetCustomAttribute<DbTableAttribute>(false)?.Schema;
 			var levels = new List<List<FieldDef>>();
 			var dbNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType) {
@@ -63,7 +69,7 @@ namespace Worm {
 
 		/// <summary>The table's schema: set here, else DbTable's Schema, else Factory.DefaultSchema.</summary>
 		public string TableSchema {
-			get => _schemaSet ? _tableSchema : _table.Schema ?? Factory.DefaultSchema;
+			get => _schemaSet ? _tableSchema : _inheritedSchema ?? Factory.DefaultSchema;
 			set {
 				_tableSchema = value;
 				_schemaSet = true;
@@ -127,12 +133,18 @@ namespace Worm {
 		public Result RenameTableFrom(string currentTableName) => Provider.RenameTable(this, currentTableName);
 
 		public abstract IDbObject CreateObject();
+		/// <summary>An empty set of the class's objects.</summary>
+		public abstract IDbSet CreateSet();
 		internal abstract IDbObject GetObjectById(int id, bool bypassCache);
 
 		/// <summary>Copies every mapped value but the identity from one object to another.</summary>
 		public void CopyObject(IDbObject source, IDbObject target) {
 			foreach (FieldDef f in Fields.Where(f => !f.IsIdentity && f.CanWrite))
 				f.SetValue(target, f.GetValue(source));
+		}
+
+		public void OnObjectChanging(OperationType operation, IDbObject dbObject, Result result) {
+			ObjectChanging?.Invoke(this, new ObjectChangingEventArgs(operation, dbObject, result));
 		}
 
 		public void OnObjectChanged(OperationType operation, IDbObject dbObject) {

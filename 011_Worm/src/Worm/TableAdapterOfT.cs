@@ -10,6 +10,7 @@ namespace Worm {
 		private TableAdapter() : base(typeof(T)) { }
 
 		public override IDbObject CreateObject() => new T();
+		public override IDbSet CreateSet() => new DbSet<T>();
 
 		/// <summary>The object with the id (from the cache unless bypassed), or null.</summary>
 		public T GetObject(int id, bool bypassCache) {

@@ -5,6 +5,8 @@ namespace DevExpress.XtraPrinting
 	public enum TextExportMode { Value, Text }
 	public enum XlsxExportMode { SingleFile, SingleFilePageByPage, DifferentFiles }
 
+	public class Link { }
+
 	public class XlsxExportOptions
 	{
 		public TextExportMode TextExportMode { get; set; }

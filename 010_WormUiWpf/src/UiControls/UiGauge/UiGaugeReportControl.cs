@@ -11,5 +11,14 @@ namespace Worm.Ui.Wpf.UiControls
         {
             CreateContent();
         }
+
+        /// <summary>A gauge has no column layout: showing a view only reads its values again.</summary>
+        protected override void SetDefaultView(UiGridView defaultView)
+        {
+            Refresh();
+        }
+
+        /// <summary>A gauge has no column layout to keep, so no named layout is added.</summary>
+        public override bool AddSubView(bool saveFilters, UiGridView uiGridView) => false;
     }
 }

@@ -76,4 +76,14 @@ namespace Worm.Ui.Wpf.UiControls.UiReport
 
 
     }
+
+    /// <summary>
+    /// A subreport whose smart tag can make it print with the main report's data source
+    /// (UseRootDataSource) instead of its own.
+    /// </summary>
+    [System.ComponentModel.Designer(typeof(XRSubreportExDesigner))]
+    public class XRSubreportEx : XRSubreport
+    {
+        public bool UseRootDataSource { get; set; }
+    }
 }

@@ -6,6 +6,29 @@ namespace Worm.Attachments {
 	/// <summary>A file attached to an object, kept in the database.</summary>
 	[DbTable("Attachment")]
 	public class Attachment : DbObject<Attachment> {
+		private IDbObject _dbObject;
+
+		public Attachment() { }
+
+		public Attachment(IDbObject dbObject, string fileName) {
+			DbObject = dbObject;
+			FileName = fileName;
+			CreatedDate = DateTime.Now;
+		}
+
+		/// <summary>The object the file is attached to (loaded by ObjectType and ObjectId).</summary>
+		public IDbObject DbObject {
+			get {
+				if (_dbObject == null && ObjectId > 0 && TypeResolver.ResolveType(ObjectType) is Type type)
+					_dbObject = Factory.GetTableAdapter(type).GetObjectById(ObjectId, false) as IDbObject;
+				return _dbObject;
+			}
+			set {
+				_dbObject = value;
+				ObjectType = value?.GetType().FullName;
+				ObjectId = value?.Id ?? 0;
+			}
+		}
 		[DbField(200, FieldFlags.Indexed)]
 		public string ObjectType { get; set; }
 

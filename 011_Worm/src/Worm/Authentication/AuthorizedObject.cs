@@ -1,4 +1,5 @@
 using System;
+using Worm.Notification;
 using Worm.Resource;
 
 namespace Worm.Authentication {
@@ -10,6 +11,12 @@ namespace Worm.Authentication {
 			IUser user = Session.LoggedUser;
 			return permission == null || user == null || user.HasAccess(permission.Value, rights);
 		}
+
+		/// <summary>Whether the logged user may save the object now (writable class, the right, no lock of another workstation).</summary>
+		public bool IsUpdatable => !IsReadOnly && CanAccess(GetType(), IsNew ? AccessRights.Create : AccessRights.Update) && !Notifier.IsRemotelyLocked(this);
+
+		/// <summary>Whether the logged user may delete the object now.</summary>
+		public bool IsDeletable => !IsNew && !IsReadOnly && CanAccess(GetType(), AccessRights.Delete) && !Notifier.IsRemotelyLocked(this);
 
 		private Result Check(AccessRights rights) {
 			var result = new Result();

@@ -22,6 +22,13 @@ namespace Worm.Features {
 
 		public DbSet<DictionaryItem> Items => _items ?? (_items = IsNew ? new DbSet<DictionaryItem>() : DbObject<DictionaryItem>.Where(i => i.DictionaryId == Id).Load());
 
+		/// <summary>Adds a value (saved with the dictionary).</summary>
+		public DictionaryItem AddItem(string value) {
+			var item = new DictionaryItem { DictionaryId = Id, ValueText = value };
+			Items.Add(item);
+			return item;
+		}
+
 		public override void Clear() {
 			base.Clear();
 			_items = null;

@@ -6,8 +6,17 @@ using System.Linq.Expressions;
 namespace Worm.Features {
 	/// <summary>A user-defined feature of a class: its shortcut and value type. All definitions are kept in memory once read.</summary>
 	[DbTable("FeatureDef")]
-	public class FeatureDef : DbObject<FeatureDef> {
+	public class FeatureDef : DbObject<FeatureDef>, IFeatureDef {
 		private static List<FeatureDef> _all;
+
+		public FeatureDef() { }
+
+		public FeatureDef(FeatureDefKind kind, Type objectType, Type valueType, string shortcut) {
+			Kind = kind;
+			ObjectType = objectType;
+			ValueType = valueType;
+			Shortcut = Name = shortcut;
+		}
 
 		[DbField(200, FieldFlags.Required | FieldFlags.Indexed)]
 		public string ObjectTypeName { get; set; }
@@ -23,6 +32,13 @@ namespace Worm.Features {
 
 		[DbField]
 		public bool IsRevisable { get; set; }
+
+		[DbField]
+		public FeatureDefKind Kind { get; set; }
+
+		/// <summary>C# of a calculated feature: a class with Get(object) and/or Set(object, object) (see Worm.Ui.Core.FeatureDefinition).</summary>
+		[DbField(FieldFlags.Clob)]
+		public string Script { get; set; }
 
 		[DbField(FieldFlags.Nullable)]
 		public int? DictionaryId { get; set; }

@@ -20,7 +20,7 @@ namespace Worm.Features {
 
 		public IEnumerable<FeatureDef> Definitions => FeatureDef.GetDefinitions(_owner.GetType());
 
-		public IEnumerable<FeatureDef> GetDefinitions() => Definitions;
+		public IEnumerable<IFeatureDef> GetDefinitions() => Definitions;
 
 		private List<Feature> Features {
 			get {

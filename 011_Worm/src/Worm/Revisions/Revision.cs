@@ -59,9 +59,8 @@ namespace Worm.Revisions {
 		}
 
 		private static string Serialize(IDbObject dbObject) {
-			var skip = (dbObject.GetType().GetProperty("NonRevisableFields")?.GetValue(dbObject) as IEnumerable<FieldDef>)?.Where(f => f != null).Select(f => f.Name).ToList();
 			var values = new SortedDictionary<string, object>();
-			foreach (FieldDef f in dbObject.GetAdapter().Fields.Where(f => !f.IsIdentity && (skip == null || !skip.Contains(f.Name))))
+			foreach (FieldDef f in dbObject.GetRevisableFields())
 				values[f.Name] = f.GetValue(dbObject);
 			return JsonSerializer.Serialize(values);
 		}

@@ -1,6 +1,7 @@
 // Stand-in for DevExpress Editors (commercial, not served): only the members this project uses.
 using System;
 using System.Windows;
+using System.Linq;
 
 namespace DevExpress.Xpf.Editors
 {
@@ -60,6 +61,13 @@ namespace DevExpress.Xpf.Editors
 
 	public class BaseEditStyleSettings : DependencyObject { }
 	public class CheckedComboBoxStyleSettings : BaseEditStyleSettings { }
+	public class EnumItemsSourceExtension : System.Windows.Markup.MarkupExtension
+	{
+		public Type EnumType { get; set; }
+		public override object ProvideValue(IServiceProvider serviceProvider) =>
+			Enum.GetValues(EnumType).Cast<object>().Select(v => new DevExpress.Mvvm.EnumMemberInfo(v, v.ToString())).ToList();
+	}
+
 	public class DateEditNavigatorStyleSettings : BaseEditStyleSettings { }
 	public class DateEditNavigatorWithTimePickerStyleSettings : DateEditNavigatorStyleSettings { }
 	public class ImageEditToolButton : System.Windows.Controls.Button { }

@@ -39,6 +39,7 @@ namespace DevExpress.Xpf.Grid
 		public BaseEditSettings EditSettings { get => (BaseEditSettings)GetValue(EditSettingsProperty); set => SetValue(EditSettingsProperty, value); }
 		public FilterPopupMode FilterPopupMode { get => (FilterPopupMode)GetValue(FilterPopupModeProperty); set => SetValue(FilterPopupModeProperty, value); }
 		public DataTemplate CellTemplate { get => (DataTemplate)GetValue(CellTemplateProperty); set => SetValue(CellTemplateProperty, value); }
+		public System.Windows.Controls.DataTemplateSelector CellTemplateSelector { get; set; }
 		public DevExpress.Utils.DefaultBoolean AllowEditing { get; set; } = DevExpress.Utils.DefaultBoolean.Default;
 		public UnboundColumnType UnboundType { get; set; }
 		public bool AllowUnboundExpressionEditor { get; set; }
@@ -49,7 +50,6 @@ namespace DevExpress.Xpf.Grid
 		public DevExpress.XtraGrid.ColumnGroupInterval GroupInterval { get; set; }
 		public ClauseType? AutoFilterCriteria { get; set; }
 		public AutoFilterCondition AutoFilterCondition { get; set; }
-		public HorizontalAlignment EditSettingsHorizontalAlignment { get; set; }
 		public DataViewBase View { get; internal set; }
 		public bool ImmediateUpdateAutoFilter { get; set; } = true;
 		public bool IsFiltered { get; set; }

@@ -110,6 +110,13 @@ namespace DevExpress.Xpf.Grid
 		public CriteriaOperator GetColumnFilterCriteria(ColumnBase column) => null;
 	}
 
+	public class DetailDescriptorBase : DependencyObject { }
+
+	public class ContentDetailDescriptor : DetailDescriptorBase
+	{
+		public DataTemplate ContentTemplate { get; set; }
+	}
+
 	public class GridDataControlBase : DataControlBase { }
 
 	public class GridControl : GridDataControlBase
@@ -127,6 +134,7 @@ namespace DevExpress.Xpf.Grid
 		public ObservableCollection<GridSortInfo> SortInfo { get; } = new ObservableCollection<GridSortInfo>();
 
 		public bool AutoExpandAllGroups { get; set; }
+		public DetailDescriptorBase DetailDescriptor { get; set; }
 
 		public event GridColumnDataEventHandler CustomUnboundColumnData;
 		public event RoutedEventHandler StartSorting;

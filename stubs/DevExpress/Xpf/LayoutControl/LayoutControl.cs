@@ -48,7 +48,10 @@ namespace DevExpress.Xpf.LayoutControl
 
 	public class LayoutControlController : PanelControllerBase
 	{
+		LayoutControlCustomizationController _customizationController;
 		public LayoutControlController(LayoutControl control) : base(control) { }
+		public LayoutControlCustomizationController CustomizationController => _customizationController ?? (_customizationController = CreateCustomizationController());
+		protected virtual LayoutControlCustomizationController CreateCustomizationController() => new LayoutControlCustomizationController(this);
 	}
 
 	public class LayoutControlCustomizationController

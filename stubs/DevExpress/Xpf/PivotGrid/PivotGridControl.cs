@@ -27,7 +27,7 @@ namespace DevExpress.Xpf.PivotGrid
 		readonly PivotGridWpfData _data = new PivotGridWpfData();
 		int _updateLevel;
 
-		public PivotGridControl() { SetValue(PivotGridProperty, this); }
+		public PivotGridControl() { Fields = new PivotGridFieldCollection(this); SetValue(PivotGridProperty, this); }
 
 		public bool ShowRowTotals { get => (bool)GetValue(ShowRowTotalsProperty); set => SetValue(ShowRowTotalsProperty, value); }
 		public bool ShowRowGrandTotals { get => (bool)GetValue(ShowRowGrandTotalsProperty); set => SetValue(ShowRowGrandTotalsProperty, value); }
@@ -37,7 +37,7 @@ namespace DevExpress.Xpf.PivotGrid
 		public FieldColumnTotalsLocation ColumnTotalsLocation { get => (FieldColumnTotalsLocation)GetValue(ColumnTotalsLocationProperty); set => SetValue(ColumnTotalsLocationProperty, value); }
 		public UnboundExpressionMode DataFieldUnboundExpressionMode { get => (UnboundExpressionMode)GetValue(DataFieldUnboundExpressionModeProperty); set => SetValue(DataFieldUnboundExpressionModeProperty, value); }
 
-		public PivotGridFieldCollection Fields { get; } = new PivotGridFieldCollection();
+		public PivotGridFieldCollection Fields { get; }
 		public ObservableCollection<PivotGridField> HiddenFields { get; } = new ObservableCollection<PivotGridField>();
 		public ObservableCollection<IBarManagerControllerAction> HeaderMenuCustomizations { get; } = new ObservableCollection<IBarManagerControllerAction>();
 		public ObservableCollection<IBarManagerControllerAction> HeaderAreaMenuCustomizations { get; } = new ObservableCollection<IBarManagerControllerAction>();
@@ -88,6 +88,11 @@ namespace DevExpress.Xpf.PivotGrid
 
 	public class PivotGridFieldCollection : ObservableCollection<PivotGridField>
 	{
+		readonly PivotGridControl _owner;
+		public PivotGridFieldCollection(PivotGridControl owner) { _owner = owner; }
+		protected override void InsertItem(int index, PivotGridField item) { item.PivotGrid = _owner; base.InsertItem(index, item); }
+		protected override void RemoveItem(int index) { this[index].PivotGrid = null; base.RemoveItem(index); }
+		protected override void ClearItems() { foreach (var f in this) f.PivotGrid = null; base.ClearItems(); }
 		public void ForEach(System.Action<PivotGridField> action) { foreach (var f in this.ToList()) action(f); }
 	}
 }

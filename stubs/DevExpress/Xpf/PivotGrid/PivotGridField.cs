@@ -44,6 +44,7 @@ namespace DevExpress.Xpf.PivotGrid
 		public FieldGroupInterval GroupInterval { get => (FieldGroupInterval)GetValue(GroupIntervalProperty); set => SetValue(GroupIntervalProperty, value); }
 		public string CellFormat { get => (string)GetValue(CellFormatProperty); set => SetValue(CellFormatProperty, value); }
 		public string FieldName { get; set; }
+		public PivotGridControl PivotGrid { get; internal set; }
 		public int AreaIndex { get; set; } = -1;
 		public FieldAllowedAreas AllowedAreas { get; set; } = FieldAllowedAreas.All;
 		public FieldUnboundColumnType UnboundType { get; set; }

@@ -22,6 +22,14 @@ namespace DevExpress.XtraReports.UI
 		public XtraReport ReportSource { get; set; }
 	}
 
+	public class CalculatedField : Component
+	{
+		public string Name { get; set; }
+		public string Expression { get; set; }
+		public string DataMember { get; set; }
+		public Type FieldType { get; set; }
+	}
+
 	public class XtraReport : XRControl
 	{
 		byte[] _layout;
@@ -30,6 +38,7 @@ namespace DevExpress.XtraReports.UI
 		public string DataMember { get; set; } = "";
 		public object DataSourceSchema { get; set; }
 		public ParameterCollection Parameters { get; } = new ParameterCollection();
+		public System.Collections.ObjectModel.Collection<CalculatedField> CalculatedFields { get; } = new System.Collections.ObjectModel.Collection<CalculatedField>();
 		public string[] ScriptReferences { get; set; } = new string[0];
 		public ReportUnit ReportUnit { get; set; }
 		public PaperKind PaperKind { get; set; } = PaperKind.Letter;
@@ -76,6 +85,7 @@ namespace DevExpress.XtraReports.UI
 		}
 
 		static void NoEngine() => throw new NotSupportedException("The DevExpress report engine is not served here.");
+		public void Print(string printerName = null) => NoEngine();
 		public void ExportToPdf(string path) => NoEngine();
 		public void ExportToHtml(string path) => NoEngine();
 		public void ExportToMht(string path) => NoEngine();

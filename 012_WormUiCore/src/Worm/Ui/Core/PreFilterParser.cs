@@ -12,8 +12,18 @@ namespace Worm.Ui.Core {
 			switch (name) {
 				case "Period": return new PeriodFilter(arguments, uiFilter);
 				case "Between": return new BetweenFilter(uiFilter, name, arguments);
-				case "In":
-				case "NotIn": return new InFilterBase(uiFilter, name, arguments);
+				case "In": return new InFilter(uiFilter, name, arguments);
+				case "NotIn": return new NotInFilter(uiFilter, name, arguments);
+				case "Equals": return new EqualsFilter(uiFilter, name, arguments);
+				case "NotEquals": return new NotEqualsFilter(uiFilter, name, arguments);
+				case "Like": return new LikeFilter(uiFilter, name, arguments);
+				case "NotLike": return new NotLikeFilter(uiFilter, name, arguments);
+				case "LessOrEqual": return new LessOrEqualFilter(uiFilter, name, arguments);
+				case "GreaterOrEqual": return new GreaterOrEqualFilter(uiFilter, name, arguments);
+				case "Less":
+				case "LessThan": return new LessThanFilter(uiFilter, name, arguments);
+				case "Greater":
+				case "GreaterThan": return new GreaterThanFilter(uiFilter, name, arguments);
 				case "Parameter": return new Reports.ParameterFilter(uiFilter, name, arguments);
 				case "": return null;
 				default: return new OneArgumentFilter(uiFilter, name, arguments);

@@ -62,13 +62,15 @@ namespace Worm.Ui.Core {
 			return result;
 		}
 
-		/// <summary>Replaces the database's default views of the template with the template's containers.</summary>
+		/// <summary>Replaces the database's default views of the template with the template's containers; a menu-item view without a menu entry gets one.</summary>
 		public virtual Result RestoreToFactory(UiTemplate template) {
 			var result = new Result();
 			result.Append(DbObject<UserView>.Where(uv => uv.Name == template.Name && uv.UserId == null && uv.RoleId == null).Delete());
 			foreach (var container in template.Containers) {
 				if (string.IsNullOrEmpty(container.ObjectName)) container.ObjectName = template.Name;
 				UserView.Save(container, template.Name, DateTime.Now, result);
+				if (container.IsMenuItem && result.Succeed && DbObject<NavigationItem>.Where(ni => ni.ViewName == container.Name).Get() == null)
+					NavigationItem.Create(container, container.Category);
 			}
 			UserView.ClearCache();
 			ClearTemplateCache(template.Name);

@@ -56,6 +56,8 @@ namespace Worm.Ui.Core {
 		[XmlAttribute] public string DisplayValue { get; set; }
 
 		[XmlIgnore] public UiContainer Container { get; set; }
+		/// <summary>The data set (named by DataSetName) the filter's values come from, set by its report.</summary>
+		[XmlIgnore] public Reports.DataSet DataSet { get; set; }
 
 		/// <summary>Whether the logged user may switch the filter on and off.</summary>
 		public bool CanBeChanged() => AllowEnableChanged && (!IsAdministratorFilter || Session.LoggedUser?.IsInSystemRole == true);

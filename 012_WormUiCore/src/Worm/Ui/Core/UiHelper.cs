@@ -3,7 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Globalization;
+using System.Linq.Expressions;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Xml.Serialization;
 using Worm.Settings;
 
@@ -183,5 +186,130 @@ namespace Worm.Ui.Core {
 			if (type == null) result.AddError($"Nie znaleziono kontrolki '{control}' w '{assembly}'.");
 			return type;
 		}
+
+		#region Queries of a type given by name
+
+		private static readonly MethodInfo SelectMethod = typeof(UiHelper).GetMethod(nameof(SelectOf), BindingFlags.NonPublic | BindingFlags.Static);
+
+		/// <summary>The query of the type's objects (the name looked up in the assembly or namespace), with an SQL condition and an order by a field name.</summary>
+		public static IDbObjectCommand SelectDbObjects(string typeName, string filter = null, string assembly = null, string orderBy = null) =>
+			Select(ResolveQueryType(typeName, assembly), null, filter, orderBy, null);
+
+		/// <summary>The query of the type's objects meeting the enabled filters.</summary>
+		public static IDbObjectCommand SelectDbObjects(string typeName, IEnumerable<UiFilter> filters, string assembly = null) {
+			var type = ResolveQueryType(typeName, assembly);
+			var preFilters = filters?.Select(f => f.CreatePreFilter()).Where(f => f != null).ToList() ?? new List<FilterBase>();
+			return Select(type, type == null ? null : CreatePredicate(preFilters, type), null, null, null);
+		}
+
+		/// <summary>The query of the type's objects meeting the predicate (a lambda on the type), ordered and limited.</summary>
+		public static IDbObjectCommand SelectDbObjects(string typeName, Expression predicate, string assembly, string orderBy, int? top) =>
+			Select(ResolveQueryType(typeName, assembly), predicate as LambdaExpression, null, orderBy, top);
+
+		/// <summary>The query of all objects of the type.</summary>
+		public static IDbObjectCommand SelectDbObjects(this Type type) => Select(type, null, null, null, null);
+
+		/// <summary>The query of the type's objects meeting the predicate (a lambda on the type or on a base of it).</summary>
+		public static IDbObjectCommand GetSelector(Type type, Expression predicate) => Select(type, predicate as LambdaExpression, null, null, null);
+
+		/// <summary>The enabled filters' conditions joined by AND, as a lambda on the object type of their view (null when none applies).</summary>
+		public static LambdaExpression CreatePredicate(IEnumerable<FilterBase> filters) {
+			var list = filters.Where(f => f.IsEnabled).ToList();
+			var type = list.Select(f => f.UiFilter.Container?.ObjectType).FirstOrDefault(t => t != null);
+			return type == null ? null : CreatePredicate(list, type);
+		}
+
+		/// <summary>The enabled filters' conditions on the type joined by AND (null when none applies).</summary>
+		public static LambdaExpression CreatePredicate(IEnumerable<FilterBase> filters, Type type) {
+			var row = Expression.Parameter(type, "o");
+			Expression body = null;
+			foreach (var filter in filters.Where(f => f.IsEnabled)) {
+				var condition = CreateCondition(filter, row);
+				if (condition != null) body = body == null ? condition : Expression.AndAlso(body, condition);
+			}
+			return body == null ? null : Expression.Lambda(typeof(Func<,>).MakeGenericType(type, typeof(bool)), body, row);
+		}
+
+		private static Type ResolveQueryType(string typeName, string assembly) =>
+			ResolveTypeOrCast(typeName, assembly) ?? (string.IsNullOrEmpty(assembly) ? null : TypeResolver.ResolveType(assembly + "." + typeName))
+			?? throw new WormException($"Nie znaleziono typu '{typeName}'.");
+
+		private static IDbObjectCommand Select(Type type, LambdaExpression predicate, string filter, string orderBy, int? top) {
+			try {
+				return (IDbObjectCommand)SelectMethod.MakeGenericMethod(type).Invoke(null, new object[] { predicate, filter, orderBy, top });
+			} catch (TargetInvocationException ex) {
+				ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+				throw;
+			}
+		}
+
+		private static IDbObjectCommand SelectOf<T>(LambdaExpression predicate, string filter, string orderBy, int? top) where T : DbObject<T>, new() {
+			var selector = DbObject<T>.All();
+			if (predicate != null) {
+				var row = predicate.Parameters[0];
+				var typed = row.Type == typeof(T) ? (Expression<Func<T, bool>>)predicate
+					: Expression.Lambda<Func<T, bool>>(Expression.Invoke(predicate, Expression.Convert(row = Expression.Parameter(typeof(T), "o"), predicate.Parameters[0].Type)), row);
+				selector = selector.Where(typed);
+			}
+			if (!string.IsNullOrWhiteSpace(filter)) selector = selector.Where(filter);
+			if (!string.IsNullOrEmpty(orderBy)) selector = selector.OrderBy(orderBy);
+			return top.HasValue ? selector.Top(top.Value) : selector;
+		}
+
+		/// <summary>The filter's condition on the member its binding names; null for query filters, feature bindings and empty values.</summary>
+		private static Expression CreateCondition(FilterBase filter, ParameterExpression row) {
+			if (filter is QueryFilter || filter is Reports.ParameterFilter || string.IsNullOrEmpty(filter.Binding) || filter.Binding.IndexOfAny(new[] { '[', '(' }) >= 0)
+				return null;
+			Expression member = row;
+			foreach (var name in filter.Binding.Split('.')) member = Expression.PropertyOrField(member, name);
+			if (typeof(IDbObject).IsAssignableFrom(member.Type)) member = Expression.Property(member, nameof(IDbObject.Id));
+			Expression Value(string text) {
+				var value = ToValue(text, member.Type);
+				return value == null && member.Type.IsValueType && Nullable.GetUnderlyingType(member.Type) == null ? null : Expression.Constant(value, member.Type);
+			}
+			Expression Both(Expression left, Expression right) => left == null ? right : right == null ? left : Expression.AndAlso(left, right);
+			Expression Compare(Func<Expression, Expression, Expression> compare, string text) => Value(text) is Expression c ? compare(member, c) : null;
+			var argument = filter.Arguments.FirstOrDefault();
+			switch (filter) {
+				case PeriodFilter period:
+					var dates = DateParser.GetDatePeriod(DateParser.DateQuantDisplaysToKeys(period.Arguments));
+					return dates == null ? null : Both(Compare(Expression.GreaterThanOrEqual, dates.DateFrom.ToString("s", CultureInfo.InvariantCulture)),
+						Compare(Expression.LessThan, dates.DateTo.AddDays(1).ToString("s", CultureInfo.InvariantCulture)));
+				case BetweenFilter between:
+					return Both(between.ValueFrom == "" ? null : Compare(Expression.GreaterThanOrEqual, between.ValueFrom),
+						between.ValueTo == "" ? null : Compare(Expression.LessThanOrEqual, between.ValueTo));
+				case InFilterBase inFilter:
+					var values = Array.CreateInstance(member.Type, inFilter.Arguments.Length);
+					for (var i = 0; i < values.Length; i++) values.SetValue(ToValue(inFilter.Arguments[i], member.Type), i);
+					Expression contains = Expression.Call(typeof(Enumerable), nameof(Enumerable.Contains), new[] { member.Type }, Expression.Constant(values), member);
+					return filter is NotInFilter ? Expression.Not(contains) : contains;
+				case LikeFilter _:
+				case NotLikeFilter _:
+					if (member.Type != typeof(string)) return null;
+					var pattern = (argument ?? "").Contains("%") ? argument : "%" + argument + "%";
+					Expression like = Expression.Call(typeof(QueryExtensions), nameof(QueryExtensions.Like), null, member, Expression.Constant(pattern));
+					return filter is NotLikeFilter ? Expression.Not(like) : like;
+				case NotEqualsFilter _: return Compare(Expression.NotEqual, argument);
+				case LessOrEqualFilter _: return Compare(Expression.LessThanOrEqual, argument);
+				case GreaterOrEqualFilter _: return Compare(Expression.GreaterThanOrEqual, argument);
+				case LessThanFilter _: return Compare(Expression.LessThan, argument);
+				case GreaterThanFilter _: return Compare(Expression.GreaterThan, argument);
+				case OneArgumentFilter _: return Compare(Expression.Equal, argument);
+			}
+			return null;
+		}
+
+		/// <summary>The text as the type (invariant culture; enums by name or number), or null for an empty text.</summary>
+		private static object ToValue(string text, Type type) {
+			type = type.UnwrapNullable();
+			if (string.IsNullOrEmpty(text)) return type == typeof(string) ? text : null;
+			if (type.IsEnum) return int.TryParse(text, out var number) ? Enum.ToObject(type, number) : Enum.Parse(type, text, true);
+			if (type == typeof(DateTime)) return DateTime.Parse(text, CultureInfo.InvariantCulture);
+			if (type == typeof(bool)) return text == "1" || string.Equals(text, "true", StringComparison.OrdinalIgnoreCase);
+			if (type == typeof(Guid)) return Guid.Parse(text);
+			return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+		}
+
+		#endregion
 	}
 }

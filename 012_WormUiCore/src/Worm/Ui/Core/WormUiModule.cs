@@ -38,7 +38,8 @@ namespace Worm.Ui.Core {
 		}
 
 		public override IEnumerable<TableAdapter> RegisteredAdapters => new TableAdapter[] {
-			DbObject<UserView>.Adapter, DbObject<Template>.Adapter, DbObject<NavigationGroup>.Adapter, DbObject<NavigationItem>.Adapter, DbObject<Events.ActionScript>.Adapter
+			DbObject<UserView>.Adapter, DbObject<Template>.Adapter, DbObject<NavigationGroup>.Adapter, DbObject<NavigationItem>.Adapter, DbObject<Events.ActionScript>.Adapter,
+			DbObject<Reports.DataSet>.Adapter, DbObject<Reports.DataSource>.Adapter, DbObject<ObjectEvents>.Adapter, DbObject<ApplicationEvents>.Adapter
 		};
 
 		protected override Result Init() {

@@ -35,7 +35,13 @@ namespace DevExpress.Xpf.Editors.Settings
 		public MaskType MaskType { get; set; }
 		public string Mask { get; set; }
 		public bool MaskUseAsDisplayFormat { get; set; }
+		public EditSettingsHorizontalAlignment HorizontalContentAlignment { get; set; }
+		public bool AllowSpinOnMouseWheel { get; set; } = true;
+		public object NullValue { get; set; }
+		public string NullText { get; set; }
 	}
+
+	public enum EditSettingsHorizontalAlignment { Default, Left, Right, Center, Stretch }
 
 	public class ButtonEditSettings : TextEditSettings
 	{

@@ -1,0 +1,11 @@
+using System.Drawing;
+
+namespace Worm.Ui.Wpf.Controls
+{
+    public class InfoGlyph : SystemIconGlyph
+    {
+        public InfoGlyph() : base(SystemIcons.Information)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Drawing;
+
+namespace Worm.Ui.Wpf.Controls
+{
+    public class QuestionGlyph : SystemIconGlyph
+    {
+        public QuestionGlyph() : base(SystemIcons.Question)
+        {
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using Worm;
+using Worm.Ui.Core;
+using Xunit;
+
+namespace Manufacture.Tests.Worm.Framework
+{
+    [DbTable("Gauge")]
+    public class Gauge : DbObject<Gauge>
+    {
+        [DbField(50)]
+        public string Code { get; set; }
+    }
+
+    public class ObjectEventsTests
+    {
+        [Fact]
+        public void ObjectEventsScriptRunsOnSave_AndItsErrorStopsTheSave()
+        {
+            TestDatabase.Fresh<Gauge>("FwEvents").CreateTable();
+            TestDatabase.Fresh<ObjectEvents>("FwEvents").CreateTable();
+            var events = new DbObjectActionEvents(DbObject<Gauge>.Adapter);
+            new DbObjectEventItem(events, "Przed dodaniem obiektu", DbObjectActionEvents.DbObjectActionEventType.OnDbObjectInserting).AddEventCode();
+            events.WorkScript = events.WorkScript.Replace("e.DbObject;", "e.DbObject;\n\t\tif (obj.Code == \"X\") e.Result.AddError(\"Kod X jest zabroniony\");");
+            Assert.True(new ObjectEvents { Type = typeof(Gauge).FullName, Usings = events.GetUsings(), Source = events.GetScriptWithoutUsings() }.Save().Succeed);
+
+            var init = ObjectEvents.InitObjectEvents();
+            Assert.True(init.Succeed, init.ToString());
+            Assert.NotNull(ObjectEvents.GetInstance(new Gauge()));
+            Assert.True(new Gauge { Code = "A" }.Save().Succeed);
+            Assert.True(new Gauge { Code = "X" }.Save().Fail);
+            Assert.Equal(1, DbObject<Gauge>.All().Count());
+        }
+    }
+}
