@@ -46,7 +46,7 @@ namespace Lorvirix.Manufacture
 			// Modules must be registered before the provider is created and Init runs, because
 			// those steps rely on them.
 			WormModule.RegisterModules(new WormModule[] {new WormUiModule(new[] {"Worm.Ui.Usability", "Lorvirix.Manufacture", "Lorvirix.Manufacture32"}, new[] {typeof(MsSqlProvider), typeof(PervasiveProvider), typeof(MySqlProvider)}, new[] {typeof(MsSqlProvider)}), new ManufactureModule(2012), new PropertyPermissionModule(), new LocationModule(), new PluginModule(null), new ScheduleModule()});
-			BusinessObject.ExcludeType(typeof(User), typeof(PervasiveProvider.DbTableInfo), typeof(PervasiveProvider.DbFieldInfo), typeof(Worm.Provider.MsSqlProvider.DbFieldInfo));
+			Worm.Ui.Core.BusinessObject.ExcludeType(typeof(User), typeof(PervasiveProvider.DbTableInfo), typeof(PervasiveProvider.DbFieldInfo), typeof(Worm.Provider.MsSqlProvider.DbFieldInfo));
 			Factory.Provider = new MsSqlProvider("(local)", "Produkcja", null, null);
 			if (args.Length > 0) ProcessArgs(args);
 			AppTheme.Current = AppTheme.DefaultTheme;

@@ -4,7 +4,6 @@ using Lorvirix.Manufacture.Business.Schedules;
 using Worm;
 using Worm.Authentication;
 using Worm.Notification;
-using Worm.Serializers;
 
 namespace Lorvirix.Manufacture.Business
 {

@@ -1,4 +1,3 @@
-using Hydra.Enova.Data;
 using Worm;
 using Worm.Attachments;
 using Worm.Authentication;

@@ -1,7 +1,6 @@
 using System;
 using Worm;
 using Worm.Authentication;
-using Worm.Queryable;
 
 namespace Lorvirix.Manufacture.Business
 {

@@ -47,6 +47,11 @@ namespace Lorvirix.Manufacture.Business
             ContractorId = contractorId;
         }
 
+        public HMDocument(HMDocumentKind kind, IDocumentDef docDef, IDocumentSeriesDef series, IStore store, IContractor contractor, DateTime? date, string description)
+            : this(kind, docDef?.Shortcut, series?.Shortcut, store, contractor?.Id, date, description)
+        {
+        }
+
         #region Meta Columns
 
         [DbField(FieldFlags.Required)]

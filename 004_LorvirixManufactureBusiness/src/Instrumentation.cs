@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Worm;
 using Worm.Authentication;
-using Worm.Data;
 using Worm.Settings;
 using Worm.Ui.Core;
 

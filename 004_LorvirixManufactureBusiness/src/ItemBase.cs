@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Hydra.Core;
-using Hydra.Core.Extensions;
 using Hydra.Enova;
 using Lorvirix.Manufacture.Business.Extensions;
 using Worm;

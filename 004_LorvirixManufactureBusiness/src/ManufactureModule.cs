@@ -404,7 +404,7 @@ namespace Lorvirix.Manufacture.Business
 
             var provider = new Worm.Ui.Core.Templates.ResourceTemplateProvider(TemplateModule.AssemblyResources);
 
-            var businessObjects = BusinessObject.Objects.Select(ob => ob.ShortType);
+            var businessObjects = Worm.Ui.Core.BusinessObject.Objects.Select(ob => ob.ShortType);
 
             // Only resource templates that match a business object type are seeded, leaving out
             // User and Role. Names already present among the user views are skipped, and system

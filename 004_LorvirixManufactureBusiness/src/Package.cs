@@ -161,11 +161,11 @@ namespace Lorvirix.Manufacture.Business {
             // Routing packages require all three links. Other package types may have them empty.
             if (this.Type == PackageType.Routing) {
                 if (this.WorkOrderLineId == DbObject.ZeroId)
-                    result.AddError(String.Format(Resource.Strings.FieldIsRequired, nameof(this.WorkOrderLineId)));
+                    result.AddError(String.Format(Worm.Resource.Strings.FieldIsRequired, nameof(this.WorkOrderLineId)));
                 if (this.WorkCenterId == DbObject.ZeroId)
-                    result.AddError(String.Format(Resource.Strings.FieldIsRequired, nameof(this.WorkCenterId)));
+                    result.AddError(String.Format(Worm.Resource.Strings.FieldIsRequired, nameof(this.WorkCenterId)));
                 if (this.RoutingLineId == DbObject.ZeroId)
-                    result.AddError(String.Format(Resource.Strings.FieldIsRequired, nameof(this.RoutingLineId)));
+                    result.AddError(String.Format(Worm.Resource.Strings.FieldIsRequired, nameof(this.RoutingLineId)));
             }
 
             base.OnBeforeSave(result);

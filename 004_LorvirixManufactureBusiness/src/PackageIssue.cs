@@ -1,11 +1,6 @@
 using System;
 using System.Linq;
 using Worm;
-using Worm.Query;
-using Worm.Criteria;
-using Worm.Criteria.Core;
-using Worm.Criteria.Values;
-using Worm.Criteria.Joins;
 using System.ComponentModel.DataAnnotations;
 using System.CodeDom.Compiler;
 using Lorvirix.Manufacture.Business;

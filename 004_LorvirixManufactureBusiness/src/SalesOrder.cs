@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
 using Worm;
-using Worm.Query;
 using Worm.Features;
 using Worm.Attachments;
 using Hydra.Core;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Hydra.Core;
 using Hydra.Enova;
-using Hydra.Enova.NativeEnums;
 using Worm;
 using Worm.Attachments;
 using Worm.Authentication;

@@ -12,13 +12,14 @@ using Worm.Ui.Core;
 
 
 using Worm.Ui.Core.Reports;
+using DataSet = Worm.Ui.Core.Reports.DataSet;
 using Worm.Ui.Wpf.Forms;
 using Worm.Ui.Wpf.UiControls;
 
 
 namespace Worm.Ui.Wpf
 {
-    internal static class FilterHelper
+    internal static partial class FilterHelper
     {
         private static readonly Regex __tableVariableRegEx = new Regex(@"@@Table.(?<param>\w*)");
 

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Windows;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.UiControls;
-using DbObject = Worm.Orm.DbObject<Worm.Features.FeatureDef>;
 
 namespace Worm.Ui.Wpf.Controls
 {
@@ -44,7 +43,7 @@ namespace Worm.Ui.Wpf.Controls
             // Only string-valued features of exactly this item type qualify; subclasses of
             // ItemType do not match.
             var features =
-                DbObject.Where(fd => fd.ObjectType == _grid.ItemType && fd.ValueType == typeof(string))
+                DbObject.Where<Worm.Features.FeatureDef>(fd => fd.ObjectType == _grid.ItemType && fd.ValueType == typeof(string))
                     .GetVector<string>(fd => fd.Shortcut);
             // Feature entries become indexer paths, e.g. Features[ABC].Value for a FeatureSet
             // property named Features and shortcut ABC.

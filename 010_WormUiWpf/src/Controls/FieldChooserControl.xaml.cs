@@ -526,7 +526,7 @@ namespace Worm.Ui.Wpf.Controls
     {
       // Members declared on DbObject are moved into a separate "Systemowe" group and not listed
       // directly.
-      var rPropertyInfos = UiHelper.GetPublicProperties(type, attribute);
+      IEnumerable<PropertyInfo> rPropertyInfos = UiHelper.GetPublicProperties(type, attribute);
       var sysProps = UiHelper.GetPublicProperties(baseType);
       if (ShowClassOnly)
       {

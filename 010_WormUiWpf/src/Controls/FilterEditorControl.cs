@@ -24,6 +24,8 @@ namespace Worm.Ui.Wpf.Controls
         private readonly ListBox _list = new ListBox { DisplayMemberPath = "Text", Width = 180 };
         private readonly StackPanel _editor = new StackPanel { Margin = new Thickness(8, 0, 0, 0) };
 
+        public FilterEditorControl() : this(null, null) { }
+
         public FilterEditorControl(Type itemType, UiContainer container)
         {
             _container = container;

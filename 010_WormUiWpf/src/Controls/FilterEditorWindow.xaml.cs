@@ -32,8 +32,8 @@ namespace Worm.Ui.Wpf.Controls
             Filters = filters;
         }
 
-        public DataSet DataSet { get; set; }
-        public List<UiFilter> Filters { get; set; }
+        public DataSet DataSet { get => filterEditor.DataSet; set => filterEditor.DataSet = value; }
+        public List<UiFilter> Filters { get => filterEditor.Filters; set => filterEditor.Filters = value; }
 
         private void BtnSaveClick(object sender, RoutedEventArgs e)
         {

@@ -18,7 +18,6 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.Native;
 using System.Windows.Interactivity;
 using DevExpress.Xpf.Printing;
 using Worm.Authentication;

@@ -41,10 +41,10 @@ namespace Worm.Ui.Wpf.Controls
                 switch (e.Operation)
                 {
                     case OperationType.Insert:
-                        AddNavBarItem(e.DbObject);
+                        AddNavBarItem((NavigationItem)e.DbObject);
                         return;
                     case OperationType.Delete:
-                        RemoveNavBarItem(e.DbObject);
+                        RemoveNavBarItem((NavigationItem)e.DbObject);
                         return;
                 }
             };

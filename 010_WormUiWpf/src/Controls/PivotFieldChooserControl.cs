@@ -239,7 +239,7 @@ namespace Worm.Ui.Wpf.Controls
                         // Yes keeps the field where it is by adding its current area back into the
                         // allowed set.
                         areaCmb = areaCmb | prevAreaCmb;
-                        SelectedField.AllowedAreas = areaCmb;
+                        SelectedField.AllowedAreas = (UiAllowedAreas)areaCmb;
 
                         // Toggling visibility makes the grid apply the new AllowedAreas to the
                         // field already placed.

@@ -13,8 +13,6 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using Worm.Core;
-using Worm.Orm;
-using Worm.Orm.Meta.Model;
 using Worm.Ui.Core;
 
 namespace Worm.Ui.Wpf.Controls;
@@ -114,7 +112,7 @@ public partial class UitContainerEditor : UserControl, INotifyPropertyChanged
 	private void InitDatabaseTemplates()
 	{
 		btnOpenFromDatabase.ItemLinks.Clear();
-		foreach (var template in Worm.Ui.Core.Template.Where(t => t.Type == UitType.Uit).Load())
+		foreach (var template in Worm.Ui.Core.Template.Where(t => t.Type == TemplateType.Uit).Load())
 		{
 			var item = new BarButtonItem { Name = template.Name, Content = template.Name };
 			item.ItemClick += (se, a) =>

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using DevExpress.Xpf.Bars;
 
@@ -8,5 +9,11 @@ namespace Worm.Ui.Wpf.Controls
         /// <summary>The link of the view menu under the mouse, or null.</summary>
         private BarItemLinkBase GetBarItemLinkInfoOverMouse() =>
             bsCategoryItems.ItemLinks.FirstOrDefault(l => l.LinkControl?.IsMouseOver == true);
+
+        /// <summary>The view menu is rebuilt when it opens, so views added or renamed meanwhile show.</summary>
+        private void BsCategoryItems_OnPopup(object sender, EventArgs e)
+        {
+            InitNavItemsButtons(bsCategoryItems.Content as string);
+        }
     }
 }

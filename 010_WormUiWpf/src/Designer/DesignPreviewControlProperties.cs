@@ -37,6 +37,7 @@ namespace Worm.Ui.Wpf.Designer
             gcProperties.Columns.Add(new GridColumn { FieldName = "DisplayName", Header = "Właściwość", ReadOnly = true });
             gclValue.CellTemplateSelector = new PropertyValueTemplateSelector();
             gcProperties.Columns.Add(gclValue);
+            cbxCurrentControl.SelectionChanged += (s, e) => ChangeControl(cbxCurrentControl.SelectedItem as DesignerUiControl);
             objectBrowser.SelectionChanged += (s, e) =>
             {
                 if (objectBrowser.SelectedItem is DesignerUiControl element && element.Instance != null)
@@ -73,6 +74,25 @@ namespace Worm.Ui.Wpf.Designer
                 : ControlTypes.Select(t => new DesignerUiControl(t)).Where(c => c.UiControlType == kind.UiControlType).ToList();
             cbxCurrentControl.SelectedItem = (cbxCurrentControl.ItemsSource as System.Collections.IEnumerable)?.OfType<DesignerUiControl>().FirstOrDefault(c => c.Type == kind?.Type);
             cbxCurrentControl.IsEnabled = cbxCurrentControl.Items.Count > 1;
+        }
+
+        /// <summary>Shows the selected element's template through the chosen kind of control, in the same cell.</summary>
+        private void ChangeControl(DesignerUiControl kind)
+        {
+            var old = _preview.FocusedElement;
+            if (kind == null || old == null || old.GetType() == kind.Type || !(old.Parent is Grid grid))
+                return;
+            kind.UiControlInstance = old.ControlTemplate;
+            kind.CreateInstance(_preview.ObjInstance);
+            var control = kind.Instance;
+            control.Background = old.Background;
+            Grid.SetRow(control, Grid.GetRow(old));
+            Grid.SetColumn(control, Grid.GetColumn(old));
+            grid.Children[grid.Children.IndexOf(old)] = control;
+            _preview.FocusedElement = control;
+            _preview.CreateElementList();
+            _preview.SetBorder(control);
+            _preview.SetProperties(control);
         }
 
         public void ClearCbxCurrentContolItemsSource()

@@ -13,10 +13,8 @@ using System.Windows.Markup;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-using Worm.Entities;
 using Worm.Features;
 using Worm.Ui.Core;
-using Worm.Ui.Wpf.DataProviders;
 using Worm.Ui.Wpf.Helpers;
 using Worm.Ui.Wpf.UiControls;
 
@@ -347,7 +345,7 @@ namespace Worm.Ui.Wpf.Designer
 					return;
 
 				GridControl gridControl = LayoutHelper.FindParentObject<GridControl>(sender as DependencyObject);
-				PropertyItem bindingPict = gridControl.ItemsSource.OfType<PropertyItem>().FirstOrDefault(pi => pi.PropertyName == "Binding");
+				PropertyItem bindingPict = ((System.Collections.IEnumerable)gridControl.ItemsSource).OfType<PropertyItem>().FirstOrDefault(pi => pi.PropertyName == "Binding");
 
 				// With no Binding row, or an empty Binding value, the object's own public
 				// properties are offered, sorted by name. Otherwise the element type of the bound

@@ -2,16 +2,11 @@ using System;
 using System.Data;
 using System.Windows;
 using System.Windows.Input;
-using Entity.Helpers;
 using Worm.Ui.Wpf.Helpers;
-using Worm.Entities;
 using Worm.Ui.Core;
 using Worm.Core;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.LayoutControl;
-using Worm.Orm.Meta;
-using Worm.Ui.Wpf.Notification;
-using Worm.Entities.Meta;
 using System.Windows.Controls;
 
 namespace Worm.Ui.Wpf.Forms

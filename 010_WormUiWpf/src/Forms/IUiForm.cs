@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Bars;
 using System.Windows;
 using Worm.Ui.Core;
-using Worm.CodeGen.Core;
 using System.Collections.Generic;
 using Worm.Ui.Wpf.UiControls;
 using Worm.Ui.Wpf.Views;

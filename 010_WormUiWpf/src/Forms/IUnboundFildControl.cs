@@ -2,11 +2,9 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using System.Collections.Generic;
 using System.Windows;
-using Worm.CodeGen.Core;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.Controls;
 using Worm.Ui.Wpf.Designer;
-using Worm.Orm;
 
 namespace Worm.Ui.Wpf.Forms
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using Worm.Ui.Wpf.UiControls.Reports;
 
 namespace Worm.Ui.Wpf.Forms
 {

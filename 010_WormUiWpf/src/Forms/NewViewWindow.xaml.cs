@@ -3,8 +3,6 @@ using System.Linq;
 using System.Windows;
 using Worm.Ui.Core;
 using Worm.Ui.Core.Reports;
-using Worm.Ui.Wpf.Slots;
-using Worm.Ui.Wpf.UiControls.Reports;
 
 namespace Worm.Ui.Wpf.Forms
 {

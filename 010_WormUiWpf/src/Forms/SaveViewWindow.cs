@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Worm.Authentication;
 using Worm.Ui.Core;
-using Worm.Ui.Wpf.UiControls.Reports;
 using Worm.Ui.Wpf.Views;
 
 namespace Worm.Ui.Wpf.Forms

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Worm.Authentication;
 using Worm.Ui.Core;
-using Worm.Ui.Wpf.Converters;
 using Worm.Ui.Wpf.UiControls;
 
 namespace Worm.Ui.Wpf.Forms
@@ -132,7 +131,7 @@ namespace Worm.Ui.Wpf.Forms
             // collection becomes a single entry keyed by its element type, so MultiItemsSource
             // always has at least one key.
             MultiItemsSource = (collection as Dictionary<Type, IDbObjectCommand>)
-                ?.ToDictionary(t => t.Key, t => t.Value.ToArray() as System.Collections.IEnumerable) ??
+                ?.ToDictionary(t => t.Key, t => t.Value.Load() as System.Collections.IEnumerable) ??
                                new Dictionary<Type, System.Collections.IEnumerable>() { { type, collection } };
 
             var keys = MultiItemsSource.Keys;

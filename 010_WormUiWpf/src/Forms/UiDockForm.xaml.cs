@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
-using Worm.Entities;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.UiControls;
 using Worm.Ui.Wpf.Views;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
-using Worm.Orm;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.UiControls;
 using Worm.Ui.Wpf.Views;

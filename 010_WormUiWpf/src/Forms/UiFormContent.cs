@@ -1422,7 +1422,7 @@ namespace Worm.Ui.Wpf.Forms
                     // RefreshGlyph to "refreshNeeded" and makes Save refuse until a reload.
                     var adapter = (TableAdapter)sender;
                     // Updates made by this form's own session are ignored.
-                    if (SessionId.HasValue && args.WorkstationId == SessionId.Value) { break; }
+                    if (SessionId.HasValue && args.WorkstationId == SessionId.Value.ToString()) { break; }
 
                     _notifiedObject = adapter.ObjectType.GetDbObject(args.DbObjectId);
                     break;

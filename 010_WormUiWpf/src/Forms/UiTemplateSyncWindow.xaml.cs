@@ -5,6 +5,7 @@ using System.Linq;
 using DevExpress.Xpf.Bars;
 using Worm.Ui.Wpf.Controls;
 using Worm.Ui.Core;
+using Worm.Ui.Core.Templates;
 using Worm.Authentication;
 
 namespace Worm.Ui.Wpf.Forms

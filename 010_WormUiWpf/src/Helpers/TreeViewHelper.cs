@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.Native;
+using Worm.Core;
 
 namespace Worm.Ui.Wpf.Helpers
 {

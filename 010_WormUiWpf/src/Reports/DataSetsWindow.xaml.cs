@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
+using Worm.Ui.Core;
 using Worm.Ui.Core.Reports;
 using Worm.Ui.Wpf.Controls;
 using Worm.Ui.Wpf.UiControls;

@@ -2,8 +2,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using System.Windows;
 using Worm.Ui.Core;
-using Worm.Orm;
-using Worm.Orm.Meta;
 using System.Windows.Controls;
 
 namespace Worm.Ui.Wpf.UiControls

@@ -3,7 +3,6 @@ using System.Windows.Media;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
 using Worm.Ui.Core;
-using Worm.Ui.Core.Helpers;
 using Worm.Ui.Wpf.Helpers;
 
 namespace Worm.Ui.Wpf.UiControls

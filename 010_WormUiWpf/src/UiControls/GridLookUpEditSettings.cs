@@ -99,9 +99,9 @@ namespace Worm.Ui.Wpf.UiControls {
             }
             this._popupInitialized = true;
             var array = GetChooserItemSource();
-            // ToArray runs each command's results once, so the popup does not enumerate the source
+            // Load runs each command's results once, so the popup does not enumerate the source
             // again on every access.
-            this.MultiItemsSource = array.ToDictionary( pair => pair.Key, pair => (IEnumerable)pair.Value.ToArray() );
+            this.MultiItemsSource = array.ToDictionary( pair => pair.Key, pair => (IEnumerable)pair.Value.Load() );
         }
 
         private Dictionary<Type, IDbObjectCommand> GetChooserItemSource() {

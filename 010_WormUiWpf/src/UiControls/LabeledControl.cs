@@ -7,8 +7,9 @@ using DevExpress.Xpf.Editors;
 using Worm.Features;
 using Worm.Ui.Core;
 using FontFamily = System.Windows.Media.FontFamily;
-using FontStretch = System.Windows.Media.FontStretch;
-using FontStyle = System.Windows.Media.FontStyle;
+using ColumnDefinition = System.Windows.Controls.ColumnDefinition;
+using FontStretch = System.Windows.FontStretch;
+using FontStyle = System.Windows.FontStyle;
 using TextAlignment = System.Windows.TextAlignment;
 
 namespace Worm.Ui.Wpf.UiControls

@@ -19,7 +19,7 @@ namespace Worm.Ui.Wpf.UiControls
 	public sealed class UiActionControl : UiUserControl
 	{
 		/// <summary>Metoda.</summary>
-		private MethodInfo _action;
+		internal MethodInfo _action;
 
 		/// <summary>Akcja.</summary>
 		internal readonly UiAction _uiAction;
@@ -56,12 +56,15 @@ namespace Worm.Ui.Wpf.UiControls
 			switch(uiAction.ActionType)
 			{
 				case UiActionType.Default:
+				case UiActionType.Workspace:
+				case UiActionType.Object when string.IsNullOrEmpty(uiAction.ScriptName):
 					// For collections the method is looked up on the element type, which means it
 					// is later invoked once per row.
 					var type = isRows ? UiHelper.GetGenericObjectType(_invokeContext) : _invokeContext.GetType();
 					_action = GetActionMethod(type, uiAction);
 					break;
 				case UiActionType.Script:
+				case UiActionType.Object:
 					InitScriptAction();
 					break;
 				case UiActionType.Window:
@@ -188,9 +191,12 @@ namespace Worm.Ui.Wpf.UiControls
 			switch(_uiAction.ActionType)
 			{
 				case UiActionType.Script:
+				case UiActionType.Object when !string.IsNullOrEmpty(_uiAction.ScriptName):
 					result = InvokeScriptAction();
 					break;
 				case UiActionType.Default:
+				case UiActionType.Workspace:
+				case UiActionType.Object:
 					if(!string.IsNullOrEmpty(uiCustomControlId))
 					{
 						var customControlAction = ((UiContainer)_uiAction.Container).FindElement(uiCustomControlId) as UiCustomControl;

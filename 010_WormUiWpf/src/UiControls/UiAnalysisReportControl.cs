@@ -47,7 +47,7 @@ namespace Worm.Ui.Wpf.UiControls
         {
             get
             {
-                var filters = UiBaseReport.ParameterFilters;
+                IEnumerable<UiFilter> filters = UiBaseReport.ParameterFilters;
                 if (IQuerableReport != null)
                 {
                     filters = filters.Concat(DataSets.SelectMany(ds => ds.ParameterFilters));

@@ -9,7 +9,7 @@ using System.Windows.Media.Imaging;
 using DevExpress.Utils;
 using DevExpress.Xpf.Bars;
 using Worm.Core;
-using Worm.Ui.Core.Implementation;
+using Worm.Ui.Core;
 using Worm.Ui.Wpf.Helpers;
 
 namespace Worm.Ui.Wpf.UiControls
@@ -343,7 +343,7 @@ namespace Worm.Ui.Wpf.UiControls
         }
 
         public BarSubItem AddButton(string caption, string icon, IEnumerable<ActionEx> subItems, string category,
-            BarItemDisplayMode displayMode, string barName)
+            BarItemDisplayMode displayMode, string barName = "Operacje")
         {
             var item = CreateBarItem<BarSubItem>(caption, category, null, icon);
             foreach (var sub in subItems)

@@ -16,12 +16,10 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.ReportDesigner.Native.UI;
 using ICSharpCode.AvalonEdit;
 using ICSharpCode.AvalonEdit.Editing;
 using ICSharpCode.AvalonEdit.Highlighting;
 using Worm.Ui.Core;
-using Worm.Ui.Wpf.Services;
 using SelectionMode = DevExpress.Xpf.Grid.SelectionMode;
 
 namespace Worm.Ui.Wpf.UiControls
@@ -83,7 +81,7 @@ namespace Worm.Ui.Wpf.UiControls
         /// </summary>
         internal static void BtnShowHistoryOnClick(object sender, RoutedEventArgs routedEventArgs)
         {
-            var tuple = (sender as Button)?.DataContext as Tuple<object, Features.Feature>;
+            var tuple = (sender as Button)?.DataContext as Tuple<object, Worm.Features.Feature>;
             if (tuple == null) return;
             var feature = tuple.Item2;
             var uiWindow = new UiBaseWindow

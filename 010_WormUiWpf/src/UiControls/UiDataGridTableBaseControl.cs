@@ -8,7 +8,6 @@ namespace Worm.Ui.Wpf.UiControls {
 
     using DevExpress.Data;
     using DevExpress.Data.Filtering.Helpers;
-    using DevExpress.Mvvm.Native;
     using DevExpress.Utils;
     using DevExpress.Xpf.Bars;
     using DevExpress.Xpf.Data;
@@ -309,11 +308,11 @@ namespace Worm.Ui.Wpf.UiControls {
             // the bar.
             if ( this.UiGridTemplate.AllowExportToExcel ) {
                 this.UiBarManager.AddButton( caption: "Eksportuj",
-                    categoryName: CategoryName,
+                    category: CategoryName,
                     action: ExportToExcel,
-                    uriImage: "excelExport",
-                    description: "Eksportuje aktualny widok do arkusza Excel",
-                    itemDisplayMode: BarItemDisplayMode.ContentAndGlyph,
+                    icon: "excelExport",
+                    hint: "Eksportuje aktualny widok do arkusza Excel",
+                    displayMode: BarItemDisplayMode.ContentAndGlyph,
                     barName: "Operacje użytkownika" );
             }
 
@@ -385,11 +384,11 @@ namespace Worm.Ui.Wpf.UiControls {
             // The actions manager is offered only to system-role users in a window host.
             if ( this.IsWindowHost && Session.Current.User.IsInSystemRole ) {
                  this.UiBarManager.AddButton( caption: "Akcje",
-                    categoryName: CategoryName,
+                    category: CategoryName,
                     action: ShowActionCreator,
-                    uriImage: "createEvent",
-                    description: "Otwiera okno zarządzania akcjami",
-                    itemDisplayMode: BarItemDisplayMode.Default,
+                    icon: "createEvent",
+                    hint: "Otwiera okno zarządzania akcjami",
+                    displayMode: BarItemDisplayMode.Default,
                     barName: "Operacje administracyjne" );
             }
         }

@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows;
 using Worm.Authentication;
 using Worm.Ui.Core;
-using Worm.Ui.Core.Attributes;
 using Worm.Ui.Core.Reports;
 using Worm.Ui.Wpf.Forms;
 using Worm.Ui.Wpf.Helpers;

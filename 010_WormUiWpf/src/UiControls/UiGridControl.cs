@@ -11,13 +11,9 @@ namespace Worm.Ui.Wpf.UiControls
     using DevExpress.Xpf.Printing;
     using DevExpress.XtraPrinting;
     using DevExpress.XtraReports.UI;
-    using Worm.Entities;
-    using Worm.Entities.Meta;
-    using Worm.Reports;
     using Worm.Ui.Core;
     using Worm.Ui.Wpf.Forms;
     using Worm.Ui.Wpf.Helpers;
-    using Worm.Ui.Wpf.Providers;
     using Worm.Ui.Wpf.Views;
     using DialogResult = System.Windows.Forms.DialogResult;
 

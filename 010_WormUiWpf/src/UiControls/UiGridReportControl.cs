@@ -1,6 +1,5 @@
 using System.Windows;
 using Worm.Ui.Core;
-using Worm.Ui.Core.Attributes;
 using Worm.Ui.Wpf.Helpers;
 using Worm.Authentication;
 using DevExpress.Xpf.Printing;
@@ -86,7 +85,7 @@ namespace Worm.Ui.Wpf.UiControls
             if (UiDataGridControl == null) return;
 
             UiDataGridControl.DataContext = DataContext;
-            UiDataGridControl.SetItemSource();
+            UiDataGridControl.SetItemSource(null);
         }
 
 

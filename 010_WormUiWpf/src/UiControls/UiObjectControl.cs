@@ -6,7 +6,6 @@ using System.Windows.Data;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using Worm.Authentication;
-using Worm.Entities;
 using Worm.Settings;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.Controls;

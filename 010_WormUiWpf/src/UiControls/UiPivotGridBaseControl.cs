@@ -26,6 +26,7 @@ using Worm.Authentication;
 using Worm.Core;
 using Worm.Scripting;
 using Worm.Ui.Core;
+using ColumnDefinition = System.Windows.Controls.ColumnDefinition;
 using Worm.Ui.Wpf.Controls;
 using Worm.Ui.Wpf.CustomEditors;
 using Worm.Ui.Wpf.Forms;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Data;
-using DevExpress.Xpf.DataView;
 using DevExpress.Xpf.Editors;
 using Worm.Features;
 using Worm.Ui.Wpf.Forms;
@@ -9,7 +8,6 @@ using Worm.Ui.Wpf.Views;
 using UiReference = Worm.Ui.Core.UiReference;
 using Worm.Ui.Core;
 using DevExpress.Xpf.Grid;
-using Worm.Ui.Wpf.Views.Lists;
 
 namespace Worm.Ui.Wpf.UiControls
 {
@@ -47,7 +45,7 @@ namespace Worm.Ui.Wpf.UiControls
             {
                 return new UIElement();
             }
-            _buttonEdit = CreateUiControl<UiButtonEdit>(UiReferenceTemplate);
+            _buttonEdit = CreateUiControl<UiButtonEdit>(UiReferenceTemplate, DataContext);
             // The text comes only from a one-way binding, so typing is disabled and only the added
             // buttons act.
             _buttonEdit.AllowDefaultButton = _buttonEdit.IsTextEditable = false;

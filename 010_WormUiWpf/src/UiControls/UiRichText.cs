@@ -11,6 +11,7 @@ using DevExpress.Xpf.RichEdit.UI;
 using DevExpress.XtraRichEdit;
 using Worm.Features;
 using Worm.Ui.Core;
+using RowDefinition = System.Windows.Controls.RowDefinition;
 
 namespace Worm.Ui.Wpf.UiControls
 {

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Worm.Ui.Core;
+using RowDefinition = System.Windows.Controls.RowDefinition;
 using DevExpress.Xpf.Core;
 using UserControl = System.Windows.Controls.UserControl;
 using Worm.Ui.Wpf.Controls;

@@ -74,7 +74,7 @@ namespace Worm.Ui.Wpf.UiControls
 				return;
 			if (!IsPreviewMode)
 			{
-				UiBarManager.AddButton("Odśwież", CategoryName, Refresh, "refresh", categoryName: "Operacje użytkownika");
+				UiBarManager.AddButton("Odśwież", CategoryName, Refresh, "refresh", barName: "Operacje użytkownika");
 				// The data set editing button appears only for users with edit rights on report
 				// management.
 				if (Session.LoggedUser.HasAccess(SystemPermission.RepManagement, AccessRights.EditData))
@@ -86,7 +86,7 @@ namespace Worm.Ui.Wpf.UiControls
 					return;
 				SetDataSource();
 				Refresh();
-			}, "paramSet", displayMode: BarItemDisplayMode.ContentAndGlyph, categoryName: "Operacje użytkownika");
+			}, "paramSet", displayMode: BarItemDisplayMode.ContentAndGlyph, barName: "Operacje użytkownika");
 			base.LoadBars();
 		}
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DevExpress.Xpf.Editors;
-using Worm.Cache;
 using Worm.Provider;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.Forms;

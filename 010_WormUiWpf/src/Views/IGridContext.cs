@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.UiControls;
-using Worm.Orm;
-using Worm.Orm.Meta;
 
 namespace Worm.Ui.Wpf.Views
 {

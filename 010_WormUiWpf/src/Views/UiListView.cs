@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Grid;
-using Worm.Entities.Meta;
 using Worm.Ui.Core;
 
 namespace Worm.Ui.Wpf.Views

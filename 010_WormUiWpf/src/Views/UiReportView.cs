@@ -3,8 +3,6 @@ using System.Linq;
 using System.Security;
 using System.Windows;
 using DevExpress.Xpf.Printing;
-using DevExpress.Xpf.ReportDesigner;
-using Worm.EntityService;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.Controls;
 using Worm.Ui.Wpf.Forms;

@@ -214,6 +214,17 @@ namespace Worm {
 
 		public static DbObjectSelector<T> Where<T>(Expression<Func<T, bool>> predicate) where T : DbObject<T>, new() => DbObject<T>.Where(predicate);
 
+		public static TOut Get<TOut>(int? id) where TOut : DbObject<TOut>, new() => DbObject<TOut>.Get(id);
+
+		public static TOut GetOrCreate<TOut>(int? id) where TOut : DbObject<TOut>, new() => DbObject<TOut>.GetOrCreate(id);
+
+		public static TOut Get<TOut>(Expression<Func<TOut, bool>> predicate) where TOut : DbObject<TOut>, new() => DbObject<TOut>.Get(predicate);
+
+		public static TOut GetOrCreate<TOut>(Expression<Func<TOut, bool>> predicate) where TOut : DbObject<TOut>, new() => DbObject<TOut>.GetOrCreate(predicate);
+
+		public static DbObjectSelector<T> WhereIn<T>(Expression<Func<T, int>> member, IEnumerable<int> values) where T : DbObject<T>, new() =>
+			DbObject<T>.WhereIn(member, values);
+
 		public static DbObjectSelector<T> WhereIn<T, TValue>(Expression<Func<T, TValue>> member, IEnumerable<TValue> values) where T : DbObject<T>, new() =>
 			DbObject<T>.WhereIn(member, values);
 

@@ -169,6 +169,11 @@ namespace Worm {
 			return GetScalar<TValue>(new SqlWhereBuilder(Adapter, null).Column(member));
 		}
 
+		/// <summary>The greatest value of the member among the matching rows (the type's default when none matches).</summary>
+		public TValue Max<TValue>(Expression<Func<T, TValue>> member) {
+			return GetScalar<TValue>("MAX(" + new SqlWhereBuilder(Adapter, null).Column(member) + ")");
+		}
+
 		public List<TValue> GetVector<TValue>(Expression<Func<T, TValue>> member) {
 			return GetVector<TValue>(new SqlWhereBuilder(Adapter, null).Column(member));
 		}

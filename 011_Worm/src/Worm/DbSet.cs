@@ -48,17 +48,39 @@ namespace Worm {
 			if (index < 0)
 				return false;
 			RemoveAt(index);
-			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
 			return true;
 		}
 
 		void IList.Remove(object value) => Remove((T)value);
 
+		void IList.Insert(int index, object value) => Insert(index, (T)value);
+
+		void IList.RemoveAt(int index) => RemoveAt(index);
+
+		void IList.Clear() => Clear();
+
+		public new void Insert(int index, T item) {
+			base.Insert(index, item);
+			_onAdd.ForEach(a => a(item));
+			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index));
+		}
+
+		public new void RemoveAt(int index) {
+			T item = this[index];
+			base.RemoveAt(index);
+			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
+		}
+
+		public new void Clear() {
+			base.Clear();
+			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+		}
+
 		/// <summary>Fills the set again by its query (nothing changes for a set made from items).</summary>
 		public void Reload() {
 			if (Command == null)
 				return;
-			Clear();
+			base.Clear();
 			AddRange(Command.Load());
 			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 		}

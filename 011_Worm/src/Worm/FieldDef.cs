@@ -14,6 +14,7 @@ namespace Worm {
 		public TableAdapter Adapter { get; }
 		public MemberInfo Member { get; }
 		public string Name => Member.Name;
+		public string ClrName => Member.Name;
 		public string DbName { get; }
 		public Type Type { get; }
 		public FieldFlags Flags { get; }

@@ -9,5 +9,6 @@ namespace Worm {
 		public void Add(IDbObject obj) => _objects[obj.Id] = obj;
 		public bool Remove(int id) => _objects.TryRemove(id, out _);
 		public void Clear() => _objects.Clear();
+		public System.Collections.Generic.IEnumerable<IDbObject> Objects => _objects.Values;
 	}
 }

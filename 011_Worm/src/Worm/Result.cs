@@ -52,6 +52,12 @@ namespace Worm {
 			return this;
 		}
 
+		public Result Append(IEnumerable<Result> others) {
+			foreach (Result other in others.ToList())
+				Append(other);
+			return this;
+		}
+
 		public static Result operator +(Result left, Result right) {
 			return (left ?? new Result()).Append(right);
 		}

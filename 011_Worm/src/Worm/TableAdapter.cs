@@ -23,7 +23,7 @@ namespace Worm {
 		public FieldDef IdentityField { get; }
 		public string Filter { get; set; }
 		public ObjectCache Cache { get; } = new ObjectCache();
-		public event EventHandler<ObjectChangedEventArgs> ObjectChanged;
+		public event ObjectChangedEventHandler ObjectChanged;
 		/// <summary>Raised before an object of the class is inserted, updated or deleted; an error in the result stops it.</summary>
 		public event EventHandler<ObjectChangingEventArgs> ObjectChanging;
 

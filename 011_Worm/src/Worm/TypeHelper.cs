@@ -12,7 +12,7 @@ namespace Worm {
 
 		public static T GetAttribute<T>(this MemberInfo member) where T : Attribute => member.GetCustomAttribute<T>(true);
 
-		public static bool Is<T>(Type type) => typeof(T).IsAssignableFrom(Nullable.GetUnderlyingType(type) ?? type);
+		public static bool Is<T>(this Type type) => typeof(T).IsAssignableFrom(Nullable.GetUnderlyingType(type) ?? type);
 
 		public static bool IsNumeric(Type type) {
 			switch (Type.GetTypeCode(Nullable.GetUnderlyingType(type) ?? type)) {
@@ -43,6 +43,19 @@ namespace Worm {
 			return Convert.ChangeType(value, baseType, provider);
 		}
 
+		/// <summary>Calls the type's public static method of that name without arguments (its own or one of a generic base, e.g. DbObject&lt;T&gt;.All).</summary>
+		public static object InvokeStaticGenericMethod(this Type type, string methodName) {
+			MethodInfo method = type.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy, null, Type.EmptyTypes, null)
+				?? throw new MissingMethodException(type.FullName, methodName);
+			return method.Invoke(null, null);
+		}
+
+		/// <summary>The value as the type of that name (e.g. "Int32"; text when unknown), or its default when it does not convert.</summary>
+		public static object ChangeType(this object value, string typeName) {
+			Type type = string.IsNullOrEmpty(typeName) ? typeof(string) : TypeResolver.ResolveType(typeName) ?? Type.GetType("System." + typeName) ?? typeof(string);
+			return ChangeTypeOrDefault(value, type);
+		}
+
 		/// <summary>The value as the type, or the type's default when it does not convert.</summary>
 		public static object ChangeTypeOrDefault(this object value, Type type) {
 			try {
@@ -56,7 +69,7 @@ namespace Worm {
 		private static PropertyInfo Indexer(Type type) => type.GetProperties().FirstOrDefault(p => p.GetIndexParameters().Length == 1);
 
 		/// <summary>The last member of the path ("A.B.C"; a "Name[key]" segment gives the indexer of Name's type); obj, when given, gives runtime types.</summary>
-		public static MemberInfo GetMemberByPath(Type type, string path, object obj = null) {
+		public static MemberInfo GetMemberByPath(this Type type, string path, object obj = null) {
 			MemberInfo member = null;
 			foreach (string part in path.Split('.')) {
 				Match m = Segment.Match(part);
@@ -89,7 +102,7 @@ namespace Worm {
 		}
 
 		/// <summary>The value at the path, or null when a step is null or missing.</summary>
-		public static object GetMemberValue(object obj, string path) {
+		public static object GetMemberValue(this object obj, string path) {
 			if (string.IsNullOrEmpty(path))
 				return obj;
 			foreach (string part in path.Split('.')) {
@@ -121,7 +134,7 @@ namespace Worm {
 		}
 
 		/// <summary>Sets the last member of the path on the object the rest of the path leads to.</summary>
-		public static void SetMemberValue(object obj, string path, object value) {
+		public static void SetMemberValue(this object obj, string path, object value) {
 			int dot = path.LastIndexOf('.');
 			object target = dot < 0 ? obj : GetMemberValue(obj, path.Substring(0, dot));
 			if (target != null)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Manufacture.Tests.UiCore
 {
-    [Collection("Setting")]
+    [Collection("Core2")]
     public class WormUiModuleSettingsTests
     {
         [Fact]

@@ -1,5 +1,4 @@
 using DevExpress.XtraReports.Design;
-using DevExpress.XtraReports.Design.Commands;
 using DevExpress.XtraReports.Design.MouseTargets;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraReports.UserDesigner;

@@ -1,6 +1,6 @@
 namespace Worm.Attachments {
 	/// <summary>An object with files attached.</summary>
-	public interface IAttachable {
+	public interface IAttachable : IDbObject {
 		DbSet<Attachment> Attachments { get; }
 		bool HasAttachments { get; }
 	}

@@ -4,7 +4,13 @@ using Worm.Resource;
 
 namespace Worm.Authentication {
 	/// <summary>An object whose saves and deletes need the logged user's rights to its class's Permission id.</summary>
-	public abstract class AuthorizedObject<T> : DbObject<T> where T : AuthorizedObject<T>, new() {
+	public abstract class AuthorizedObject<T> : DbObject<T>, ICreated where T : AuthorizedObject<T>, new() {
+		/// <summary>Who created the object and when, who saved it last and when (set by Save).</summary>
+		[DbField(100, FieldFlags.NotUpdate)] public string CreatedBy { get; set; }
+		[DbField(FieldFlags.Nullable | FieldFlags.NotUpdate)] public DateTime? CreatedDate { get; set; }
+		[DbField(100)] public string ModifiedBy { get; set; }
+		[DbField(FieldFlags.Nullable)] public DateTime? ModifiedDate { get; set; }
+
 		/// <summary>True when the type has no Permission, nobody is logged, or the logged user has the rights.</summary>
 		public static bool CanAccess(Type type, AccessRights rights) {
 			int? permission = PermissionAttribute.Get(type);
@@ -27,7 +33,16 @@ namespace Worm.Authentication {
 
 		public override Result Save() {
 			Result result = Check(IsNew ? AccessRights.Create : AccessRights.Update);
-			return result.Fail ? result : base.Save();
+			if (result.Fail)
+				return result;
+			string user = Session.LoggedUser?.LoginName;
+			if (IsNew) {
+				CreatedBy = user;
+				CreatedDate = DateTime.Now;
+			}
+			ModifiedBy = user;
+			ModifiedDate = DateTime.Now;
+			return base.Save();
 		}
 
 		public override Result Delete() {

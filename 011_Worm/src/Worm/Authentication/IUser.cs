@@ -19,6 +19,7 @@ namespace Worm.Authentication {
 		bool HasAccess(int permission, AccessRights rights);
 		bool HasAccess(Enum permission, AccessRights rights);
 		bool HasTemplateAccess(int permission, AccessRights rights);
+		bool IsPasswordMatch(string password);
 		Result LogOn(string loginName, string password, bool createSession = true);
 		void LogOut();
 	}

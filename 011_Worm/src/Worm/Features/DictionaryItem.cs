@@ -11,6 +11,12 @@ namespace Worm.Features {
 		[DbField(50)]
 		public string Symbol { get; set; }
 
+		/// <summary>The value as the dictionary's value type.</summary>
+		public object Value {
+			get => Settings.Setting.FromText(ValueText, DbObject<Dictionary>.Get(DictionaryId)?.ValueType ?? typeof(string));
+			set => ValueText = Settings.Setting.ToText(value);
+		}
+
 		public override string ToString() => ValueText;
 	}
 }

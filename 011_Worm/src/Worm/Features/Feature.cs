@@ -27,6 +27,12 @@ namespace Worm.Features {
 
 		public DbSet<Revision> Revisions => Revision.Load(this);
 
+		/// <summary>The object's stored feature of the definition, or a new unsaved one.</summary>
+		public static Feature GetOrCreate(FeatureDef definition, IDbObject dbObject) {
+			int defId = definition.Id, objectId = dbObject.Id;
+			return Get(f => f.FeatureDefId == defId && f.ObjectId == objectId) ?? new Feature { Definition = definition, ObjectId = objectId };
+		}
+
 		/// <summary>Sets the value and returns the feature (to save it next).</summary>
 		public Feature SetValue(object value) {
 			Value = value;

@@ -47,6 +47,8 @@ namespace Worm.Provider {
 		protected abstract Dictionary<Type, DbTypeProperties> CreateSupportedTypes();
 
 		/// <summary>The storage of a member type; enums use the entry for Enum.</summary>
+		public DbTypeProperties GetDbType(Type type) => GetTypeProperties(type);
+
 		public DbTypeProperties GetTypeProperties(Type type) {
 			_supportedTypes = _supportedTypes ?? CreateSupportedTypes();
 			Type baseType = Nullable.GetUnderlyingType(type) ?? type;
@@ -369,6 +371,16 @@ namespace Worm.Provider {
 			catch (Exception ex) {
 				return new Result().AddError(ex);
 			}
+		}
+
+		/// <summary>Creates the database, first dropping an existing one when overwrite is set.</summary>
+		public Result CreateDatabase(bool overwrite) {
+			if (overwrite && DatabaseExists()) {
+				Result dropped = DropDatabase();
+				if (dropped.Fail)
+					return dropped;
+			}
+			return CreateDatabase();
 		}
 
 		public Result DropDatabase() {

@@ -10,5 +10,11 @@ namespace Worm.Resource {
 		public static string WrongLoginOrPassword => "Nieprawidłowy login lub hasło";
 		public static string MaxSessionsReached => "Osiągnięto maksymalną liczbę sesji ({0})";
 		public static string AccessDenied => "Brak uprawnień ({0}) do obiektu {1}";
+		public static string PasswordLenghtMustBeAtLeast => "Hasło musi mieć co najmniej {0} znaków";
+		public static string PasswordLenghtMustBeNoMoreThen => "Hasło może mieć najwyżej {0} znaków";
+		public static string PasswordRequiredLetters => "Hasło musi zawierać litery";
+		public static string PasswordRequiredDigits => "Hasło musi zawierać cyfry";
+		public static string PasswordRequiredSpecial => "Hasło musi zawierać znaki specjalne";
+		public static string PasswordRequiredMultiCaseLeters => "Hasło musi zawierać małe i wielkie litery";
 	}
 }

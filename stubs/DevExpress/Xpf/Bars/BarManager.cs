@@ -1,4 +1,5 @@
 // Stand-in for DevExpress Bars (commercial, not served): only the members this project uses.
+using System.Linq;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -12,7 +13,7 @@ namespace DevExpress.Xpf.Bars
 
 		public static bool CheckBarItemNames { get; set; } = true;
 
-		public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
+		public BarItemCollection Items { get; } = new BarItemCollection();
 		public ObservableCollection<Bar> Bars { get; } = new ObservableCollection<Bar>();
 		public GlyphSize ToolbarGlyphSize { get; set; }
 		public Bar StatusBar { get; set; }
@@ -26,5 +27,10 @@ namespace DevExpress.Xpf.Bars
 
 		public static IPopupControl GetDXContextMenu(DependencyObject d) => (IPopupControl)d.GetValue(DXContextMenuProperty);
 		public static void SetDXContextMenu(DependencyObject d, IPopupControl value) => d.SetValue(DXContextMenuProperty, value);
+	}
+
+	public class BarItemCollection : ObservableCollection<BarItem>
+	{
+		public BarItem this[string name] => this.FirstOrDefault(i => i.Name == name);
 	}
 }

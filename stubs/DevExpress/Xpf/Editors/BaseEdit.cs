@@ -117,7 +117,7 @@ namespace DevExpress.Xpf.Editors
 
 		public ObservableCollection<ButtonInfo> Buttons { get; } = new ObservableCollection<ButtonInfo>();
 		public bool? IsTextEditable { get => (bool?)GetValue(IsTextEditableProperty); set => SetValue(IsTextEditableProperty, value); }
-		public bool AllowDefaultButton { get; set; } = true;
+		public bool? AllowDefaultButton { get; set; } = true;
 
 		public event RoutedEventHandler DefaultButtonClick { add => AddHandler(DefaultButtonClickEvent, value); remove => RemoveHandler(DefaultButtonClickEvent, value); }
 	}
@@ -178,6 +178,7 @@ namespace DevExpress.Xpf.Editors
 
 	public class ComboBoxEdit : LookUpEditBase
 	{
+		public void SelectAllItems() => SelectAll();
 		public event SelectionChangedEventHandler PopupContentSelectionChanged;
 	}
 

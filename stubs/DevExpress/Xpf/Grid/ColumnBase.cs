@@ -53,6 +53,7 @@ namespace DevExpress.Xpf.Grid
 		public DataViewBase View { get; internal set; }
 		public bool ImmediateUpdateAutoFilter { get; set; } = true;
 		public bool IsFiltered { get; set; }
+		public object AutoFilterValue { get; set; }
 		System.Type IDataColumnInfo.FieldType
 		{
 			get {

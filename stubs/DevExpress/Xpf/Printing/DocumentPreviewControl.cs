@@ -43,11 +43,11 @@ namespace DevExpress.Xpf.Printing
 			set {
 				if (_page == value) return;
 				_page = value;
-				CurrentPageNumberChanged?.Invoke(this, EventArgs.Empty);
+				CurrentPageNumberChanged?.Invoke(this, new System.Windows.RoutedEventArgs());
 			}
 		}
 
-		public event EventHandler CurrentPageNumberChanged;
+		public event System.Windows.RoutedEventHandler CurrentPageNumberChanged;
 
 		public ICommand FirstPageCommand { get; }
 		public ICommand LastPageCommand { get; }

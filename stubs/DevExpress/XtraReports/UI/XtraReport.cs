@@ -48,7 +48,7 @@ namespace DevExpress.XtraReports.UI
 
 		public object GetCurrentRow() => DataSource is IList list && CurrentRowIndex < list.Count ? list[CurrentRowIndex] : null;
 
-		public void CreateDocument()
+		public void CreateDocument(bool buildPagesInBackground = false)
 		{
 			var count = (DataSource as IList)?.Count ?? 0;
 			for (CurrentRowIndex = 0; CurrentRowIndex < count; CurrentRowIndex++) DataSourceRowChanged?.Invoke(this, EventArgs.Empty);

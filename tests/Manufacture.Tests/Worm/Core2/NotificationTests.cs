@@ -43,7 +43,7 @@ namespace Manufacture.Tests.Worm.Core2
             part.Save();
             Notifier.Poll();
             ObjectChangedEventArgs seen = null;
-            EventHandler<ObjectChangedEventArgs> handler = (s, e) => { if (e.IsRemote) seen = e; };
+            ObjectChangedEventHandler handler = (s, e) => { if (e.IsRemote) seen = e; };
             DbObject<Part>.Adapter.ObjectChanged += handler;
             try
             {

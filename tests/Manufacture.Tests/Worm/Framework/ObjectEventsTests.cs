@@ -1,3 +1,4 @@
+using System.Linq;
 using Worm;
 using Worm.Ui.Core;
 using Xunit;
@@ -29,6 +30,22 @@ namespace Manufacture.Tests.Worm.Framework
             Assert.True(new Gauge { Code = "A" }.Save().Succeed);
             Assert.True(new Gauge { Code = "X" }.Save().Fail);
             Assert.Equal(1, DbObject<Gauge>.All().Count());
+        }
+    
+        [Fact]
+        public void UnitOfWorkRollbackDeletesTheInsertedAndRestoresTheChanged()
+        {
+            TestDatabase.Fresh<Gauge>("FwUow").CreateTable();
+            var kept = new Gauge { Code = "K1" };
+            kept.Save();
+            var uow = new ScopeUnitOfWork(new TableAdapter[] { DbObject<Gauge>.Adapter });
+            uow.Changing(kept, OperationType.Update);
+            kept.Code = "K2";
+            kept.Save();
+            new Gauge { Code = "N1" }.Save();
+
+            Assert.True(uow.Rollback().Succeed);
+            Assert.Equal(new[] { "K1" }, DbObject<Gauge>.All().Load().Select(g => g.Code));
         }
     }
 }

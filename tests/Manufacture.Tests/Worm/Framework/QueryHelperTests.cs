@@ -59,6 +59,8 @@ namespace Manufacture.Tests.Worm.Framework
             Assert.Equal(new[] { "B3", "B5" }, set.Select(t => t.Code).OrderBy(c => c));
             Assert.Empty(added);
 
+            Assert.Equal(9, DbObject<Tool>.All().Max(t => t.Size));
+            Assert.Equal(0, DbObject<Tool>.Where(t => t.Size > 100).Max(t => t.Size));
             var ordered = UiHelper.SelectDbObjects(typeof(Tool).FullName, "Size < 9", null, "Code").Load().Cast<Tool>();
             Assert.Equal(new[] { "A1", "A2", "B4", "B5" }, ordered.Select(t => t.Code));
         }

@@ -22,6 +22,7 @@ namespace Worm.Ui.Core {
 		public string UnboundExpression { get; set; }
 		[XmlAttribute] public string UnboundType { get; set; }
 		[XmlAttribute] public PivotFilterType FilterType { get; set; }
+		[XmlAttribute] public UiAllowedAreas AllowedAreas { get; set; } = UiAllowedAreas.All;
 		public List<PivotFilter> Filters { get; set; } = new List<PivotFilter>();
 		[XmlIgnore] public string FieldName => Binding;
 	}

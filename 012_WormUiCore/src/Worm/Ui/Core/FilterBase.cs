@@ -20,7 +20,10 @@ namespace Worm.Ui.Core {
 		public string Binding => UiFilter.Binding;
 		public string Name => UiFilter.Name;
 		public string Text => UiFilter.Text;
-		public UiFilterType Type => UiFilter.Type;
+		public UiFilterType Type {
+			get => UiFilter.Type;
+			set => UiFilter.Type = value;
+		}
 		public bool HideOperatorInLabel => UiFilter.HideOperatorInLabel;
 		/// <summary>The expression with the current arguments, e.g. "Between(1,5)".</summary>
 		public string Expression => OperatorName + "(" + Join(Arguments) + ")";

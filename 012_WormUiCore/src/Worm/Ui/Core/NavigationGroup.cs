@@ -20,8 +20,11 @@ namespace Worm.Ui.Core {
 		public string TemplateName => null;
 		public int PermissionId => ("NavigationGroup." + Name).GetUniquePermitionId();
 
-		/// <summary>The group's items in menu order.</summary>
-		public IEnumerable<NavigationItem> Children => NavigationItem.Where(ni => ni.ParentId == Id).OrderBy(ni => ni.Priority).Load();
+		private DbSet<NavigationItem> _children;
+
+		/// <summary>The group's items in menu order (read once); an item added here joins the group.</summary>
+		public DbSet<NavigationItem> Children => _children ?? (_children = (IsNew ? new DbSet<NavigationItem>() : NavigationItem.Where(ni => ni.ParentId == Id).OrderBy(ni => ni.Priority).Load())
+			.OnAdd(ni => { ni.Group = this; ni.Priority = _children.Count - 1; }));
 
 		/// <summary>Every group in menu order, read once until ClearCache.</summary>
 		public static List<NavigationGroup> Load() => _groups ?? (_groups = All().OrderBy(g => g.Priority).Load().ToList());

@@ -25,8 +25,13 @@ namespace Worm.Ui.Core {
 			set { _group = value; ParentId = value?.Id; }
 		}
 
-		/// <summary>The default view the item opens.</summary>
-		public UserView UserView => UserView.Where(uv => uv.ViewName == ViewName && uv.UserId == null && uv.RoleId == null).Get();
+		private UserView _userView;
+
+		/// <summary>The default view the item opens (read once; set null to read it again).</summary>
+		public UserView UserView {
+			get => _userView ?? (_userView = UserView.Where(uv => uv.ViewName == ViewName && uv.UserId == null && uv.RoleId == null).Get());
+			set => _userView = value;
+		}
 
 		/// <summary>Every stored view of the item's view name (default, per user, per role).</summary>
 		public IEnumerable<UserView> UserViews => UserView.Where(uv => uv.ViewName == ViewName).Load();

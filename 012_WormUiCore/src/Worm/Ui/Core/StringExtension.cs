@@ -9,6 +9,9 @@ namespace Worm.Ui.Core {
 			return prefix + Interlocked.Increment(ref _counter);
 		}
 
+		/// <summary>Whether the text matches the SQL LIKE pattern (% any text, _ one character).</summary>
+		public static bool Like(string value, string pattern) => QueryExtensions.Like(value, pattern);
+
 		/// <summary>A permission id that stays the same for the same name in every run (FNV-1a of the text).</summary>
 		public static int GetUniquePermitionId(this string name) {
 			unchecked {

@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace Worm.Ui.Core {
 	/// <summary>The chart drawn from a pivot table.</summary>
-	public class UiChart {
+	public class UiChart : UiControl {
 		[XmlAttribute] public bool Visible { get; set; }
 		/// <summary>Name of the series view type, e.g. "SideBySideBarSeries2D".</summary>
 		[XmlAttribute] public string SeriesType { get; set; }

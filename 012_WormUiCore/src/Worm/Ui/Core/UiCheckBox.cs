@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
 namespace Worm.Ui.Core {
-	public class UiCheckBox : UiControl {
+	public class UiCheckBox : UiLabeledControl {
 		[XmlAttribute] public string Expression { get; set; }
 		[XmlAttribute] public bool IsTreeState { get; set; }
 	}

@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 
 namespace Worm.Ui.Core {
-	public class UiComboBox : UiControl {
+	public class UiComboBox : UiLabeledControl {
 		public List<UiComboBoxValue> Values { get; set; } = new List<UiComboBoxValue>();
 
 		[XmlAttribute] public string Dictionary { get; set; }

@@ -72,6 +72,18 @@ namespace Worm.Ui.Core {
 		public IEnumerable<UiElement> AllElements =>
 			Items.SelectMany(i => i is UiContainer c ? new[] { i }.Concat(c.AllElements) : new[] { i });
 
+		/// <summary>Saves the container as the logged user's view of that name (owner: the window asking); errors go to the trace.</summary>
+		public bool SaveUserTemplate(string viewName, object owner) {
+			var view = UserView.GetOrCreate(Session.LoggedUser?.Id, null, viewName, ObjectName);
+			view.Content = TemplateProvider.SerializeContainer(this);
+			view.ViewType = UserView.GetViewType(this);
+			view.ModifiedDate = DateTime.Now;
+			var result = view.Save();
+			UserView.ClearCache();
+			Factory.OnTrace(result);
+			return result.Succeed;
+		}
+
 		public T GetElement<T>(string name) where T : UiElement => AllElements.OfType<T>().FirstOrDefault(e => e.Name == name);
 
 		/// <summary>A copy under a new name, saved as a separate view.</summary>

@@ -37,6 +37,7 @@ namespace Worm.Ui.Core {
 		[XmlAttribute] public string KeyField { get; set; }
 		[XmlAttribute] public string ParentField { get; set; }
 		[XmlAttribute] public UiGroupSummaryDisplayMode GroupSummaryDisplayMode { get; set; }
+		[XmlAttribute] public RowSummaryMode TotalSummaryMode { get; set; }
 		[XmlAttribute] public bool AllowAdd { get; set; } = true;
 		[XmlAttribute] public bool AllowEdit { get; set; } = true;
 		[XmlAttribute] public bool AllowRemove { get; set; } = true;

@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
 namespace Worm.Ui.Core {
-	public class UiDatePicker : UiControl, INullabeInput {
+	public class UiDatePicker : UiLabeledControl, INullabeInput {
 		[XmlAttribute] public bool AllowNullInput { get; set; }
 	}
 }

@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
 namespace Worm.Ui.Core {
-	public class UiDateTimePicker : UiControl, INullabeInput {
+	public class UiDateTimePicker : UiLabeledControl, INullabeInput {
 		[XmlAttribute] public bool AllowNullInput { get; set; }
 	}
 }

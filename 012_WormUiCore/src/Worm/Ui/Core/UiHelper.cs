@@ -156,6 +156,17 @@ namespace Worm.Ui.Core {
 		public static IEnumerable<Type> AllDbObjectsTypes => Factory.RegisteredAdapters.Select(a => a.ObjectType).Distinct()
 			.Where(t => t.GetCustomAttribute<InvisibleInBusinessObjectListAttribute>(true) == null);
 
+		/// <summary>The kind of the element; a container is a Row of a list, a GridRow of a grid view or a plain Container.</summary>
+		public static UiElementType GetUiElementType(this UiElement element) {
+			switch (element) {
+				case UiContainer c: return c.ContainerType == UiContainerType.GridView ? UiElementType.GridRow : c.IsList ? UiElementType.Row : UiElementType.Container;
+				case UiDataGrid _: return UiElementType.Grid;
+				case UiActionBase _: return UiElementType.Action;
+				case UiControl _: return UiElementType.Control;
+				default: return UiElementType.None;
+			}
+		}
+
 		/// <summary>An interface derived from ISubject, standing for several mapped types.</summary>
 		public static bool IsSubjectIface(this Type type) => type.IsInterface && typeof(ISubject).IsAssignableFrom(type) && type != typeof(ISubject);
 
@@ -192,7 +203,7 @@ namespace Worm.Ui.Core {
 		private static readonly MethodInfo SelectMethod = typeof(UiHelper).GetMethod(nameof(SelectOf), BindingFlags.NonPublic | BindingFlags.Static);
 
 		/// <summary>The query of the type's objects (the name looked up in the assembly or namespace), with an SQL condition and an order by a field name.</summary>
-		public static IDbObjectCommand SelectDbObjects(string typeName, string filter = null, string assembly = null, string orderBy = null) =>
+		public static IDbObjectCommand SelectDbObjects(this string typeName, string filter = null, string assembly = null, string orderBy = null) =>
 			Select(ResolveQueryType(typeName, assembly), null, filter, orderBy, null);
 
 		/// <summary>The query of the type's objects meeting the enabled filters.</summary>
@@ -205,9 +216,6 @@ namespace Worm.Ui.Core {
 		/// <summary>The query of the type's objects meeting the predicate (a lambda on the type), ordered and limited.</summary>
 		public static IDbObjectCommand SelectDbObjects(string typeName, Expression predicate, string assembly, string orderBy, int? top) =>
 			Select(ResolveQueryType(typeName, assembly), predicate as LambdaExpression, null, orderBy, top);
-
-		/// <summary>The query of all objects of the type.</summary>
-		public static IDbObjectCommand SelectDbObjects(this Type type) => Select(type, null, null, null, null);
 
 		/// <summary>The query of the type's objects meeting the predicate (a lambda on the type or on a base of it).</summary>
 		public static IDbObjectCommand GetSelector(Type type, Expression predicate) => Select(type, predicate as LambdaExpression, null, null, null);

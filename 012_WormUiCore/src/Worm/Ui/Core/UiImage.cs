@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
 namespace Worm.Ui.Core {
-	public class UiImage : UiControl {
+	public class UiImage : UiLabeledControl {
 		[XmlAttribute] public bool ShowMenu { get; set; }
 		[XmlAttribute] public ShowMenuMode ShowMenuMode { get; set; }
 	}

@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace Worm.Ui.Core {
 	/// <summary>A control choosing a related object; Filter limits the objects offered.</summary>
-	public abstract class UiObjectBase : UiControl {
+	public abstract class UiObjectBase : UiLabeledControl {
 		[XmlAttribute] public string Filter { get; set; }
 
 		[XmlAttribute] public string ItemsSource { get; set; }

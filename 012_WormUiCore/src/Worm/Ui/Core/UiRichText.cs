@@ -1,4 +1,4 @@
 namespace Worm.Ui.Core {
-	public class UiRichText : UiControl {
+	public class UiRichText : UiLabeledControl {
 	}
 }

@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
 namespace Worm.Ui.Core {
-	public class UiTextBox : UiControl, INullabeInput {
+	public class UiTextBox : UiLabeledControl, INullabeInput {
 		public UiTextBox() {
 		}
 

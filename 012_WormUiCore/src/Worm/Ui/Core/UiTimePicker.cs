@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 
 namespace Worm.Ui.Core {
-	public class UiTimePicker : UiControl, INullabeInput {
+	public class UiTimePicker : UiLabeledControl, INullabeInput {
 		[XmlAttribute] public bool AllowNullInput { get; set; }
 
 		[XmlAttribute] public string ControlName { get; set; }

@@ -22,7 +22,8 @@ namespace Worm.Ui.Core {
 		[DbField] public TemplateViewType ViewType { get; set; }
 		[DbField(FieldFlags.Nullable)] public int? UserId { get; set; }
 		[DbField(FieldFlags.Nullable)] public int? RoleId { get; set; }
-		[DbField(FieldFlags.Nullable)] public DateTime? ModifiedDate { get; set; }
+		/// <summary>The date the view was made (a synchronised view keeps its file's), not the date of the save.</summary>
+		[DbField(FieldFlags.Nullable)] public new DateTime? ModifiedDate { get; set; }
 
 		[DbField(FieldFlags.Clob | FieldFlags.Nullable)]
 		public byte[] Content {
@@ -31,7 +32,10 @@ namespace Worm.Ui.Core {
 		}
 
 		/// <summary>The container the content holds, read once.</summary>
-		public UiContainer Container => _container ?? (_container = TemplateProvider.DeserializeContainer(Content, Name));
+		public UiContainer Container {
+			get => _container ?? (_container = TemplateProvider.DeserializeContainer(Content, Name));
+			set => _container = value;
+		}
 
 		public bool IsDefault => UserId == null && RoleId == null;
 

@@ -38,7 +38,10 @@ namespace Worm.Ui.Core.Product {
 		public static Result UpdateProduct(Assembly assembly) {
 			var product = GetOrCreate(assembly);
 			product.Version = ShortVersion(assembly);
-			return product.Save();
+			var result = product.Save();
+			if (result.Succeed && ProductSetup.Adapter.TableExists())
+				result.Append(new ProductSetup { ProductId = product.Id, VersionText = product.VersionText, Date = DateTime.Now, WorkstationId = Factory.WorkstationId }.Save());
+			return result;
 		}
 	}
 }

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml;
 
-namespace Worm.Ui.Wpf
+namespace Worm
 {
     /// <summary>
     /// The XML documentation comments of the program's types and members, read from the
