@@ -1080,7 +1080,7 @@ namespace Lorvirix.Manufacture.Business
             // whose CreatedDate is in the same period. For example, with Monthly numbering and
             // CreatedDate on 17 March, the period runs from 1 March up to but not including 1
             // April. An empty period gives 1.
-            return 1 + (docs.Max(doc => doc.SeriesNr) ?? 0);
+            return 1 + docs.Max(doc => doc.SeriesNr);
         }
 
         #region StaticMethods

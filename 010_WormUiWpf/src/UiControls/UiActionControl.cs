@@ -170,7 +170,7 @@ namespace Worm.Ui.Wpf.UiControls
 		{
 			// The result is null when no message is configured, true when OK is pressed, and false
 			// when the user cancels; only false stops the action.
-			return _uiAction.Message?.Text is null && _uiAction.Message?.Title is null ? (bool?)null : (MessageBox.Show(_uiAction.Message.Text, _uiAction.Message.Title, _uiAction.Message.Buttons == UiMessageButton.Ok ? MessageBoxButton.OK : MessageBoxButton.OKCancel, _uiAction.Message.Icon) == MessageBoxResult.OK);
+			return _uiAction.Message?.Text is null && _uiAction.Message?.Title is null ? (bool?)null : (MessageBox.Show(_uiAction.Message.Text, _uiAction.Message.Title, _uiAction.Message.Buttons == UiMessageButton.Ok ? MessageBoxButton.OK : MessageBoxButton.OKCancel, (MessageBoxImage)_uiAction.Message.Icon) == MessageBoxResult.OK);
 		}
 
 		private void Update(string text)

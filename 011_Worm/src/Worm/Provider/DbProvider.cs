@@ -178,6 +178,9 @@ namespace Worm.Provider {
 
 		public TransactionScope CreateTransactionScope(TransactionScopeOption option = TransactionScopeOption.Required,
 			System.Transactions.IsolationLevel isolationLevel = System.Transactions.IsolationLevel.ReadCommitted) {
+			// A scope that joins the ambient transaction must ask for that transaction's isolation level.
+			if (option == TransactionScopeOption.Required && Transaction.Current != null)
+				isolationLevel = Transaction.Current.IsolationLevel;
 			return new TransactionScope(option, new TransactionOptions {
 				IsolationLevel = isolationLevel,
 				Timeout = TimeSpan.FromSeconds(TransactionTimeout)

@@ -44,7 +44,7 @@ namespace Worm.Settings {
 			}
 		}
 
-		/// <summary>The text as the type: a mapped object is loaded by its id; null or empty text gives the type's default.</summary>
+		/// <summary>The text as the type: a mapped object is loaded by its id, a type with a static Parse(string) (not IConvertible) by it; null or empty text gives the type's default.</summary>
 		public static object FromText(string text, Type type) {
 			Type baseType = Nullable.GetUnderlyingType(type) ?? type;
 			if (string.IsNullOrEmpty(text))
@@ -59,6 +59,9 @@ namespace Worm.Settings {
 				return Guid.Parse(text);
 			if (baseType == typeof(TimeSpan))
 				return TimeSpan.Parse(text, CultureInfo.InvariantCulture);
+			var parse = baseType.GetMethod("Parse", new[] { typeof(string) });
+			if (parse != null && parse.IsStatic && !typeof(IConvertible).IsAssignableFrom(baseType))
+				return parse.Invoke(null, new object[] { text });
 			return Convert.ChangeType(text, baseType, CultureInfo.InvariantCulture);
 		}
 

@@ -11,6 +11,8 @@ namespace Worm.Ui {
 		/// <summary>A framework template that is never restored into a database.</summary>
 		[XmlAttribute] public bool IsSystem { get; set; }
 		public List<UiContainer> Containers { get; set; } = new List<UiContainer>();
+		/// <summary>The template's source could not be read; it has no containers.</summary>
+		[XmlIgnore] public bool HasErrors { get; set; }
 
 		/// <summary>A new, empty report template named after the view, or uniquely when the name is taken.</summary>
 		public static UiTemplate CreateNewReportViewTemplate(string viewName, string category) {

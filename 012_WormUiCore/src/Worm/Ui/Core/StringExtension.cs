@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 
 namespace Worm.Ui.Core {
@@ -20,5 +22,10 @@ namespace Worm.Ui.Core {
 				return (int)(hash & 0x7FFFFFFF);
 			}
 		}
+
+		/// <summary>The printouts of the template's views the logged user sees (a user's or role's view before the default one of its name).</summary>
+		public static IEnumerable<UiDbObjectReport> LoadPrints(this string templateName) =>
+			UserView.LoadUserViews(templateName).GroupBy(v => v.ViewName).Select(g => g.First().Container)
+				.Where(c => c != null).SelectMany(c => c.Items.OfType<UiDbObjectReport>());
 	}
 }

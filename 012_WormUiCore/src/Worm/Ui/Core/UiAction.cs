@@ -16,5 +16,7 @@ namespace Worm.Ui.Core {
 		public List<ActionParameter> Parameters { get; set; } = new List<ActionParameter>();
 		/// <summary>The script the action runs (ScriptName), found when the action is first invoked.</summary>
 		[XmlIgnore] public UiScript Script { get; set; }
+		/// <summary>The confirmation asked before the action runs; none when its Text and Title are empty.</summary>
+		public UiMessage Message { get; set; }
 	}
 }

@@ -21,6 +21,8 @@ namespace Worm.Ui.Core {
 		[XmlAttribute] public bool AllowPreFilter { get; set; }
 		[XmlAttribute] public bool IsMainForm { get; set; }
 		[XmlAttribute] public bool IsPreview { get; set; }
+		/// <summary>A form of this view is not closed by the Esc key.</summary>
+		[XmlAttribute] public bool DoNotCloseOnEsc { get; set; }
 		/// <summary>Assembly of the object type when it is not a registered one.</summary>
 		[XmlAttribute] public string Assembly { get; set; }
 		/// <summary>The menu group the view is listed under.</summary>

@@ -1,7 +1,4 @@
-using System.Xml.Serialization;
-
 namespace Worm.Ui.Core {
-	public class UiDateTimePicker : UiLabeledControl, INullabeInput {
-		[XmlAttribute] public bool AllowNullInput { get; set; }
+	public class UiDateTimePicker : UiDatePicker {
 	}
 }

@@ -1,4 +1,4 @@
 namespace Worm.Ui.Core {
-	public class UiExpressionEditor : UiControl {
+	public class UiExpressionEditor : UiTextBox {
 	}
 }

@@ -10,7 +10,7 @@ namespace Worm.Ui.Core {
 	/// a user, a role, or for everyone (no user, no role: the default view).
 	/// </summary>
 	[DbTable("UserView")]
-	public class UserView : PermittedObject<UserView> {
+	public class UserView : UserTemplateBase<UserView> {
 		private static readonly Dictionary<string, UiContainer> ContainerCache = new Dictionary<string, UiContainer>();
 		private UiContainer _container;
 		private byte[] _content;
@@ -39,8 +39,13 @@ namespace Worm.Ui.Core {
 
 		public bool IsDefault => UserId == null && RoleId == null;
 
-		/// <summary>The user the view is saved for (loaded as the logged user's type), or null.</summary>
-		public IUser User => UserId.HasValue && Session.LoggedUser != null ? UiHelper.GetDbObject(Session.LoggedUser.GetType(), UserId.Value) as IUser : null;
+		/// <summary>The user the view is saved for (loaded as UserType), or null.</summary>
+		public IUser User {
+			get {
+				var type = UserType ?? Session.LoggedUser?.GetType();
+				return UserId.HasValue && type != null ? UiHelper.GetDbObject(type, UserId.Value) as IUser : null;
+			}
+		}
 
 		public Role Role => Role.Get(RoleId);
 

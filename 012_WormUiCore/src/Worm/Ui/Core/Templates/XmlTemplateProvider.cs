@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 
 namespace Worm.Ui.Core.Templates {
-	/// <summary>Templates kept as "&lt;Name&gt;.xml" files in a folder (and its subfolders when asked).</summary>
+	/// <summary>Templates kept as "&lt;Name&gt;.xml" files in a folder (and its subfolders when asked); an unreadable file gives a template flagged HasErrors.</summary>
 	public class XmlTemplateProvider : TemplateProvider {
 		private readonly string _path;
 		private readonly SearchOption _search;
@@ -27,7 +27,7 @@ namespace Worm.Ui.Core.Templates {
 				return template;
 			} catch (InvalidOperationException e) {
 				result.AddError($"Szablon '{file}' jest uszkodzony: {e.InnerException?.Message ?? e.Message}");
-				return null;
+				return new UiTemplate { Name = name, HasErrors = true };
 			}
 		}
 	}

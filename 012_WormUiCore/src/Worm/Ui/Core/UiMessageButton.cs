@@ -1,0 +1,6 @@
+namespace Worm.Ui.Core {
+	public enum UiMessageButton {
+		Ok,
+		OkCancel
+	}
+}
