@@ -287,6 +287,7 @@ namespace Lorvirix.Manufacture.Business
         
         public void UpdatePropertyPermission_6485_000(Result result)
         {
+            if (!DbObject<PropertyPermission>.Adapter.TableExists()) return; // a new database: PropertyPermissionModule installs after this one
             foreach (var permissions in DbObject<PropertyPermission>.All().Load())
             {
                 // Swaps None and Read. All other rights are left as they are. Running this step

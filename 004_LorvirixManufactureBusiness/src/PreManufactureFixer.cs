@@ -95,7 +95,7 @@ namespace Lorvirix.Manufacture.Business {
 		private static IEnumerable<string> CreateUpdateQueries(TableAdapter adapter, UpdateParams par) {
             // If the target column already exists, both statements are skipped. This makes the
             // step rerunnable, but a column added by hand will not be filled.
-            if (adapter.FieldExists(par.FieldName))
+            if (!adapter.TableExists() || adapter.FieldExists(par.FieldName))
                 yield break;
             var tableName = Factory.Provider.ObjectName(adapter.TableName);
 			// The column must be added before the UPDATE that fills it, which is why the two

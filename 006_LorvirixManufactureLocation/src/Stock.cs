@@ -166,12 +166,13 @@ namespace Lorvirix.Manufacture.Location
 			// A positive quantity adds, a negative one issues. Rounding to 8 places keeps sums
 			// like 0.1+0.2 from leaving tiny remainders.
 			var stock = GetOrCreate(location, lot, quantity > 0);
-			stock.Quantity = Math.Round(stock.Quantity + quantity, 8);
+			var newQuantity = Math.Round(stock.Quantity + quantity, 8);
 			// Nothing is saved when the result would go negative.
-			if (stock.Quantity < 0)
+			if (newQuantity < 0)
 			{
-				return result.AddError (string.Format ("Niewystarczająca ilość w lokalizacji '{0}' par:'{1}' il:'{2}' wpr:'{3}'", location.Shortcut, lot.Shortcut,stock.Quantity, quantity));
+				return result.AddError (string.Format ("Niewystarczająca ilość w lokalizacji '{0}' par:'{1}' il:'{2}' wpr:'{3}'", location.Shortcut, lot.Shortcut,newQuantity, quantity));
 			}
+			stock.Quantity = newQuantity;
 			result.Append (stock.Save ());
 			return result;
 		}

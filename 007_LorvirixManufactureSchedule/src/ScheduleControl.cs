@@ -22,6 +22,7 @@ using Worm.Ui.Wpf.UiControls;
 using Worm.Ui.Wpf.Views;
 using DbObject = Worm.DbObject;
 using WW = Worm.Ui.Wpf.Forms.WaitWindow;
+using DatabaseOperation = Worm.OperationType;
 
 namespace Lorvirix.Manufacture.Schedule
 {

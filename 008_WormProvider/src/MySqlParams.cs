@@ -21,7 +21,8 @@ namespace Worm.Provider
                     {
                         Server = Server ?? "",
                         UserID = User ?? "",
-                        Password = Password ?? ""
+                        Password = Password ?? "",
+                        UseXaTransactions = false // a scope's one connection (DbProvider.GetConnection) keeps a local transaction
                     };
                     if (!string.IsNullOrEmpty(Database))
                         bld.Database = Database;

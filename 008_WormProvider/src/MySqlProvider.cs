@@ -116,9 +116,16 @@ namespace Worm.Provider {
 		}
 
 		public override DbCommand CreateCommand(WormConnection connection, string query) {
-			return new MySqlCommand(query, (MySqlConnection)connection.Connection) {
+			return new MySqlCommand(PrefixSchemas(query), (MySqlConnection)connection.Connection) {
 				CommandTimeout = CommandTimeout
 			};
+		}
+
+		/// <summary>Given SQL names a table "Schema.Table" (a registered schema); here it is `Schema_Table`.</summary>
+		private static string PrefixSchemas(string query) {
+			var schemas = Factory.RegisteredAdapters.Select(a => a.TableSchema).Where(n => !string.IsNullOrEmpty(n)).Distinct().ToList();
+			return schemas.Count == 0 ? query : Regex.Replace(query, @"(?<![\w`.'])(" + string.Join("|", schemas) + @")\.(\w+)(?![\w.])",
+				m => "`" + schemas.First(n => n.Equals(m.Groups[1].Value, StringComparison.OrdinalIgnoreCase)) + "_" + m.Groups[2].Value + "`", RegexOptions.IgnoreCase);
 		}
 
 		public override DbDataAdapter GetDataAdapter(DbCommand command) {

@@ -46,9 +46,12 @@ namespace Worm.Ui.Wpf
         }
 
         /// <summary>The unbound column type that shows the feature's values.</summary>
-        public static UnboundColumnType GetUnboundColumnType(string shortcut, Type ownerType)
+        public static UnboundColumnType GetUnboundColumnType(string shortcut, Type ownerType) =>
+            GetUnboundType(FeatureDef.Get(ownerType, shortcut)?.ValueType);
+
+        /// <summary>The unbound column type that shows values of the type (Object when unknown).</summary>
+        public static UnboundColumnType GetUnboundType(Type type)
         {
-            var type = FeatureDef.Get(ownerType, shortcut)?.ValueType;
             type = type == null ? null : Nullable.GetUnderlyingType(type) ?? type;
             if (type == null)
                 return UnboundColumnType.Object;

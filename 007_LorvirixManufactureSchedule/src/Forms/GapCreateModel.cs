@@ -4,6 +4,7 @@ using System.Linq;
 using Lorvirix.Manufacture.Business;
 using Lorvirix.Manufacture.Schedule.Planer;
 using Worm;
+using BaseState = Worm.ObjectState;
 
 namespace Lorvirix.Manufacture.Schedule.Forms
 {

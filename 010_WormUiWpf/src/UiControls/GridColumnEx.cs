@@ -317,7 +317,7 @@ namespace Worm.Ui.Wpf.UiControls
 					// Indexed columns cannot stay bound; the type comes from the property or falls
 					// back to string.
 					if (UnboundType==UnboundColumnType.Bound)
-						UnboundType = PropertyInfo!=null ? UiHelper.GetUnboundType(PropertyInfo.PropertyType) : UnboundColumnType.String;
+						UnboundType = PropertyInfo!=null ? FeatureHelper.GetUnboundType(PropertyInfo.PropertyType) : UnboundColumnType.String;
 					string indexMember = UiHelper.GetIndexedProperty(binding);
 					var indexer = contextType.GetMemberByPath(indexMember) as PropertyInfo;
 					if (indexer != null)
@@ -350,7 +350,7 @@ namespace Worm.Ui.Wpf.UiControls
 							// matches the binding index; with no match or no feature set it is
 							// string.
 							DataType = fs?.GetDefinitions().FirstOrDefault(d => d.Shortcut == defShortcut)?.ValueType ?? typeof(string);
-							UnboundType = UiHelper.GetUnboundType(DataType);
+							UnboundType = FeatureHelper.GetUnboundType(DataType);
 						}
 					}
 				}

@@ -13,6 +13,7 @@ using System.Windows.Media;
 using Worm.Features;
 using Worm.Ui.Core;
 using Binding = System.Windows.Data.Binding;
+using Dictionary = Worm.Features.Dictionary;
 
 namespace Worm.Ui.Wpf.UiControls
 {

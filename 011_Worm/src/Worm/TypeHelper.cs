@@ -27,7 +27,7 @@ namespace Worm {
 		public static object DefaultValue(this Type type) => type != null && type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
 
 		/// <summary>The value as the type (null for a nullable or reference type when null or empty); throws when it does not convert.</summary>
-		public static object ChangeType(object value, Type type, IFormatProvider provider) {
+		public static object ChangeType(this object value, Type type, IFormatProvider provider = null) {
 			Type baseType = Nullable.GetUnderlyingType(type) ?? type;
 			if (value == null || value is DBNull || value is string s && s.Length == 0 && baseType != typeof(string))
 				return DefaultValue(type);

@@ -68,5 +68,22 @@ namespace Manufacture.Tests.UiCore
             foreach (var view in DbObject<UserView>.Where(uv => uv.Name == Name && uv.ViewName == "OrderForm").Load())
                 Assert.True(view.Container.Items.OfType<UiPanel>().Single().Items.OfType<UiTextBox>().Single(t => t.Binding == "Due").AllowNullInput);
         }
+
+        [Fact]
+        public void RestoringOneViewBringsBackOnlyItsResourceVersion()
+        {
+            RestoreFromResources();
+            var form = UserView.GetContainter(Name, "OrderForm");
+            var list = UserView.GetContainter(Name, "OrderList");
+            form.Text = list.Text = "zmieniony";
+            UserView.Save(form, Name, null, new Result());
+            UserView.Save(list, Name, null, new Result());
+
+            var provider = new ResourceTemplateProvider(TemplateModule.AssemblyResources);
+            Assert.True(provider.RestoreToFactory(form).Succeed);
+            Assert.Equal("Zamówienie {Number}", UserView.GetContainter(Name, "OrderForm").Text);
+            Assert.Equal("zmieniony", UserView.GetContainter(Name, "OrderList").Text);
+            Assert.True(provider.RestoreToFactory(new UiContainer { Name = "Brak", ObjectName = Name }).Fail);
+        }
     }
 }

@@ -8,7 +8,6 @@ namespace Worm.Ui.Core {
 		DbSet<RolePermission> UserRolePermissions { get; }
 		string Password { set; }
 		string Pin { set; }
-		bool IsPasswordMatch(string password);
 		bool IsPinMatch(string pin);
 		Result Save();
 		Result Load(int id);

@@ -77,6 +77,18 @@ namespace Worm.Ui.Core {
 			return result;
 		}
 
+		/// <summary>Replaces the default view of the container's name with the one of this provider's template.</summary>
+		public Result RestoreToFactory(UiContainer container) {
+			var result = new Result();
+			var source = GetTemplate(container.ObjectName, result)?.Containers.FirstOrDefault(c => c.Name == container.Name);
+			if (source == null)
+				return result.AddError($"Nie znaleziono widoku '{container.Name}' w szablonie '{container.ObjectName}'.");
+			if (string.IsNullOrEmpty(source.ObjectName)) source.ObjectName = container.ObjectName;
+			UserView.Save(source, container.ObjectName, DateTime.Now, result);
+			ClearTemplateCache(container.ObjectName);
+			return result;
+		}
+
 		public static byte[] SerializeContainer(UiContainer container) {
 			return Serialize(ContainerSerializer, container);
 		}

@@ -8,6 +8,7 @@ namespace Worm.Ui.Core {
 		[XmlAttribute] public string OnAdd { get; set; }
 		public List<string> OnAddDefaultValues { get; set; } = new List<string>();
 		[XmlAttribute] public UiObjectStyle Style { get; set; }
-		[XmlAttribute] public bool UpdateItemsByContext { get; set; }
+		/// <summary>The properties of the view's object whose change makes the lookup reload its items.</summary>
+		[XmlAttribute] public string UpdateItemsByContext { get; set; }
 	}
 }

@@ -39,7 +39,8 @@ namespace Worm.Ui.Core {
 
 		public override IEnumerable<TableAdapter> RegisteredAdapters => new TableAdapter[] {
 			DbObject<UserView>.Adapter, DbObject<Template>.Adapter, DbObject<NavigationGroup>.Adapter, DbObject<NavigationItem>.Adapter, DbObject<Events.ActionScript>.Adapter,
-			DbObject<Reports.DataSet>.Adapter, DbObject<Reports.DataSource>.Adapter, DbObject<ObjectEvents>.Adapter, DbObject<ApplicationEvents>.Adapter
+			DbObject<Reports.DataSet>.Adapter, DbObject<Reports.DataSource>.Adapter, DbObject<ObjectEvents>.Adapter, DbObject<ApplicationEvents>.Adapter,
+			DbObject<global::Worm.Settings.Setting>.Adapter, DbObject<Features.FeatureDef>.Adapter, DbObject<Features.Feature>.Adapter, DbObject<Features.Dictionary>.Adapter, DbObject<Features.DictionaryItem>.Adapter, DbObject<Attachments.Attachment>.Adapter
 		};
 
 		protected override Result Init() {
