@@ -585,7 +585,7 @@ namespace Lorvirix.Manufacture.Business
                 Scrap = scrap,
                 Input = input,
                 Output = output,
-                WorkOrderLineId = workOrderLine.Id,
+                WorkOrderLineId = workOrderLine?.Id,
                 Level = level,
                 Type = item.Type == ItemType.Phantom ? BOMLineType.PhantomLine : BOMLineType.IssueLine                
             };

@@ -288,8 +288,8 @@ namespace Lorvirix.Manufacture.Business {
             RoutingLine rl = this.Parent;
             // If the parent line runs on a different work center, the first child line on the
             // given work center is used instead. If none is found, an error is returned.
-            if (rl.WorkCenter != workCenter)
-                rl = rl.RoutingChildren.FirstOrDefault(rl1 => rl1.WorkCenter == workCenter);
+            if (rl.WorkCenterId != workCenter.Id)
+                rl = rl.RoutingChildren.FirstOrDefault(rl1 => rl1.WorkCenterId == workCenter.Id);
             if (rl == null)
                 return result.AddError("Nie znalezniono procesu dla stanowiska " + workCenter.Name);
             WorkOrderLabor workOrderLabor = this.CreateWoLabor(date, rl, this.Quantity);

@@ -1770,7 +1770,7 @@ namespace Lorvirix.Manufacture.Business
 
                             if (!string.IsNullOrEmpty(description))
                                 workOrder.Description = description;
-                            if (!workOrder.Description.Contains(mrp.Description))
+                            if (workOrder.Description?.Contains(mrp.Description) != true)
                             {
                                 if (!string.IsNullOrEmpty(description))
                                     workOrder.Description += "; ";

@@ -28,7 +28,7 @@ namespace Lorvirix.Manufacture.Forms
 
             if (_routingLines.Any(rl => rl.WorkCenterId != workCenterId))
             {
-                Log.Add(new Worm.Result().AddError("Nie wszystkie wybrane pozycje mają to samo stanowisko robocze."));
+                Worm.Log.Add(new Worm.Result().AddError("Nie wszystkie wybrane pozycje mają to samo stanowisko robocze."));
                 return;
             }
 

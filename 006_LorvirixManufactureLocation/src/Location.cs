@@ -232,6 +232,11 @@ namespace Lorvirix.Manufacture.Location
 
     public class LocationModule : WormModule
     {
+        public LocationModule()
+        {
+            RegisterModules(new StandModule());
+        }
+
         public override IEnumerable<TableAdapter> RegisteredAdapters
         {
             get

@@ -128,7 +128,7 @@ namespace Lorvirix.Manufacture.Location
 		{
 			var q = DbObject<StandOperation>.Where(os => os.TargetId == stand.Id || os.SourceId == stand.Id);
 			q = dump != null ? q.Where(os => os.Id > dump.Id) : q;
-			return q.Load().GroupBy(os => os.WorkOrderLine).Select(s => new StandOperation(null, stand, s.Key, s.Sum(so=> so.Quantity* (so.SourceId == stand.Id? -1:1)))).ToList();
+			return q.Load().GroupBy(os => os.WorkOrderLineId).Select(s => new StandOperation(null, stand, s.First().WorkOrderLine, s.Sum(so=> so.Quantity* (so.SourceId == stand.Id? -1:1)))).ToList();
 		}
 
 		#region Db Members

@@ -154,7 +154,7 @@ namespace Lorvirix.Manufacture.Location
 					return IsAvaliable;
 				case StockIssueType.Fifo:
 					// Adding under FIFO is allowed only onto the newest row of the location.
-					return Location.StocksCommand.OrderByDesc(st=> st.Id).Get() == this;
+					return Location.StocksCommand.OrderByDesc(st=> st.Id).Get()?.Id == Id;
 				default:
 					return true;
 			}

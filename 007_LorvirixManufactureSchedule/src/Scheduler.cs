@@ -10,7 +10,7 @@ namespace Lorvirix.Manufacture.Schedule
 {
   /// <summary>
   /// The object of the schedule view: it holds the grids below the timeline, made from the views
-  /// "WorkOrderLines", "RoutingLines" and "ScheduleEvents" of the view's template, and the methods
+  /// "WorkOrderLines", "RoutingLines" and "Gaps" of the view's template, and the methods
   /// their actions call.
   /// </summary>
   public sealed class Scheduler
@@ -34,7 +34,7 @@ namespace Lorvirix.Manufacture.Schedule
     {
       WorkOrderLinesGrid = LoadGrid<WorkOrderLine>(templateName, "WorkOrderLines");
       RoutingLinesGrid = LoadGrid<RoutingLine>(templateName, "RoutingLines");
-      GapsGrid = LoadGrid<ScheduleEvent>(templateName, "ScheduleEvents");
+      GapsGrid = LoadGrid<ScheduleEvent>(templateName, "Gaps");
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -38,13 +39,16 @@ namespace Worm.Ui.Wpf
         /// <summary>
         /// Displays a message box with the specified text, caption, buttons and icon image.
         /// </summary>
+        /// <param name="closeAfter">Closes the window that was active when the box opened, once the box is closed.</param>
         public static MessageBoxResult Show(string message,
                                      string title = null,
                                      MessageBoxButton buttons = MessageBoxButton.OK,
                                      MessageBoxImage icon = MessageBoxImage.None,
                                      IEnumerable<UIElement> additionalElements = null,
-                                     bool addToLog = true)
+                                     bool addToLog = true,
+                                     bool closeAfter = false)
         {
+            var active = closeAfter ? Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive) : null;
             if (addToLog)
                 AddToLog(message, icon); //add this message to the LOG window, only if LOG is available
 
@@ -63,6 +67,7 @@ namespace Worm.Ui.Wpf
             WaitWindow.BeginInteraction();
             mb.ShowDialog();
             WaitWindow.EndInteraction();
+            active?.Close();
             // A null result means the dialog closed with no true/false choice: the Cancel button,
             // Escape, or any other close. True maps to OK for OK and OKCancel (enum values 0 and
             // 1, hence the <= test) and to Yes for YesNo and YesNoCancel; false can only come from

@@ -44,6 +44,9 @@ namespace Worm.Ui.Wpf
 
         public IEnumerable<string> TemplateNames => _templates.Select(t => t.Name);
 
+        /// <summary>True when something readable was loaded: at least one template.</summary>
+        public bool IsValid => _templates.Count > 0;
+
         /// <summary>The container read as its type says (database, resources or file).</summary>
         public static UitContainer Create(UitType type, string fileName)
         {

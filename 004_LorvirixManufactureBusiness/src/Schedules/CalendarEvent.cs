@@ -66,7 +66,8 @@ namespace Lorvirix.Manufacture.Business.Schedules {
             if(_eventsCache.TryGetValue(template.Id, out result))
                 return result;
             result = Where(ev => ev.TemplateId == template.Id).Load();
-            _eventsCache.Add(template.Id, result);
+            if(!template.IsNew)
+                _eventsCache.Add(template.Id, result);
             return result;
         }
     }

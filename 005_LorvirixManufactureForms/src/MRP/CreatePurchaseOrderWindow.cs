@@ -142,7 +142,7 @@ namespace Lorvirix.Manufacture.Forms.MRP
 
             // The outcome goes to the log rather than a dialog, and the dialog returns true
             // whatever the result holds.
-            Worm.Ui.Wpf.Log.Add(result, false, true, false);
+            Worm.Log.Add(result, false, true, false);
             DialogResult = true;
             Close();
         }

@@ -255,7 +255,7 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
                         Article = (Article)lotModel.Article,
                         Quantity = ad.Value,
                         LocationShortcut = lotModel.LocationShortcut,
-                        Lot = (Lot)lotModel.Lot
+                        LotId = lotModel.Lot.Id
                     };
                     LotIssues.Add(lotIssue);
                 }

@@ -5,6 +5,8 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using DevExpress.Xpf.Editors;
 using System.Windows.Threading;
 using System.Windows.Markup;
 
@@ -42,6 +44,7 @@ namespace Worm.Ui.Wpf.Controls
 			// Create a default collection for Items
 			Items = new ObservableCollection<FrameworkElement>();
 			Items.CollectionChanged += _items_CollectionChanged;
+			DefinitionItems.CollectionChanged += _definitionItems_CollectionChanged;
 			this.SizeChanged += (s,e) => {
 				this.EnsureWidth();
 			} ;
@@ -57,6 +60,55 @@ namespace Worm.Ui.Wpf.Controls
 		/// Gets a collection of FrameworkElements within this AutoGrid.
 		/// </summary>
 		public ObservableCollection<FrameworkElement> Items { get; }
+
+		/// <summary>Editors laid out as items, labelled by FieldHeader, editing ElementSource's FieldName.</summary>
+		public ObservableCollection<FrameworkElement> DefinitionItems { get; } = new ObservableCollection<FrameworkElement>();
+
+		public static readonly DependencyProperty ElementSourceProperty = DependencyProperty.Register("ElementSource", typeof(object), typeof(AutoGrid));
+		public object ElementSource { get => GetValue(ElementSourceProperty); set => SetValue(ElementSourceProperty, value); }
+
+		/// <summary>Makes the definition editors that set no IsReadOnly of their own read-only.</summary>
+		public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(AutoGrid));
+		public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
+
+		/// <summary>Margin between the cells, both ways.</summary>
+		public static readonly DependencyProperty SpacingProperty = DependencyProperty.Register("Spacing", typeof(double), typeof(AutoGrid),
+			new PropertyMetadata(4d, (d, e) => { var g = (AutoGrid)d; g.CellVMarg = g.CellHMarg = (double)e.NewValue; g.Invalidate(); }));
+		public double Spacing { get => (double)GetValue(SpacingProperty); set => SetValue(SpacingProperty, value); }
+
+		public static readonly DependencyProperty PaddingProperty = DependencyProperty.Register("Padding", typeof(Thickness), typeof(AutoGrid),
+			new PropertyMetadata(new Thickness(), (d, e) => ((AutoGrid)d).Invalidate()));
+		public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
+
+		private void _definitionItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+		{
+			foreach(FrameworkElement item in e.OldItems ?? Array.Empty<FrameworkElement>())
+			{
+				Items.Remove(item);
+			}
+			foreach(FrameworkElement item in e.NewItems ?? Array.Empty<FrameworkElement>())
+			{
+				Items.Add(item);
+			}
+		}
+
+		// Wired at layout, as XAML adds an editor before it sets its properties.
+		private void Define(FrameworkElement item)
+		{
+			BindingOperations.SetBinding(item, ElementProperty, new Binding(nameof(ElementSource)) { Source = this });
+			if(item is BaseEdit edit)
+			{
+				SetLabel(edit, edit.FieldHeader);
+				if(!string.IsNullOrEmpty(edit.FieldName))
+				{
+					BindingOperations.SetBinding(edit, BaseEdit.EditValueProperty, new Binding(nameof(ElementSource) + "." + edit.FieldName) { Source = this, Mode = BindingMode.TwoWay });
+				}
+				if(edit.ReadLocalValue(BaseEdit.IsReadOnlyProperty) == DependencyProperty.UnsetValue)
+				{
+					BindingOperations.SetBinding(edit, BaseEdit.IsReadOnlyProperty, new Binding(nameof(IsReadOnly)) { Source = this });
+				}
+			}
+		}
 		
 		/// <summary>
 		/// Gets or sets the number of columns.
@@ -173,6 +225,7 @@ namespace Worm.Ui.Wpf.Controls
 
 			// Clear the grid
 			this.ResetGrid();
+			this._grid.Margin = this.Padding;
 
 			// Divide the elements into columns
 			for(int i = 0 ; i < this.Columns ; ++i)
@@ -225,6 +278,11 @@ namespace Worm.Ui.Wpf.Controls
 
 			// Horizontal mode?
 			bool modeHor = this.Orientation == Orientation.Horizontal;
+
+			foreach(var item in this.DefinitionItems)
+			{
+				this.Define(item);
+			}
 
 			// Fill cells
 			for(int i = 0 ; i < this.Items.Count ; ++i)
@@ -328,5 +386,10 @@ namespace Worm.Ui.Wpf.Controls
 		public static readonly DependencyProperty LabelProperty = DependencyProperty.RegisterAttached("Label", typeof(string), typeof(AutoGrid), new PropertyMetadata(null));
 
 		#endregion Attached property: Label
+
+		/// <summary>The ElementSource a definition editor edits, for bindings inside its templates.</summary>
+		public static object GetElement(DependencyObject element) => element.GetValue(ElementProperty);
+		public static void SetElement(DependencyObject element, object value) => element.SetValue(ElementProperty, value);
+		public static readonly DependencyProperty ElementProperty = DependencyProperty.RegisterAttached("Element", typeof(object), typeof(AutoGrid), new PropertyMetadata(null));
 	}
 }

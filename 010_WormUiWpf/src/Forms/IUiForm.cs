@@ -48,7 +48,7 @@ namespace Worm.Ui.Wpf.Forms
         /// The two flags choose separately whether to reload the object and whether to recreate the
         /// controls.
         /// </summary>
-        void ReloadContent(bool reloadObject, bool createControls);
+        void ReloadContent(bool reloadObject = true, bool createControls = false);
 
         /// <summary>
         /// saved tells the form whether the close follows a save.

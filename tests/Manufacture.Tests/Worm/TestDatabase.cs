@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Worm;
 using Worm.Provider;
 
@@ -12,6 +13,13 @@ namespace Manufacture.Tests.Worm
         public static MySqlProvider CreateProvider() => new MySqlProvider(
             Env("WORM_TEST_SERVER", "localhost"), Env("WORM_TEST_DATABASE", "manufacture_test"),
             Env("WORM_TEST_USER", "worm"), Env("WORM_TEST_PASSWORD", "worm"));
+
+        /// <summary>Unregisters the modules and adapters an earlier fixture registered (the framework keeps them for the process).</summary>
+        public static void ClearModules()
+        {
+            ((List<WormModule>)WormModule.Modules).Clear();
+            Factory.RegisteredAdapters.Clear();
+        }
 
         /// <summary>Points T at the test database under the schema, dropping any table left by an earlier run.</summary>
         public static TableAdapter<T> Fresh<T>(string schema, MySqlProvider provider = null) where T : DbObject<T>, new()

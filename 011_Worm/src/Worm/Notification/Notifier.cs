@@ -120,9 +120,11 @@ namespace Worm.Notification {
 			Factory.Terminating += (s, e) => Stop();
 		}
 
+		/// <summary>Stops polling; a later start begins from the newest notification of the database then used.</summary>
 		public static void Stop() {
 			_timer?.Dispose();
 			_timer = null;
+			_lastId = -1;
 		}
 	}
 }

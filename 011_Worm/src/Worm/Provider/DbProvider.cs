@@ -83,13 +83,14 @@ namespace Worm.Provider {
 			Transaction transaction = Transaction.Current;
 			if (connectParams != null || transaction == null)
 				return new WormConnection(CreateUnderlyingConnection(connectParams ?? ConnectParams));
+			var key = (transaction, ConnectParams.ConnectionString);
 			lock (_transactionConnections) {
-				if (!_transactionConnections.TryGetValue(transaction, out DbConnection connection)) {
+				if (!_transactionConnections.TryGetValue(key, out DbConnection connection)) {
 					connection = CreateUnderlyingConnection(ConnectParams);
-					_transactionConnections.Add(transaction, connection);
+					_transactionConnections.Add(key, connection);
 					transaction.TransactionCompleted += (s, e) => {
 						lock (_transactionConnections)
-							_transactionConnections.Remove(transaction);
+							_transactionConnections.Remove(key);
 						connection.Dispose();
 					};
 				}
@@ -97,7 +98,8 @@ namespace Worm.Provider {
 			}
 		}
 
-		private readonly Dictionary<Transaction, DbConnection> _transactionConnections = new Dictionary<Transaction, DbConnection>();
+		// Per transaction and database, shared by the providers of that database.
+		private static readonly Dictionary<(Transaction, string), DbConnection> _transactionConnections = new Dictionary<(Transaction, string), DbConnection>();
 
 		public Result CheckConnection() {
 			try {

@@ -160,7 +160,7 @@ namespace DevExpress.Xpf.Editors
 		public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
 		public bool ApplyItemTemplateToSelectedItem { get => (bool)GetValue(ApplyItemTemplateToSelectedItemProperty); set => SetValue(ApplyItemTemplateToSelectedItemProperty, value); }
 		public new BaseEditStyleSettings StyleSettings { get => (BaseEditStyleSettings)GetValue(StyleSettingsProperty); set => SetValue(StyleSettingsProperty, value); }
-		public ObservableCollection<object> Items { get; } = new ObservableCollection<object>();
+		public ListItemCollection Items { get; } = new ListItemCollection();
 		public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
 		public bool AutoComplete { get; set; }
 		public bool ShowSizeGrip { get; set; }
@@ -174,6 +174,11 @@ namespace DevExpress.Xpf.Editors
 		public event RoutedEventHandler SelectedIndexChanged { add => AddHandler(SelectedIndexChangedEvent, value); remove => RemoveHandler(SelectedIndexChangedEvent, value); }
 
 		public IEnumerable GetItemsSource() => ItemsSource as IEnumerable;
+	}
+
+	public class ListItemCollection : ObservableCollection<object>
+	{
+		public void AddRange(object[] items) { foreach (object item in items) Add(item); }
 	}
 
 	public class ComboBoxEdit : LookUpEditBase

@@ -18,7 +18,10 @@ namespace DevExpress.Xpf.Grid
 
 		public bool ShowTotalSummary { get => (bool)GetValue(ShowTotalSummaryProperty); set => SetValue(ShowTotalSummaryProperty, value); }
 		public int FocusedRowHandle { get => (int)GetValue(FocusedRowHandleProperty); set => SetValue(FocusedRowHandleProperty, value); }
-		public object FocusedRow => DataControl?.GetRow(FocusedRowHandle);
+		public object FocusedRow {
+			get => DataControl?.GetRow(FocusedRowHandle);
+			set => FocusedRowHandle = DataControl?.Rows.IndexOf(value) ?? DataControlBase.InvalidRowHandle;
+		}
 		public DataControlBase DataControl { get; internal set; }
 		public bool AllowEditing { get; set; } = true;
 		public BaseEdit ActiveEditor { get; internal set; }

@@ -72,9 +72,15 @@ namespace Manufacture.Tests.Worm.Core2
 
         public Core2Database()
         {
+            TestDatabase.ClearModules();
             WormModule.RegisterModules(new AuthenticationModule(true), new NotificationModule(), new RevisionModule(),
                 new PropertyPermissionModule(), new PartsModule());
             var provider = TestDatabase.CreateProvider();
+            Factory.Provider = provider;
+            Factory.DefaultSchema = null;
+            Session.Drop();
+            Session.ProductId = 0;
+            Notifier.Stop();
             foreach (var adapter in WormModule.RegisteredModulesAdapters.ToList())
             {
                 adapter.Provider = provider;

@@ -152,8 +152,9 @@ namespace Worm.Ui.Core {
 			return obj.Load(id, false).Succeed && !obj.IsNew ? obj : null;
 		}
 
-		/// <summary>The types of every registered table.</summary>
-		public static IEnumerable<Type> AllDbObjectsTypes => Factory.RegisteredAdapters.Select(a => a.ObjectType).Distinct()
+		/// <summary>The types of every registered table and the mapped types of the known assemblies (TypeResolver).</summary>
+		public static IEnumerable<Type> AllDbObjectsTypes => Factory.RegisteredAdapters.Select(a => a.ObjectType).Concat(TypeResolver.GetAllTypes()
+				.Where(t => !t.IsAbstract && !t.ContainsGenericParameters && typeof(DbObject).IsAssignableFrom(t) && t.GetCustomAttribute<DbTableAttribute>(true) != null)).Distinct()
 			.Where(t => t.GetCustomAttribute<InvisibleInBusinessObjectListAttribute>(true) == null);
 
 		/// <summary>The kind of the element; a container is a Row of a list, a GridRow of a grid view or a plain Container.</summary>

@@ -1,6 +1,6 @@
 using DevExpress.Xpf.Editors;
 
-namespace Worm.Ui.Wpf.Designer
+namespace Worm.Ui.Wpf
 {
     /// <summary>A pick-only combo box that shows its items' template also for the chosen item (colours).</summary>
     public class ItemTemplateComboBox : ComboBoxEdit

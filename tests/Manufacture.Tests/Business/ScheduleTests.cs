@@ -1,0 +1,99 @@
+using System;
+using System.Linq;
+using Lorvirix.Manufacture.Business;
+using Lorvirix.Manufacture.Business.Schedules;
+using Worm;
+using Xunit;
+using static Manufacture.Tests.Business.LaborPlant;
+
+namespace Manufacture.Tests.Business
+{
+    /// <summary>
+    /// 007 schedule saves through 004: gaps and schedules as ScheduleControl.SavePlan writes them (:1887-1975),
+    /// calendars and templates as CalendarsControl.Save and CalendarTemplatesControl.Save write them.
+    /// </summary>
+    [Collection("Business")]
+    public class ScheduleTests
+    {
+        public ScheduleTests(BusinessDatabase db)
+        {
+            // the calendar tables that 007 ScheduleModule registers (007 is WPF, not referenced here)
+            foreach (var adapter in new TableAdapter[] { CalendarPeriod.Adapter, CalendarHoliday.Adapter, CalendarTemplate.Adapter, CalendarEvent.Adapter })
+                if (!adapter.TableExists())
+                    Ok(adapter.UpdateTable());
+        }
+
+        [Fact]
+        public void SavePlan_StoresGapsAsScheduleEventsAndSchedulesOfRoutingLines()
+        {
+            var plant = new LaborPlant("SCH");
+            var downtime = DbObject<Event>.All().Load().First(); // one of the downtime events the install creates
+            DbObject<ScheduleEvent>.All().Delete();
+            var start = new DateTime(2026, 3, 2, 6, 0, 0);
+            var gap = new ScheduleEvent { Shortcut = downtime.Name, Description = "przegląd", MachineId = plant.Machine.Id,
+                StartDate = start, FinishDate = start.AddHours(2), Event = downtime };
+            Ok(gap.Save());
+            var schedule = new Schedule { StartDate = start.AddHours(2), FinishDate = start.AddHours(3), MachineId = plant.Machine.Id,
+                WorkCenterId = plant.WorkCenter.Id, Item = plant.Product, RoutingLine = plant.Routing, Process = plant.Process, PlanQty = 10 };
+            Ok(schedule.Save());
+            Ok(plant.WorkOrder.Save());
+
+            var stored = Assert.Single(DbObject<ScheduleEvent>.All().Load());
+            Assert.Equal((downtime.Name, downtime.Id, plant.Machine.Id, start.AddHours(2)), (stored.Shortcut, stored.EventId.Value, stored.MachineId.Value, stored.FinishDate));
+            var loaded = Assert.Single(Schedule.Load(plant.Machine));
+            Assert.Equal((plant.Routing.Id, 10m), (loaded.RoutingLineId.Value, loaded.PlanQty));
+            Ok(loaded.SetSuspended());
+            Assert.Equal(LineState.Suspended, DbObject<Schedule>.Where(s => s.Id == loaded.Id).Get().LineState);
+
+            // SavePlan's DeleteRemovedSchedules: a schedule with recorded labour stays
+            Ok(new WorkOrderLabor { WorkOrderLine = plant.Line, RoutingLine = plant.Routing, Schedule = loaded, LaborQty = 1, StartDate = start }.Save());
+            Assert.True(DbObject<Schedule>.Where(s => s.Id == loaded.Id).Get().Delete().Fail);
+            Assert.Equal(1, DbObject<Schedule>.Where(s => s.Id == loaded.Id).Count());
+        }
+
+        [Fact]
+        public void ScheduleAndGap_WithoutMachineOrRoutingOrCode_AreRefused()
+        {
+            Assert.True(new ScheduleEvent { Shortcut = "X", MachineId = 0 }.Save().Fail);
+            Assert.True(new ScheduleEvent { MachineId = 1 }.Save().Fail);
+            Assert.True(new Schedule { RoutingLineId = 1, WorkCenterId = 1 }.Save().Fail);
+            Assert.Equal(0, DbObject<Schedule>.Where(s => s.MachineId == 0).Count());
+        }
+
+        [Fact]
+        public void Calendars_AreSavedWithPeriodsHolidaysAndTemplates_AndGiveWorkingTime()
+        {
+            // CalendarTemplatesControl: two new templates, each with its own event, saved together
+            var day = new CalendarTemplate { Name = "Zmiana dzienna" };
+            day.Events.Add(new CalendarEvent { StartTime = TimeSpan.FromHours(6), Duration = TimeSpan.FromHours(8), DaysOfWeek = DaysOfWeek.WorkDays });
+            var night = new CalendarTemplate { Name = "Zmiana nocna" };
+            night.Events.Add(new CalendarEvent { StartTime = TimeSpan.FromHours(22), Duration = TimeSpan.FromHours(8), DaysOfWeek = DaysOfWeek.All });
+            Ok(day.Save());
+            Ok(night.Save());
+            Assert.Equal(1, CalendarEvent.Where(e => e.TemplateId == day.Id).Count());
+            Assert.Equal(1, CalendarEvent.Where(e => e.TemplateId == night.Id).Count());
+
+            // CalendarsControl: a new calendar, a period filled in the grid, a holiday
+            var calendar = new Calendar { Name = "Firma" };
+            var period = new CalendarPeriod(null, null, null);
+            calendar.Periods.Add(period);
+            period.StartDate = new DateTime(2026, 1, 5, 13, 0, 0);
+            period.Template = day;
+            calendar.Holidays.Add(new CalendarHoliday(new DateTime(2026, 1, 6)));
+            Ok(calendar.Save());
+
+            var loaded = DbObject<Calendar>.Where(c => c.Name == "Firma").Get();
+            var week = new Period(new DateTime(2026, 1, 5), new DateTime(2026, 1, 10));
+            var working = loaded.GetOccurrences(week).ToList();
+            Assert.Equal(4, working.Count);
+            Assert.DoesNotContain(working, p => p.Start.Day == 6);
+            Assert.All(working, p => Assert.Equal((6, 14), (p.Start.Hour, p.End.Hour)));
+
+            // deleting the night template removes its events; deleting the calendar removes its periods
+            Ok(night.Delete());
+            Assert.Equal(0, CalendarEvent.Where(e => e.TemplateId == night.Id).Count());
+            Ok(loaded.Delete());
+            Assert.Equal(0, CalendarPeriod.Where(p => p.CalendarId == loaded.Id).Count());
+        }
+    }
+}

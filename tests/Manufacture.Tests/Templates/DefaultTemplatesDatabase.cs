@@ -1,0 +1,51 @@
+using System;
+using System.Linq;
+using Lorvirix.Manufacture.Business;
+using Manufacture.Tests.Worm;
+using Worm;
+using Worm.Authentication;
+using Worm.Provider;
+using Worm.Ui.Core;
+using Xunit;
+
+namespace Manufacture.Tests.Templates
+{
+    /// <summary>
+    /// A new MariaDB database installed as the program does it (the authentication tables, then the modules App.Main
+    /// registers that build here), with the program's templates (Templates/*.xml) among the template resources.
+    /// </summary>
+    public class DefaultTemplatesDatabase
+    {
+        public Result InstallResult { get; }
+
+        public DefaultTemplatesDatabase()
+        {
+            var test = TestDatabase.CreateProvider();
+            var provider = new MySqlProvider(test.ConnectParams.Server, test.ConnectParams.Database + "_templates",
+                test.ConnectParams.User, test.ConnectParams.Password);
+            if (provider.DatabaseExists())
+                provider.DropDatabase();
+            Assert.True(provider.CreateDatabase().Succeed);
+
+            var assembly = typeof(DefaultTemplatesDatabase).Assembly;
+            if (TemplateModule.AssemblyResources.All(r => r.Assembly != assembly))
+                TemplateModule.AssemblyResources.Add(new AssemblyResources(assembly));
+            WormModule.RegisterModules(new WormUiModule(new string[0], Type.EmptyTypes, Type.EmptyTypes),
+                new ManufactureModule(), new PropertyPermissionModule());
+            Factory.ChangeProvider(provider);
+            Business.BusinessDatabase.CreateErpTables(provider);
+            ManufactureModule.SetUserSchemaToLorvirix();
+            foreach (var adapter in new AuthenticationModule(true).RegisteredAdapters.Prepend(DbObject<User>.Adapter))
+            {
+                adapter.Provider = provider;
+                Assert.True(adapter.CreateTable().Succeed, adapter.TableName);
+            }
+            UserView.ClearCache();
+            NavigationItem.ClearCache();
+            InstallResult = WormModule.InstallModules();
+        }
+    }
+
+    [CollectionDefinition("Default templates", DisableParallelization = true)]
+    public class DefaultTemplatesCollection : ICollectionFixture<DefaultTemplatesDatabase> { }
+}
