@@ -69,11 +69,11 @@ namespace Worm {
 
 		#region Hooks
 
-		/// <summary>Checks the Required fields (not those also marked Nullable): a null or empty text is an error for that property.</summary>
+		/// <summary>Checks the Required fields (not those also marked Nullable or Optional): a null or empty text is an error for that property.</summary>
 		public virtual Result Validate() {
 			var result = new Result();
 			foreach (FieldDef field in GetAdapter().Fields) {
-				if (!field.IsRequired || (field.Flags & FieldFlags.Nullable) != 0)
+				if (!field.IsRequired || (field.Flags & (FieldFlags.Nullable | FieldFlags.Optional)) != 0)
 					continue;
 				object value = field.GetValue(this);
 				if (value == null || value is string s && s.Length == 0)
@@ -113,10 +113,9 @@ namespace Worm {
 			TableAdapter adapter = GetAdapter();
 			try {
 				using (TransactionScope scope = adapter.Provider.UseTransactions ? adapter.Provider.CreateTransactionScope() : null) {
-					if (validate)
+					OnBeforeSave(result);
+					if (validate && result.Succeed)
 						result.Append(Validate());
-					if (result.Succeed)
-						OnBeforeSave(result);
 					bool isNew = IsNew;
 					if (result.Succeed)
 						adapter.OnObjectChanging(isNew ? OperationType.Insert : OperationType.Update, this, result);
@@ -204,6 +203,11 @@ namespace Worm {
 		#endregion
 
 		#region Static helpers
+
+		/// <summary>Saved objects are equal when of one type with one Id; a new object equals only itself.</summary>
+		public override bool Equals(object obj) => ReferenceEquals(this, obj) || obj is DbObject other && !IsNew && other.GetType() == GetType() && other.Id == Id;
+
+		public override int GetHashCode() => IsNew ? RuntimeHelpers.GetHashCode(this) : HashCode.Combine(GetType(), Id);
 
 		public static bool IsNullOrNew(IDbObject dbObject) => dbObject == null || dbObject.IsNew;
 

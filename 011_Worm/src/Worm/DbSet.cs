@@ -8,6 +8,7 @@ namespace Worm {
 	/// <summary>A loaded list of objects; it remembers the query that loaded it (Reload, IsMatch) and tells of items added and removed through it.</summary>
 	public class DbSet<T> : List<T>, IDbSet, INotifyCollectionChanged {
 		private readonly List<Action<T>> _onAdd = new List<Action<T>>();
+		private readonly List<T> _removed = new List<T>();
 
 		public DbSet() { }
 
@@ -51,11 +52,16 @@ namespace Worm {
 			return true;
 		}
 
-		void IList.Remove(object value) => Remove((T)value);
+		/// <summary>Through IList (a grid's list) the item only leaves the list: Save does not delete it.</summary>
+		void IList.Remove(object value) {
+			int index = IndexOf((T)value);
+			if (index >= 0)
+				RemoveAt(index, false);
+		}
 
 		void IList.Insert(int index, object value) => Insert(index, (T)value);
 
-		void IList.RemoveAt(int index) => RemoveAt(index);
+		void IList.RemoveAt(int index) => RemoveAt(index, false);
 
 		void IList.Clear() => Clear();
 
@@ -65,9 +71,14 @@ namespace Worm {
 			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index));
 		}
 
-		public new void RemoveAt(int index) {
+		/// <summary>Removes the item; a saved object removed so is deleted by the next Save.</summary>
+		public new void RemoveAt(int index) => RemoveAt(index, true);
+
+		private void RemoveAt(int index, bool deleteOnSave) {
 			T item = this[index];
 			base.RemoveAt(index);
+			if (deleteOnSave && item is IDbObject { IsNew: false })
+				_removed.Add(item);
 			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
 		}
 
@@ -101,9 +112,13 @@ namespace Worm {
 			return item;
 		}
 
-		/// <summary>Saves every object of the list; the results are joined.</summary>
+		/// <summary>Deletes the saved objects removed from the list (unless deleted already or back in it), then saves every object of the list; the results are joined.</summary>
 		public Result Save() {
 			var result = new Result();
+			foreach (DbObject obj in _removed.Where(i => !Contains(i)).OfType<DbObject>().Where(o => !o.WasDeleted).ToList())
+				result.Append(obj.Delete());
+			if (result.Succeed)
+				_removed.Clear();
 			foreach (IDbObject obj in this.OfType<IDbObject>().ToList())
 				result.Append(obj.Save());
 			return result;

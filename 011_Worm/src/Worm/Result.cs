@@ -41,13 +41,13 @@ namespace Worm {
 		public Result AddInfo(string text) => Add(ResultMessageType.Info, null, text);
 		public Result AddInfo(string propertyName, string text) => Add(ResultMessageType.Info, propertyName, text);
 
-		/// <summary>Adds the other result's messages; its Data replaces this one's when set.</summary>
+		/// <summary>Adds the other result's messages; its Data is taken when this one has none.</summary>
 		public Result Append(Result other) {
 			if (other == null || ReferenceEquals(other, this))
 				return this;
 			foreach (ResultMessage m in other.Messages.ToList())
 				Messages.Add(m);
-			if (other.Data != null)
+			if (Data == null)
 				Data = other.Data;
 			return this;
 		}

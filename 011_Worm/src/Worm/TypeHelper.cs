@@ -7,6 +7,8 @@ using System.Text.RegularExpressions;
 namespace Worm {
 	/// <summary>Reflection helpers: member paths ("A.B", "Features[X].Value"), conversions and text templates.</summary>
 	public static class TypeHelper {
+		// Members are read public or not, so a format can name a protected value (e.g. Package.LastId).
+		private const BindingFlags MemberFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 		private static readonly Regex Segment = new Regex(@"^(?<name>[^\[\]]*)(\[(?<key>[^\]]*)\])?$");
 		private static readonly Regex Placeholder = new Regex(@"\{(?<path>[^{},:]+)(?<align>,[^{}:]*)?(?<format>:[^{}]*)?\}");
 
@@ -111,7 +113,7 @@ namespace Worm {
 				Match m = Segment.Match(part);
 				string name = m.Groups["name"].Value;
 				if (name.Length > 0) {
-					MemberInfo member = (MemberInfo)obj.GetType().GetProperty(name) ?? obj.GetType().GetField(name);
+					MemberInfo member = (MemberInfo)obj.GetType().GetProperty(name, MemberFlags) ?? obj.GetType().GetField(name, MemberFlags);
 					if (member == null)
 						return null;
 					obj = GetMemberValue(obj, member);

@@ -26,8 +26,6 @@ namespace Manufacture.Tests.Business
             Ok(_def.Save());
         }
 
-        // Shortcut given: Worm's Validate (011 DbObject.cs:116) refuses the empty Required Shortcut before
-        // Stand.OnBeforeSave could generate it.
         private Stand NewStand(string shortcut)
         {
             var stand = new Stand(_def) { Shortcut = shortcut };
@@ -78,6 +76,15 @@ namespace Manufacture.Tests.Business
             Assert.Equal(new[] { (LinkType.Planned, (int?)document.Id, (int?)null, (int?)3), (LinkType.Assigned, null, line.Id, 2),
                 (LinkType.Assigned, null, line.Id, 1), (LinkType.Planned, null, line.Id, null) },
                 links.OrderBy(l => l.Id).Select(l => (l.Type, l.DocumentId, l.DocumentLineId, l.Quantity)));
+        }
+
+        [Fact]
+        public void Save_NumbersANewStandWithoutShortcut_ByAiTypeAndNextId()
+        {
+            var stand = NewStand(null);
+
+            Assert.Equal(($"STPWZK{stand.Id:D7}", $"ST{stand.Id:D7}"), (stand.Shortcut, stand.Ean));
+            Assert.Equal(stand.Id, Stand.Get(stand.Shortcut).Id);
         }
     }
 }

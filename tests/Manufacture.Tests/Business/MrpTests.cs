@@ -1,4 +1,5 @@
 using System.Linq;
+using Hydra.Enova;
 using Lorvirix.Manufacture.Business;
 using Worm;
 using Xunit;
@@ -7,8 +8,8 @@ using static Manufacture.Tests.Business.LaborPlant;
 namespace Manufacture.Tests.Business
 {
     /// <summary>
-    /// 004 MRP: the semi-product balance of the plan (ManufactureControl.CreateSubManufactures). Purchase orders by supplier are
-    /// blocked: Worm's Validate (011 DbObject.cs:76) refuses HMDocument's null ParentId/ContractorId flagged Required|Optional.
+    /// 004 MRP: the semi-product balance of the plan (ManufactureControl.CreateSubManufactures) and the purchase orders by
+    /// supplier (one HM document per supplier, its ERP purchase order written through Hydra).
     /// </summary>
     [Collection("Business")]
     public class MrpTests
@@ -34,6 +35,50 @@ namespace Manufacture.Tests.Business
 
             var demand = DbObject<SubManufacture>.All().Load().Single(s => s.ManufactureParentId == plan.Id);
             Assert.Equal((semi.Id, 22m, 22m, semiBom.Id), (demand.ItemId, demand.PlanQty, demand.RequiredQty, demand.BomId));
+        }
+
+        private static Contractor NewSupplier()
+        {
+            var supplier = new Contractor { Shortcut = BusinessDatabase.Code("DOST"), Name = "Dostawca" };
+            Ok(supplier.Save());
+            return supplier;
+        }
+
+        private static void AssertOneOrderPerSupplier(HMDocument[] documents, params Contractor[] suppliers)
+        {
+            Assert.Equal(suppliers.Select(c => (int?)c.Id).OrderBy(i => i), documents.Select(d => d.ContractorId).OrderBy(i => i));
+            foreach (var document in documents)
+                Assert.Single(DbObject<PurchaseOrderDocument>.Where(o => o.ContractorId == document.ContractorId).Load());
+        }
+
+        [Fact]
+        public void PurchaseCreatePurchaseOrderBySupplier_MakesOneOrderPerSupplier()
+        {
+            Contractor first = NewSupplier(), second = NewSupplier();
+            var item = BusinessDatabase.NewItem();
+            var before = DbObject<HMDocument>.All().Load().Select(d => d.Id).ToArray();
+            foreach (var (supplier, qty) in new[] { (first, 5m), (second, 3m), (first, 2m) })
+                Ok(new Purchase { ItemId = item.Id, SupplierId = supplier.Id, RequiredQty = qty, OrderDate = System.DateTime.Today }.Save());
+
+            Ok(Purchase.CreatePurchaseOrderBySupplier(DbObject<Purchase>.Where(p => p.ItemId == item.Id).Load(), "ZAM", null));
+
+            var documents = DbObject<HMDocument>.All().Load().Where(d => !before.Contains(d.Id)).ToArray();
+            AssertOneOrderPerSupplier(documents, first, second);
+            Assert.Equal(new[] { 2, 1 }, documents.OrderBy(d => d.ContractorId != first.Id).Select(d => d.Lines.Count));
+        }
+
+        [Fact]
+        public void ComponentCreatePurchaseOrderBySupplier_MakesOneOrderPerSupplier()
+        {
+            Contractor first = NewSupplier(), second = NewSupplier();
+            var items = new[] { first, second, first }.Select(s => { var i = BusinessDatabase.NewItem(); i.SupplierId = s.Id; Ok(i.Save()); return i.Id; }).ToArray();
+            var before = DbObject<HMDocument>.All().Load().Select(d => d.Id).ToArray();
+            var components = DbObject<Component>.WhereIn(c => c.Id, items).Load();
+            components.ForEach(c => { c.IsOrder = true; c.OrderQty = 4; });
+
+            Ok(Component.CreatePurchaseOrderBySupplier(components, "ZAM", null));
+
+            AssertOneOrderPerSupplier(DbObject<HMDocument>.All().Load().Where(d => !before.Contains(d.Id)).ToArray(), first, second);
         }
     }
 }

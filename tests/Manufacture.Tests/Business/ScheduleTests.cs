@@ -95,5 +95,33 @@ namespace Manufacture.Tests.Business
             Ok(loaded.Delete());
             Assert.Equal(0, CalendarPeriod.Where(p => p.CalendarId == loaded.Id).Count());
         }
+
+        [Fact]
+        public void PeriodHolidayAndTemplateEvent_RemovedInTheControlsAndSaved_AreDeleted()
+        {
+            var template = new CalendarTemplate { Name = "Zmiana usuwana" };
+            template.Events.Add(new CalendarEvent { StartTime = TimeSpan.FromHours(6), Duration = TimeSpan.FromHours(8), DaysOfWeek = DaysOfWeek.WorkDays });
+            template.Events.Add(new CalendarEvent { StartTime = TimeSpan.FromHours(14), Duration = TimeSpan.FromHours(8), DaysOfWeek = DaysOfWeek.WorkDays });
+            Ok(template.Save());
+            var calendar = new Calendar { Name = "Usuwany" };
+            calendar.Periods.Add(new CalendarPeriod(null, null, null) { StartDate = new DateTime(2026, 1, 5), Template = template });
+            calendar.Holidays.Add(new CalendarHoliday(new DateTime(2026, 1, 6)));
+            Ok(calendar.Save());
+
+            // CalendarsControl.DelPeriod/DelExclusion and Save on the calendars it loaded (Init)
+            var loaded = DbObject<Calendar>.All().Load().Single(c => c.Id == calendar.Id);
+            loaded.Periods.Remove(loaded.Periods.Single());
+            loaded.Holidays.Remove(loaded.Holidays.Single());
+            Ok(loaded.Save());
+            // CalendarTemplatesControl.DelEvent and Save
+            var loadedTemplate = DbObject<CalendarTemplate>.All().Load().Single(t => t.Id == template.Id);
+            var kept = loadedTemplate.Events.OrderBy(e => e.StartTime).First();
+            loadedTemplate.Events.Remove(loadedTemplate.Events.OrderBy(e => e.StartTime).Last());
+            Ok(loadedTemplate.Save());
+
+            Assert.Equal(0, CalendarPeriod.Where(p => p.CalendarId == calendar.Id).Count());
+            Assert.Equal(0, CalendarHoliday.Where(h => h.CalendarId == calendar.Id).Count());
+            Assert.Equal(kept.Id, CalendarEvent.Where(e => e.TemplateId == template.Id).Load().Single().Id);
+        }
     }
 }
