@@ -35,6 +35,7 @@ namespace Manufacture.Tests.Business
             Assert.True(Provider.CreateDatabase().Succeed);
 
             // App.Main (003 App.cs:48); ScheduleModule (007, WPF) is not referenced here.
+            TestDatabase.ClearModules();
             UserBase<User>.UseSimpleHashing = true;
             WormModule.RegisterModules(new WormUiModule(new[] { "Worm.Ui.Usability", "Lorvirix.Manufacture", "Lorvirix.Manufacture32" },
                     new[] { typeof(MsSqlProvider), typeof(PervasiveProvider), typeof(MySqlProvider) }, new[] { typeof(MsSqlProvider) }),

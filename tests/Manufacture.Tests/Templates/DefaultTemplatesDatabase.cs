@@ -30,6 +30,7 @@ namespace Manufacture.Tests.Templates
             var assembly = typeof(DefaultTemplatesDatabase).Assembly;
             if (TemplateModule.AssemblyResources.All(r => r.Assembly != assembly))
                 TemplateModule.AssemblyResources.Add(new AssemblyResources(assembly));
+            TestDatabase.ClearModules();
             WormModule.RegisterModules(new WormUiModule(new string[0], Type.EmptyTypes, Type.EmptyTypes),
                 new ManufactureModule(), new PropertyPermissionModule());
             Factory.ChangeProvider(provider);
