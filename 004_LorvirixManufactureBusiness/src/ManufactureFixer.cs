@@ -287,7 +287,8 @@ namespace Lorvirix.Manufacture.Business
         
         public void UpdatePropertyPermission_6485_000(Result result)
         {
-            if (!DbObject<PropertyPermission>.Adapter.TableExists()) return; // a new database: PropertyPermissionModule installs after this one
+            // On a new database PropertyPermissionModule installs after this one, so its table may not exist yet.
+            if (!DbObject<PropertyPermission>.Adapter.TableExists()) return;
             foreach (var permissions in DbObject<PropertyPermission>.All().Load())
             {
                 // Swaps None and Read. All other rights are left as they are. Running this step

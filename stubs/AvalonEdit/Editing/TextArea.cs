@@ -9,8 +9,6 @@ namespace ICSharpCode.AvalonEdit.Editing {
 		public Caret Caret { get; } = new Caret();
 		internal bool ReadOnly { get; set; }
 
-		public event TextCompositionEventHandler TextEntered;
-
 		protected override void OnTextInput(TextCompositionEventArgs e) {
 			base.OnTextInput(e);
 			if (e.Handled || string.IsNullOrEmpty(e.Text) || Document == null || ReadOnly)
@@ -18,7 +16,6 @@ namespace ICSharpCode.AvalonEdit.Editing {
 			Document.Insert(Caret.Offset, e.Text);
 			Caret.Offset += e.Text.Length;
 			e.Handled = true;
-			TextEntered?.Invoke(this, e);
 		}
 	}
 }

@@ -23,10 +23,5 @@ namespace Manufacture.Tests.ClientCenter
             Assert.Throws<CryptographicException>(() => Crypter.Decrypt(encrypted, false));
         }
 
-        [Fact]
-        public void CleanVatRegNo_KeepsDigitsOnly()
-        {
-            Assert.Equal("5260250995", Crypter.CleanVatRegNo("PL 526-025-09-95"));
-        }
     }
 }

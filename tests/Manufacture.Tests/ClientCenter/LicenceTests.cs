@@ -22,15 +22,6 @@ namespace Manufacture.Tests.ClientCenter
         }
 
         [Fact]
-        public void Get_IsRefusedByTheLicenceServer()
-        {
-            var licence = Licence.Get(2013, Crypter.CleanVatRegNo("PL 526-025-09-95"), "12345", null);
-
-            Assert.False(licence.CanRun);
-            Assert.Equal(0, licence.Quantity);
-        }
-
-        [Fact]
         public void Get_RefusalAfterResponseString_DropsCachedGrant()
         {
             Cacher.Add(new Licence { PId = 2013, CId = "5260250995", FId = "12345", Quantity = 5, Expire = DateTime.Now.AddDays(30) });

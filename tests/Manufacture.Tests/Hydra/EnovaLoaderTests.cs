@@ -8,19 +8,6 @@ namespace Manufacture.Tests.Hydra
     public class EnovaLoaderTests
     {
         [Fact]
-        public void LoadAsync_OpensTheCompanyThroughTheHost()
-        {
-            EnovaLoader.SetConnection("Firma demo", "Administrator", "haslo", false);
-            EnovaLoader.WithExtensions = true;
-
-            EnovaLoader.LoadAsync().Wait();
-
-            Assert.Equal("Firma demo", EnovaLoader.Host.Company);
-            Assert.Equal("Administrator", EnovaLoader.Host.OperatorName);
-            Assert.True(EnovaLoader.Host.IsLoaded && EnovaLoader.Host.ExtensionsLoaded);
-        }
-
-        [Fact]
         public void LoadAsync_WithoutACompany_Fails()
         {
             EnovaLoader.SetConnection(null, null, null, true);

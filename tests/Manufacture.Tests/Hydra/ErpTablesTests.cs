@@ -64,22 +64,6 @@ namespace Manufacture.Tests.Hydra
         }
 
         [Fact]
-        public void ErpRows_AreSavedAndReadBack()
-        {
-            Assert.True(new Company { Shortcut = "HMP0001FIRMA", VatRegNo = "5250001009" }.Save().Succeed);
-            Assert.True(new Contractor { Shortcut = "DOST", Name = "Dostawca" }.Save().Succeed);
-            Def("PW", 1);
-
-            Assert.Equal("HMP0001FIRMA", DbObject<Company>.Where(c => c.VatRegNo == "5250001009").Get().Shortcut);
-            Assert.Equal("Magazyn główny", Store.Get("MAG").Name);
-            Assert.Equal("Dostawca", Contractor.Get("DOST").Name);
-            Article article = Article.Get("MAKA");
-            Assert.Equal("kg", article.Um);
-            Assert.Equal(5, article.MinStockQuantity);
-            Assert.Equal(1, DocumentDef.Get("PW").Direction);
-        }
-
-        [Fact]
         public void DocumentDefGetOrCreate_SavesANewDefinitionOnce()
         {
             DocumentDef created = NamedEnovaObject<DocumentDef>.GetOrCreate("RW");

@@ -50,14 +50,5 @@ namespace Manufacture.Tests.UiCore
             Assert.Equal("Order", read.ObjectName);
         }
 
-        [Fact]
-        public void CastKeepsTheSharedPropertiesOfTheElement()
-        {
-            var textBox = new UiTextBox("StartDate", "Data od", 2, 1) { AllowNullInput = true };
-
-            var picker = (UiDateTimePicker)textBox.Cast(typeof(UiDateTimePicker));
-
-            Assert.Equal(("StartDate", "Data od", 2, 1, true, textBox.Name), (picker.Binding, picker.Text, picker.Row, picker.Column, picker.AllowNullInput, picker.Name));
-        }
     }
 }

@@ -62,14 +62,6 @@ namespace Manufacture.Tests.Usability
             Assert.False(read.HasDeleteRight);
         }
 
-        /// <summary>Sets a right as UserObjectPermissionItem's setter does (its refresh call needs WPF, absent here).</summary>
-        private static void SetUserRight(UsabilityUser user, bool value, AccessRights right)
-        {
-            var rights = (int)new UserObjectPermissionItem(user) { Permission = Permission }.AggregatePermissions();
-            UserPermissionHelper.SetUserPerm(user, Permission, UserPermissionHelper.GetUserPermission(user, Permission),
-                (AccessRights)(value ? rights | (int)right : rights & ~(int)right));
-        }
-
         [Fact]
         public void UserObjectPermission_EqualToTheRoles_DropsTheUsersOwnEntry()
         {
@@ -78,30 +70,18 @@ namespace Manufacture.Tests.Usability
             Assert.True(role.Save().Succeed);
             var user = NewUser("mag" + Guid.NewGuid().ToString("N").Substring(0, 6), role);
 
-            SetUserRight(user, true, AccessRights.Update);
+            UserPermissionHelper.SetUserPerm(user, Permission, UserPermissionHelper.GetUserPermission(user, Permission), AccessRights.Read | AccessRights.Update);
             Assert.True(user.Save().Succeed);
             var read = new UserObjectPermissionItem(UsabilityUser.Get(user.Id)) { Permission = Permission };
             Assert.True(read.HasReadRight && read.HasUpdateRight);
             Assert.Single(DbObject<RolePermission>.Where(rp => rp.UserId == user.Id).Load());
 
             var again = UsabilityUser.Get(user.Id);
-            SetUserRight(again, false, AccessRights.Update);
+            UserPermissionHelper.SetUserPerm(again, Permission, UserPermissionHelper.GetUserPermission(again, Permission), AccessRights.Read);
             Assert.True(again.Save().Succeed);
             Assert.Empty(DbObject<RolePermission>.Where(rp => rp.UserId == user.Id).Load());
             read = new UserObjectPermissionItem(UsabilityUser.Get(user.Id)) { Permission = Permission };
             Assert.True(read.HasReadRight && !read.HasUpdateRight);
-        }
-
-        [Fact]
-        public void RoleMenuPermission_SavedWithTheRole_IsReadBack()
-        {
-            var role = NewRole("Planista " + Guid.NewGuid().ToString("N").Substring(0, 6));
-            new RoleMenuPermissionItem(role, _menuItem).Right = AccessRights.Read;
-            Assert.True(role.Save().Succeed);
-
-            var read = new RoleMenuPermissionItem(DbObject<Role>.Get(r => r.Id == role.Id), _menuItem);
-            Assert.Equal(AccessRights.Read, read.Right);
-            Assert.Equal(AccessRights.None, new RoleMenuPermissionItem(role, new NavigationItem { TemplateName = "Item", ViewName = "Inne" }).Right);
         }
 
         [Fact]

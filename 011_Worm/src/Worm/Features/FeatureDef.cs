@@ -60,8 +60,6 @@ namespace Worm.Features {
 
 		public static List<FeatureDef> Definitions => _all ?? (_all = All().Load());
 
-		public static void ClearDefinitions() => _all = null;
-
 		public static IEnumerable<FeatureDef> GetDefinitions(Type type) => Definitions.Where(d => d.ObjectTypeName == type.FullName);
 
 		public static FeatureDef Get(Type type, string shortcut) => GetDefinitions(type).FirstOrDefault(d => d.Shortcut == shortcut);

@@ -25,7 +25,5 @@ namespace DevExpress.Utils.Localization
 		{
 			foreach (T id in Enum.GetValues(typeof(T))) _table[id] = id.ToString();
 		}
-
-		public string GetLocalizedString(T id) => StringTable.TryGetValue(id, out var s) ? s : id.ToString();
 	}
 }

@@ -55,7 +55,7 @@ namespace DevExpress.Xpf.Core
 		protected override void OnSelectionChanged(SelectionChangedEventArgs e)
 		{
 			base.OnSelectionChanged(e);
-			SelectionChanged?.Invoke(this, new TabControlSelectionChangedEventArgs(e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null, SelectedItem));
+			SelectionChanged?.Invoke(this, new TabControlSelectionChangedEventArgs(SelectedItem));
 		}
 	}
 
@@ -63,8 +63,7 @@ namespace DevExpress.Xpf.Core
 
 	public class TabControlSelectionChangedEventArgs : RoutedEventArgs
 	{
-		public TabControlSelectionChangedEventArgs(object oldItem, object newItem) { OldSelectedItem = oldItem; NewSelectedItem = newItem; }
-		public object OldSelectedItem { get; }
+		public TabControlSelectionChangedEventArgs(object newItem) { NewSelectedItem = newItem; }
 		public object NewSelectedItem { get; }
 	}
 }

@@ -30,8 +30,6 @@ namespace DevExpress.Xpf.Editors
 
 	public class SpinEventArgs : RoutedEventArgs
 	{
-		public SpinEventArgs(bool isSpinUp) { IsSpinUp = isSpinUp; }
-		public bool IsSpinUp { get; }
 	}
 
 	public class EditValueChangedEventArgs : RoutedEventArgs

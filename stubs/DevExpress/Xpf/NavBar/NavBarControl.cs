@@ -54,8 +54,7 @@ namespace DevExpress.Xpf.NavBar
 
 	public class NavBarItemSelectingEventArgs : RoutedEventArgs
 	{
-		public NavBarItemSelectingEventArgs(NavBarItem prevItem, NavBarItem newItem) { PrevItem = prevItem; NewItem = newItem; }
-		public NavBarItem PrevItem { get; }
+		public NavBarItemSelectingEventArgs(NavBarItem newItem) { NewItem = newItem; }
 		public NavBarItem NewItem { get; }
 		public bool Cancel { get; set; }
 	}

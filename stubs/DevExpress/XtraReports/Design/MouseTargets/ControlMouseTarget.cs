@@ -7,8 +7,7 @@ namespace DevExpress.XtraReports.Design.MouseTargets
 	[AttributeUsage(AttributeTargets.Class)]
 	public class MouseTargetAttribute : Attribute
 	{
-		public MouseTargetAttribute(Type mouseTargetType) { MouseTargetType = mouseTargetType; }
-		public Type MouseTargetType { get; }
+		public MouseTargetAttribute(Type mouseTargetType) { }
 	}
 
 	public class ControlMouseTarget
