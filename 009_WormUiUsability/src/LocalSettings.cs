@@ -157,7 +157,7 @@ namespace Worm.Ui.Usability
         public void OpenFolder()
         {
             // Opens the folder that SettingsFilePath currently resolves to.
-            Process.Start(UserSettingsFileExists ? GlobalSettings.UserApplicationDataFolder : GlobalSettings.CommonApplicationDataFolder);
+            Process.Start(new ProcessStartInfo(UserSettingsFileExists ? GlobalSettings.UserApplicationDataFolder : GlobalSettings.CommonApplicationDataFolder) { UseShellExecute = true });
         }
     }
 }

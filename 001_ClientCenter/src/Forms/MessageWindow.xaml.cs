@@ -128,7 +128,7 @@ namespace ClientCenter.Forms
 
 					// The argument goes to Process.Start as given, so any URL or command it names
 					// is launched by the shell.
-					link.Click += (s, e) => Process.Start((string)((Hyperlink)s).Tag);
+					link.Click += (s, e) => Process.Start(new ProcessStartInfo((string)((Hyperlink)s).Tag) { UseShellExecute = true });
 
 					return link;
 

@@ -31,7 +31,7 @@ namespace ClientCenter.Windows
 
 			Link.RequestNavigate += (s, e) =>
 			{
-				Process.Start(e.Uri.ToString());
+				Process.Start(new ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
 			};
 		}
 		#endregion

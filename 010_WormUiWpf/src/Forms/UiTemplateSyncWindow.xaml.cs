@@ -131,7 +131,7 @@ namespace Worm.Ui.Wpf.Forms
 
 		private void BtnOpenTemplatesFolderItemClick(object sender, ItemClickEventArgs e)
 		{
-			Process.Start(GlobalSettings.TemplatesPath);
+			Process.Start(new ProcessStartInfo(GlobalSettings.TemplatesPath) { UseShellExecute = true });
 		}
 
 		private void BtnRefreshListItemClick(object sender, ItemClickEventArgs e)

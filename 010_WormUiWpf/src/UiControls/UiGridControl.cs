@@ -318,7 +318,7 @@ namespace Worm.Ui.Wpf.UiControls
 
             try
             {
-                System.Diagnostics.Process.Start(xlsPath);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(xlsPath) { UseShellExecute = true });
             }
             catch (Exception e)
             {

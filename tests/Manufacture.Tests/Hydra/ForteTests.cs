@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Forte.Api;
 using Worm;
 using Xunit;
@@ -26,6 +28,25 @@ namespace Manufacture.Tests.Hydra
             Result result = new AppPool(null).InvokeAction(factory => new Result());
 
             Assert.Equal("Brak otwartych instancji Handlu.", Assert.Single(result.Messages).Text);
+        }
+
+        /// <summary>An opened Forte whose factory does not answer a ping until released.</summary>
+        public class HungApplication
+        {
+            public readonly ManualResetEventSlim Released = new ManualResetEventSlim();
+            public object PropertyAp(string name) => this;
+            public void Ping() => Released.Wait();
+        }
+
+        [Fact]
+        public void Ping_OfAnInstanceThatDoesNotAnswer_ReturnsFalse()
+        {
+            var app = new ForteApp();
+            var hung = new HungApplication();
+            typeof(ForteApp).GetField("_application", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, hung);
+
+            Assert.False(app.Ping(100));
+            hung.Released.Set();
         }
     }
 }

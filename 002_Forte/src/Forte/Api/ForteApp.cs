@@ -154,13 +154,14 @@ namespace Forte.Api
                             // exception.
                             Thread.ResetAbort();
                         }
-                    });
+                    }) { IsBackground = true };
                     thread.Start(CFactory);
                     if (thread.Join(timeout))
                     {
                         return true;
                     }
-                    thread.Abort();
+                    // A thread cannot be aborted on this runtime: the hung one is left behind, as a background
+                    // thread that does not keep the process alive.
                     return false;
                 }
             }
