@@ -50,8 +50,15 @@ namespace Worm.Ui.Core {
 			return new Result();
 		}
 
-		/// <summary>A saved item of the group (created when missing) opening the container's view.</summary>
+		/// <summary>
+		/// A saved item of the group (created when missing) opening the container's view; the view is saved as the
+		/// default one of its object when none of its name exists, and an item already opening it is returned as it is.
+		/// </summary>
 		public static NavigationItem Create(UiContainer container, string groupName) {
+			if (UserView.GetOrCreate(null, null, container.Name, container.ObjectName).IsNew)
+				Factory.OnTrace(UserView.Save(container, container.ObjectName, DateTime.Now, new Result()));
+			var existing = Where(ni => ni.ViewName == container.Name).Get();
+			if (existing != null) return existing;
 			var group = NavigationGroup.GetOrCreate(groupName);
 			if (group.IsNew) group.Save();
 			var item = new NavigationItem {

@@ -123,25 +123,43 @@ namespace Worm.Ui.Core {
 		public static DbSet<UserView> LoadDefaultsViews() => Where(uv => uv.UserId == null && uv.RoleId == null).Load();
 
 		/// <summary>The default views of the template, and the resource ones for view names the database lacks.</summary>
-		private static IEnumerable<UiContainer> DefaultContainers(string templateName) {
-			var stored = Where(uv => uv.Name == templateName && uv.UserId == null && uv.RoleId == null).Load()
-				.Select(uv => uv.Container).Where(c => c != null).ToList();
+		private static IEnumerable<UiContainer> DefaultContainers(string templateName) =>
+			WithResource(templateName, Where(uv => uv.Name == templateName && uv.UserId == null && uv.RoleId == null).Load()
+				.Select(uv => uv.Container).Where(c => c != null).ToList());
+
+		/// <summary>The views of the template the logged user sees, one a view name (LoadUserViews' first), then the resource ones for view names the database lacks.</summary>
+		private static IEnumerable<UiContainer> UserContainers(string templateName) =>
+			WithResource(templateName, LoadUserViews(templateName).GroupBy(uv => uv.ViewName)
+				.Select(g => g.First().Container).Where(c => c != null).ToList());
+
+		private static IEnumerable<UiContainer> WithResource(string templateName, List<UiContainer> stored) {
 			var resource = ResourceTemplateProvider.Instance.GetTemplate(templateName, new Result());
 			return resource == null ? stored : stored.Concat(resource.Containers.Where(rc => stored.All(c => c.Name != rc.Name)));
 		}
 
-		/// <summary>The view of the template to show: the default one, or the resource one when the database has none.</summary>
+		/// <summary>The view of the template to show the logged user: its own, else its roles', else the default one, else the resource one.</summary>
 		public static UiContainer GetContainter(string templateName, string viewName) {
-			var key = templateName + "/" + viewName;
+			var key = Session.LoggedUser?.Id + "/" + templateName + "/" + viewName;
 			lock (ContainerCache)
 				if (ContainerCache.TryGetValue(key, out var cached)) return cached;
-			var containers = DefaultContainers(templateName).ToList();
+			var containers = UserContainers(templateName).ToList();
 			var container = string.IsNullOrEmpty(viewName)
 				? containers.FirstOrDefault(c => GetViewType(c) == TemplateViewType.ListView)
 				: containers.FirstOrDefault(c => c.Name == viewName);
 			if (container != null)
 				lock (ContainerCache) ContainerCache[key] = container;
 			return container;
+		}
+
+		/// <summary>A view saved or deleted is read again by the lookups.</summary>
+		protected override void OnAfterSave(Result result) {
+			base.OnAfterSave(result);
+			lock (ContainerCache) ContainerCache.Clear();
+		}
+
+		protected override void OnAfterDelete(Result result) {
+			base.OnAfterDelete(result);
+			lock (ContainerCache) ContainerCache.Clear();
 		}
 
 		public static void ClearCache() {
@@ -152,9 +170,12 @@ namespace Worm.Ui.Core {
 		public static IEnumerable<UiContainer> LoadDefaultForms(string templateName) =>
 			DefaultContainers(templateName).Where(c => GetViewType(c) == TemplateViewType.FormView);
 
-		/// <summary>The form of the type: the named one, else its main form, else its first form.</summary>
+		private static IEnumerable<UiContainer> LoadUserForms(string templateName) =>
+			UserContainers(templateName).Where(c => GetViewType(c) == TemplateViewType.FormView);
+
+		/// <summary>The form of the type the logged user sees: the named one, else its main form, else its first form.</summary>
 		public static UiContainer GetForm(Type type, string formName, bool isPreview) {
-			var forms = LoadDefaultForms(type.Name).Where(f => f.IsPreview == isPreview || formName != null).ToList();
+			var forms = LoadUserForms(type.Name).Where(f => f.IsPreview == isPreview || formName != null).ToList();
 			return formName != null
 				? forms.FirstOrDefault(f => f.Name == formName)
 				: forms.FirstOrDefault(f => f.IsMainForm) ?? forms.FirstOrDefault();
@@ -169,11 +190,11 @@ namespace Worm.Ui.Core {
 				.Select(uv => uv.Container).FirstOrDefault(c => formName == null ? c.IsMainForm : c.Name == formName);
 
 		/// <summary>The forms of the type that a grid can show beside itself.</summary>
-		public static UiContainer[] LoadPreviews(Type type) => LoadDefaultForms(type.Name).Where(f => f.IsPreview).ToArray();
+		public static UiContainer[] LoadPreviews(Type type) => LoadUserForms(type.Name).Where(f => f.IsPreview).ToArray();
 
 		/// <summary>The lookup list of the type, else its list view.</summary>
 		public static UiContainer GetLookupOrList(Type type) {
-			var lists = DefaultContainers(type.Name).Where(c => GetViewType(c) == TemplateViewType.ListView).ToList();
+			var lists = UserContainers(type.Name).Where(c => GetViewType(c) == TemplateViewType.ListView).ToList();
 			return lists.FirstOrDefault(c => c.ContainerType == UiContainerType.List) ?? lists.FirstOrDefault();
 		}
 	}
