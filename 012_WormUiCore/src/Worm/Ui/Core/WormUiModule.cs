@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Worm.Ui.Core.Templates;
+using Setting = Worm.Settings.Setting;
 
 namespace Worm.Ui.Core {
 	/// <summary>The module of the model-driven UI: its tables, the template assemblies and the database providers offered.</summary>
@@ -42,6 +44,35 @@ namespace Worm.Ui.Core {
 			DbObject<Reports.DataSet>.Adapter, DbObject<Reports.DataSource>.Adapter, DbObject<ObjectEvents>.Adapter, DbObject<ApplicationEvents>.Adapter,
 			DbObject<global::Worm.Settings.Setting>.Adapter, DbObject<Features.FeatureDef>.Adapter, DbObject<Features.Feature>.Adapter, DbObject<Features.Dictionary>.Adapter, DbObject<Features.DictionaryItem>.Adapter, DbObject<Attachments.Attachment>.Adapter
 		};
+
+		/// <summary>Creates the module's tables, then (once a database) the system views.</summary>
+		public override Result Install() {
+			var result = base.Install();
+			if (result.Succeed)
+				CreateSystemViews(result);
+			return result;
+		}
+
+		/// <summary>
+		/// The resource templates with a menu view in the system group (users, roles, the menu editor) become default views
+		/// with their menu entries; a template whose views the database already holds is left alone.
+		/// </summary>
+		private static void CreateSystemViews(Result result) {
+			const string createdKey = "System.SystemTemplateCreated";
+			if (Setting.GetValue(createdKey, false))
+				return;
+			var provider = new ResourceTemplateProvider(TemplateModule.AssemblyResources);
+			var stored = UserView.GetNames().ToArray();
+			foreach (var name in provider.TemplateNames.Except(stored)) {
+				var template = TemplateProvider.GetTemplateFromSource(provider.GetTemplateFromResource(name));
+				if (template.IsSystem || !template.Containers.Any(c => c.IsMenuItem && c.Category == NavigationGroup.SystemGroupName))
+					continue;
+				template.Name = name;
+				result.Append(TemplateProvider.CurrentProvider.RestoreToFactory(template));
+			}
+			if (result.Succeed)
+				result.Append(Setting.SetValue(createdKey, true));
+		}
 
 		protected override Result Init() {
 			if (Factory.Provider != null && _transactionProviders.Contains(Factory.Provider.GetType()))

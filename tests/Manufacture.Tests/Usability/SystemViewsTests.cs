@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
+using Lorvirix.Manufacture.Business;
+using Manufacture.Tests.Business;
+using Worm;
+using Worm.Authentication;
+using Worm.Settings;
+using Worm.Ui.Core;
+using Xunit;
+
+namespace Manufacture.Tests.Usability
+{
+    /// <summary>The system menu of a new database: the user, role and menu screens of Worm.Ui.Usability (WormUiModule installs them).</summary>
+    [Collection("Business")]
+    public class SystemViewsTests
+    {
+        public SystemViewsTests(BusinessDatabase db)
+        {
+            Assert.True(db.InstallResult.Succeed, db.InstallResult.ToString());
+        }
+
+        /// <summary>The full names of the types the assembly defines, read from its metadata (its WPF types don't load here).</summary>
+        private static List<string> TypeNames(string assembly)
+        {
+            using var pe = new PEReader(File.OpenRead(Assembly.Load(assembly).Location));
+            var md = pe.GetMetadataReader();
+            return md.TypeDefinitions.Select(md.GetTypeDefinition).Select(t => md.GetString(t.Namespace) + "." + md.GetString(t.Name)).ToList();
+        }
+
+        [Fact]
+        public void SystemMenuOpensTheUserRoleAndMenuViews()
+        {
+            var items = NavigationGroup.Get(NavigationGroup.SystemGroupName).Children;
+            Assert.Equal(new[] { "NavigationItems", "RoleList", "UserList" }, items.Select(i => i.ViewName).OrderBy(n => n));
+            foreach (var item in items)
+            {
+                Assert.NotNull(item.UserView.Container);
+                var customs = UserView.LoadAll(item.TemplateName).SelectMany(v => v.Container.AllElements.OfType<UiCustomControl>()).ToList();
+                Assert.NotEmpty(customs);
+                Assert.All(customs, c => Assert.Contains(c.Control, TypeNames(c.Assembly)));
+            }
+
+            foreach (var type in new[] { typeof(User), typeof(Role), typeof(NavigationItem) })
+                Assert.Equal(type, UserView.GetForm(type, null, false).ObjectType);
+            Assert.Equal(typeof(User), UserView.GetLookupOrList(typeof(User)).ObjectType);
+            Assert.Equal(typeof(Role), UserView.GetLookupOrList(typeof(Role)).ObjectType);
+        }
+
+        [Fact]
+        public void InstallingAgainLeavesAStoredSystemViewAlone()
+        {
+            var form = UserView.GetContainter("Role", "RoleForm");
+            form.Text = "zmieniony";
+            Assert.True(UserView.Save(form, "Role", null, new Result()).Succeed);
+            Assert.True(Setting.SetValue("System.SystemTemplateCreated", false).Succeed);
+
+            Assert.True(WormModule.Modules.OfType<WormUiModule>().Single().Install().Succeed);
+
+            UserView.ClearCache();
+            Assert.Equal("zmieniony", UserView.GetContainter("Role", "RoleForm").Text);
+        }
+    }
+}
