@@ -1,11 +1,14 @@
 using System;
 using System.IO;
+using System.Reflection;
 using ClientCenter;
+using Manufacture.Tests.Business;
 using Manufacture.Tests.Worm;
 using Worm;
 using Worm.Provider;
 using Worm.Ui.Usability;
 using Xunit;
+using Product = Worm.Ui.Core.Product.Product;
 
 namespace Manufacture.Tests.Usability
 {
@@ -26,7 +29,7 @@ namespace Manufacture.Tests.Usability
         {
             if (_saved == null) File.Delete(LocalSettings.SettingsFilePath);
             else File.WriteAllText(LocalSettings.SettingsFilePath, _saved);
-            Factory.Provider = _provider;
+            Factory.ChangeProvider(_provider);
         }
 
         private static SettingItem Profile(string name, string password)
@@ -71,6 +74,27 @@ namespace Manufacture.Tests.Usability
             Assert.True(result.Succeed, result.ToString());
             var provider = Assert.IsType<MySqlProvider>(Factory.Provider);
             Assert.True(provider.CheckConnection().Succeed);
+        }
+
+        [Fact]
+        public void ConnectionTest_OnAnErpDatabaseWithoutTheProgramsTables_KnowsNoProductVersion()
+        {
+            var profile = Profile("Nowa", Env("WORM_TEST_PASSWORD", "worm"));
+            profile.Database += "_profile";
+            var erp = new MySqlProvider(profile.Server, profile.Database, profile.User, profile.GetPassword());
+            if (erp.DatabaseExists()) erp.DropDatabase();
+            Assert.True(erp.CreateDatabase().Succeed);
+            BusinessDatabase.CreateErpTables(erp);
+            SaveProfiles(profile);
+            // No module registers Product: it reads Factory.Provider (an earlier fixture pointed it at its database).
+            Product.Adapter.Provider = null;
+
+            // UiDatabaseConnectionWindow.TestConnect: the profile's provider and connection, then the product's version.
+            Assert.True(LineArgsHelper.SetDbProvider("Nowa").Succeed);
+            var version = Product.CheckVersion(Assembly.GetEntryAssembly());
+
+            Assert.Null(version.DbVersion);
+            Assert.True(version.IsAppOrDbUnknown);
         }
 
         [Fact]

@@ -29,9 +29,10 @@ namespace Worm.Ui.Core.Product {
 			return product;
 		}
 
+		/// <summary>The assembly's and the database's version; the latter unknown (null) while the database has no Product table.</summary>
 		public static CheckVersionResult CheckVersion(Assembly assembly) {
 			var name = assembly.GetName().Name;
-			return new CheckVersionResult(ShortVersion(assembly), Get(p => p.Name == name)?.Version);
+			return new CheckVersionResult(ShortVersion(assembly), Adapter.TableExists() ? Get(p => p.Name == name)?.Version : null);
 		}
 
 		/// <summary>Records that the database is now at the assembly's version.</summary>
