@@ -14,6 +14,8 @@ namespace Lorvirix.Manufacture.Business
     // forced to 0 when any relation has settlement type 2, 3 or 5, when the line status is 1, or
     // when settlement exceeds the ordered quantity. Example: 10 ordered, 4 issued gives 4 settled
     // and 6 remaining, while 12 issued gives 0, never -2.
+    // ZOrr (MySql) is the order's settlement by hand, from its own lines closed (StatusPozycji 1): 0 none, 1 some,
+    // 2 all; the prefilter of MRP.ShowManuallyIssueSalesOrder hides the orders at 2.
     [DbCustomQuery(QueryType.Select, @"SELECT {0} * FROM
 (SELECT p.CenaSymbol, p.WspolczynnikNum, p.WspolczynnikDen, d.NumerPelny, p.Id, p.Dokument, p.Ident, Lp, Nazwa, Towar, IloscValue, IloscSymbol, p.Opis, p.IloscMagazynuValue, p.IloscMagazynuSymbol, p.SumaNetto, p.SumaVat, p.SumaBrutto, p.CenaValue, p.Rabat, CONVERT(datetime, d.Data, 121) as Data, CONVERT(datetime, d.DostawaTermin, 121) as DostawaTermin, d.TerminRozliczenia,
 CASE WHEN rozl.IsOk = 1 OR p.StatusPozycji = 1 OR (p.IloscMagazynuValue - ISNULL(rozl.iloscRozl, 0)) < 0 THEN 0 ELSE p.IloscMagazynuValue - ISNULL(rozl.iloscRozl, 0) END as Pozostalo
@@ -25,7 +27,8 @@ LEFT JOIN (SELECT MAX(CASE WHEN r.Rozliczenie IN (2, 3, 5) THEN 1 ELSE 0 END) AS
 			JOIN DefDokHandlowych as dd on dd.ID = cd.Definicja AND dd.KierunekMagazynu=-1 GROUP BY pr.NadrzednyDok, pr.NadrzednaIdent) as rozl On rozl.NadrzednyDok = p.Dokument AND rozl.NadrzednaIdent = p.Ident) as PozycjeDokHan {1} ", "MsSql")]
     [DbCustomQuery(QueryType.Select, @"SELECT * FROM
 (SELECT p.CenaSymbol, p.WspolczynnikNum, p.WspolczynnikDen, d.NumerPelny, p.Id, p.Dokument, p.Ident, Lp, Nazwa, Towar, IloscValue, IloscSymbol, p.Opis, p.IloscMagazynuValue, p.IloscMagazynuSymbol, p.SumaNetto, p.SumaVat, p.SumaBrutto, p.CenaValue, p.Rabat, d.Data as Data, d.DostawaTermin as DostawaTermin, d.TerminRozliczenia,
-CASE WHEN rozl.IsOk = 1 OR p.StatusPozycji = 1 OR (p.IloscMagazynuValue - IFNULL(rozl.iloscRozl, 0)) < 0 THEN 0 ELSE p.IloscMagazynuValue - IFNULL(rozl.iloscRozl, 0) END as Pozostalo
+CASE WHEN rozl.IsOk = 1 OR p.StatusPozycji = 1 OR (p.IloscMagazynuValue - IFNULL(rozl.iloscRozl, 0)) < 0 THEN 0 ELSE p.IloscMagazynuValue - IFNULL(rozl.iloscRozl, 0) END as Pozostalo,
+(SELECT CASE WHEN MIN(o.StatusPozycji = 1) = 1 THEN 2 WHEN MAX(o.StatusPozycji = 1) = 1 THEN 1 ELSE 0 END FROM PozycjeDokHan AS o WHERE o.Dokument = p.Dokument) as ZOrr
 FROM PozycjeDokHan AS p
 INNER JOIN DokHandlowe AS d ON p.Dokument = d.Id and d.Kategoria=302
 LEFT JOIN (SELECT MAX(CASE WHEN r.Rozliczenie IN (2, 3, 5) THEN 1 ELSE 0 END) AS IsOk,  pr.NadrzednyDok, pr.NadrzednaIdent, SUM(pr.IloscMagazynuValue) iloscRozl FROM RelacjeHandlowe as r 

@@ -373,6 +373,15 @@ namespace Worm.Ui.Usability
                     }
                 }
 
+                // The licence and the handler set the seat count after InitDatabase opened this
+                // session, so the session is held to it here.
+                result.Append(Session.CheckMaxSessions());
+                if (result.Fail)
+                {
+                    SetLoginMessage(args, result);
+                    return;
+                }
+
                 // licenceResult.Data must be a bool or null, because any other type makes this
                 // cast throw. A value of true stops a database upgrade in InitProduct.
                 result.Append(InitProduct((bool?)licenceResult.Data));

@@ -61,6 +61,18 @@ namespace Worm.Authentication {
 			}
 		}
 
+		/// <summary>
+		/// Refused when more than MaxSessions of ProductId are open with the current one: for a limit set after Create
+		/// opened it (the licence's seat count at login).
+		/// </summary>
+		public static Result CheckMaxSessions() {
+			int productId = ProductId;
+			var result = new Result();
+			if (Where(s => s._productId == productId).Count() > MaxSessions)
+				result.AddError("Session", string.Format(Resource.Strings.MaxSessionsReached, MaxSessions));
+			return result;
+		}
+
 		/// <summary>Makes the user the logged user without a session row.</summary>
 		internal static Result LogIn(IUser user) {
 			LoggedUser = user;
