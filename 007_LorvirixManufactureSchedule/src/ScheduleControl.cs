@@ -1131,8 +1131,8 @@ namespace Lorvirix.Manufacture.Schedule
       }
       else
       {
-        // The form asks for cycles, so the quantity split off is cycles times items per cycle.
-        var nbrick = SplitBrick(_clickedBrick, split.Qty2 * _clickedBrick.ItemsPerCycle, split.AddTpz ? _clickedBrick.SetupTime : TimeSpan.Zero);
+        // The form keeps whole cycles, so the quantity split off is cycles times items per cycle.
+        var nbrick = SplitBrick(_clickedBrick, split.Cycles2 * _clickedBrick.ItemsPerCycle, split.AddTpz ? _clickedBrick.SetupTime : TimeSpan.Zero);
 
         AddToSchedule(nbrick);
       }

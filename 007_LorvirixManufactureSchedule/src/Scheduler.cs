@@ -1,8 +1,10 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Lorvirix.Manufacture.Business;
 using Lorvirix.Manufacture.Business.Schedules;
+using Worm;
 using Worm.Ui.Core;
 using Worm.Ui.Wpf.UiControls;
 
@@ -10,11 +12,19 @@ namespace Lorvirix.Manufacture.Schedule
 {
   /// <summary>
   /// The object of the schedule view: it holds the grids below the timeline, made from the views
-  /// "WorkOrderLines", "RoutingLines" and "Gaps" of the view's template, and the methods
-  /// their actions call.
+  /// "WorkOrderLines", "RoutingLines" and "Gaps" of the view's template, the rows they bind
+  /// (LinesToPlan, RoutingLinesToPlan, Gaps) and the methods their actions call.
   /// </summary>
   public sealed class Scheduler
   {
+    /// <summary>
+    /// States of work orders that can be put on the plan; lines already in it are listed whatever their date.
+    /// </summary>
+    private static readonly WorkOrderState[] StatesToPlan = { WorkOrderState.Accept, WorkOrderState.Released, WorkOrderState.NotInPlan };
+
+    private DbSet<WorkOrderLine> _linesToPlan;
+    private DbSet<ScheduleEvent> _gaps;
+
     public ScheduleControl ScheduleControl { get; set; }
 
     public UiDataGridControlBase WorkOrderLinesGrid { get; private set; }
@@ -30,11 +40,28 @@ namespace Lorvirix.Manufacture.Schedule
 
     public IEnumerable<WorkOrderLine> SelectedWorkOrderLines => Rows<WorkOrderLine>(WorkOrderLinesGrid?.SelectedRows);
 
+    /// <summary>
+    /// Rows of the work-order grid, loaded once (a reload refills the same set): lines of work orders to plan that
+    /// are due in the plan window (ScheduleSettings.PlanStart plus PlanHorizon) or have no date, and every line
+    /// in the plan.
+    /// </summary>
+    public DbSet<WorkOrderLine> LinesToPlan => _linesToPlan ?? (_linesToPlan = SelectLinesToPlan(ScheduleSettings.PlanStart, ScheduleSettings.PlanHorizon).Load());
+
+    /// <summary>
+    /// Rows of the routing grid: the routing lines of the lines to plan, the same objects the plan gives schedules.
+    /// </summary>
+    public IEnumerable<RoutingLine> RoutingLinesToPlan => LinesToPlan.SelectMany(line => line.RoutingLines).ToList();
+
+    /// <summary>
+    /// Rows of the gap grid: every stored gap, as the timeline draws them.
+    /// </summary>
+    public DbSet<ScheduleEvent> Gaps => _gaps ?? (_gaps = DbObject<ScheduleEvent>.All().Load());
+
     public void LoadGrids(string templateName)
     {
-      WorkOrderLinesGrid = LoadGrid<WorkOrderLine>(templateName, "WorkOrderLines");
-      RoutingLinesGrid = LoadGrid<RoutingLine>(templateName, "RoutingLines");
-      GapsGrid = LoadGrid<ScheduleEvent>(templateName, "Gaps");
+      WorkOrderLinesGrid = LoadGrid(templateName, "WorkOrderLines", LinesToPlan);
+      RoutingLinesGrid = LoadGrid(templateName, "RoutingLines", RoutingLinesToPlan);
+      GapsGrid = LoadGrid(templateName, "Gaps", Gaps);
     }
 
     /// <summary>
@@ -81,11 +108,19 @@ namespace Lorvirix.Manufacture.Schedule
         action(scheduleEvent);
     }
 
+    private static DbObjectSelector<WorkOrderLine> SelectLinesToPlan(DateTime planStart, TimeSpan planHorizon)
+    {
+      var planEnd = planStart + planHorizon;
+      return DbObject<WorkOrderLine>.Where(line => line.WorkOrderState == WorkOrderState.InPlan
+        || StatesToPlan.Contains(line.WorkOrderState) && (line.RequiredDate == null || line.RequiredDate >= planStart && line.RequiredDate <= planEnd));
+    }
+
     /// <summary>
     /// The first grid of the template's view, made by the schedule's view with this object as its
-    /// context; without such a view an empty grid of the row type.
+    /// context; without such a view a grid of the row type. A grid the template binds to a property of
+    /// this object gets its rows through the binding, any other the rows given.
     /// </summary>
-    private UiDataGridControlBase LoadGrid<T>(string templateName, string viewName)
+    private UiDataGridControlBase LoadGrid<T>(string templateName, string viewName, IEnumerable<T> rows)
     {
       var container = UserView.GetContainter(templateName, viewName);
       var template = container?.Items.OfType<UiDataGrid>().FirstOrDefault();
@@ -98,8 +133,12 @@ namespace Lorvirix.Manufacture.Schedule
       template.Container = template.Container ?? container;
 
       var grid = ScheduleControl.View.CreateUserControls(template).OfType<UiDataGridControlBase>().First();
-      if (isDefault)
-        grid.ItemsSource = new List<T>();
+      // The view's object type is the template's name, so the grid's prefilters are told the row type.
+      grid.ObjectType = typeof(T);
+      if (string.IsNullOrEmpty(template.Binding))
+        grid.ItemsSource = rows;
+      else
+        grid.ReloadData();
       return grid;
     }
 

@@ -32,7 +32,7 @@ namespace Manufacture.Tests.Templates
                 TemplateModule.AssemblyResources.Add(new AssemblyResources(assembly));
             TestDatabase.ClearModules();
             WormModule.RegisterModules(new WormUiModule(new string[0], Type.EmptyTypes, Type.EmptyTypes),
-                new ManufactureModule(), new PropertyPermissionModule());
+                new ManufactureModule(), new PropertyPermissionModule(), new Lorvirix.Manufacture.Schedule.ScheduleModule());
             Factory.ChangeProvider(provider);
             Business.BusinessDatabase.CreateErpTables(provider);
             ManufactureModule.SetUserSchemaToLorvirix();

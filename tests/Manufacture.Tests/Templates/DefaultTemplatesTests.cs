@@ -19,9 +19,6 @@ namespace Manufacture.Tests.Templates
         {
             // ManufactureFixer runs over the restored views inside Install.
             Assert.True(db.InstallResult.Succeed, db.InstallResult.ToString());
-            // ScheduleControl is no business object, so CreateDefaultTemplates leaves it to the schedule module (not built here).
-            if (!UserView.GetNames().Contains("ScheduleControl"))
-                Assert.True(RestoreFromResources("ScheduleControl").Succeed);
         }
 
         private static Result RestoreFromResources(string name) =>
@@ -103,7 +100,12 @@ namespace Manufacture.Tests.Templates
         {
             var custom = UserView.GetContainter("ScheduleControl", "ScheduleControl").Items.OfType<UiCustomControl>().Single();
             Assert.Equal(("Lorvirix.Manufacture.Schedule", "ScheduleControl"), (custom.Assembly, custom.Control));
-            Assert.Equal(UiContainerType.Report, UserView.GetContainter("ScheduleControl", "WorkOrderLines").ContainerType);
+            var lines = UserView.GetContainter("ScheduleControl", "WorkOrderLines");
+            Assert.Equal(UiContainerType.Report, lines.ContainerType);
+            // installed by ScheduleModule before ManufactureFixer's schedule steps, which move the grid to prefilters
+            Assert.True(lines.AllowPreFilter);
+            Assert.Null(lines.Items.OfType<UiDataGrid>().Single().Binding);
+            Assert.Equal("Gaps", UserView.GetContainter("ScheduleControl", "Gaps").Items.OfType<UiDataGrid>().Single().Binding);
         }
 
         [Fact]
