@@ -41,11 +41,13 @@ namespace Lorvirix.Manufacture.Schedule
         if (!adapter.TableExists())
           result.Append(adapter.UpdateTable());
 
-      if (result.Fail || UserView.GetNames().Contains(TemplateName))
+      // As ManufactureModule's default templates: only a template the resources hold, when no view has its name.
+      var provider = new ResourceTemplateProvider(TemplateModule.AssemblyResources);
+      if (result.Fail || !provider.TemplateNames.Contains(TemplateName) || UserView.GetNames().Contains(TemplateName))
         return result;
 
-      var source = new ResourceTemplateProvider(TemplateModule.AssemblyResources).GetTemplateFromResource(TemplateName);
-      return result.Append(TemplateProvider.CurrentProvider.RestoreToFactory(TemplateProvider.GetTemplateFromSource(source)));
+      var template = TemplateProvider.GetTemplateFromSource(provider.GetTemplateFromResource(TemplateName));
+      return result.Append(TemplateProvider.CurrentProvider.RestoreToFactory(template));
     }
   }
 }

@@ -20,7 +20,7 @@ namespace Lorvirix.Manufacture.Schedule
     /// <summary>
     /// States of work orders that can be put on the plan; lines already in it are listed whatever their date.
     /// </summary>
-    private static readonly WorkOrderState[] StatesToPlan = { WorkOrderState.Accept, WorkOrderState.Released, WorkOrderState.NotInPlan };
+    private static readonly IEnumerable<WorkOrderState> StatesToPlan = new[] { WorkOrderState.Accept, WorkOrderState.Released, WorkOrderState.NotInPlan };
 
     private DbSet<WorkOrderLine> _linesToPlan;
     private DbSet<ScheduleEvent> _gaps;

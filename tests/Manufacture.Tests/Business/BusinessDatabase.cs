@@ -34,12 +34,13 @@ namespace Manufacture.Tests.Business
                 Provider.DropDatabase();
             Assert.True(Provider.CreateDatabase().Succeed);
 
-            // App.Main (003 App.cs:48); ScheduleModule (007, WPF) is not referenced here.
+            // App.Main (003 App.cs:48)
             TestDatabase.ClearModules();
             UserBase<User>.UseSimpleHashing = true;
             WormModule.RegisterModules(new WormUiModule(new[] { "Worm.Ui.Usability", "Lorvirix.Manufacture", "Lorvirix.Manufacture32" },
                     new[] { typeof(MsSqlProvider), typeof(PervasiveProvider), typeof(MySqlProvider) }, new[] { typeof(MsSqlProvider) }),
-                new ManufactureModule(2012), new PropertyPermissionModule(), new LocationModule(), new PluginModule(null));
+                new ManufactureModule(2012), new PropertyPermissionModule(), new LocationModule(), new PluginModule(null),
+                new Lorvirix.Manufacture.Schedule.ScheduleModule());
             Factory.ChangeProvider(Provider);
 
             CreateErpTables(Provider);

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Lorvirix.Manufacture.Business;
 using Lorvirix.Manufacture.Business.Schedules;
+using Lorvirix.Manufacture.Schedule;
 using Worm;
 using Xunit;
 using static Manufacture.Tests.Business.LaborPlant;
@@ -17,10 +18,42 @@ namespace Manufacture.Tests.Business
     {
         public ScheduleTests(BusinessDatabase db)
         {
-            // the calendar tables that 007 ScheduleModule registers (007 is WPF, not referenced here)
-            foreach (var adapter in new TableAdapter[] { CalendarPeriod.Adapter, CalendarHoliday.Adapter, CalendarTemplate.Adapter, CalendarEvent.Adapter })
-                if (!adapter.TableExists())
-                    Ok(adapter.UpdateTable());
+            Ok(db.InstallResult);
+        }
+
+        [Fact]
+        public void SchedulerRows_AreTheLinesDueInThePlanWindowOrInThePlan_TheirRoutingLinesAndTheGaps()
+        {
+            // "Planuj po" (ScheduleControl.SetDataSource) sets the plan start; ScheduleControl.LoadGrids binds the rows
+            var start = new DateTime(2031, 3, 3);
+            ScheduleSettings.PlanStart = start;
+            var due = new LaborPlant("SCD");
+            var overdue = new LaborPlant("SCO");
+            foreach (var (plant, required) in new[] { (due, start.AddDays(5)), (overdue, start.AddDays(-5)) })
+            {
+                plant.WorkOrder.WorkOrderState = WorkOrderState.Accept;
+                plant.WorkOrder.RequiredDate = required;
+                Ok(plant.WorkOrder.Save());
+            }
+            var scheduler = new Scheduler();
+            var rows = scheduler.LinesToPlan;
+            Assert.Contains(rows, l => l.Id == due.Line.Id);
+            Assert.DoesNotContain(rows, l => l.Id == overdue.Line.Id);
+            Assert.Contains(scheduler.RoutingLinesToPlan, r => r.Id == due.Routing.Id);
+
+            // the overdue line planned and saved ("Zapisz": Schedule.Save, WorkOrder.Save), a gap added, then "Wczytaj" reloads the rows
+            Ok(new Schedule { StartDate = start, FinishDate = start.AddHours(1), MachineId = overdue.Machine.Id, WorkCenterId = overdue.WorkCenter.Id,
+                Item = overdue.Product, RoutingLine = overdue.Routing, PlanQty = 10 }.Save());
+            overdue.WorkOrder.WorkOrderState = WorkOrderState.InPlan;
+            Ok(overdue.WorkOrder.Save());
+            var gap = new ScheduleEvent { Shortcut = "Awaria", MachineId = overdue.Machine.Id, StartDate = start, FinishDate = start.AddHours(2) };
+            Ok(gap.Save());
+            rows.Reload();
+
+            // the control draws a brick for each schedule of the rows, and SavePlan keeps the schedules of work orders with a brick
+            var planned = Assert.Single(rows, l => l.Id == overdue.Line.Id);
+            Assert.Equal(overdue.WorkOrder.Id, Assert.Single(planned.Schedules).WorkOrderId);
+            Assert.Contains(scheduler.Gaps, g => g.Id == gap.Id);
         }
 
         [Fact]
