@@ -97,7 +97,7 @@ namespace Manufacture.Tests.Worm
             var codes = new[] { "A1", "A2", "B1", "B2", "C" };
             foreach (var code in codes)
                 new Customer { Code = code }.Save();
-            var wanted = new List<string> { "B1", "C", "X" };
+            var wanted = new[] { "B1", "C", "X" };
             string prefix = "A";
 
             string[] Codes(DbObjectSelector<Customer> s) => s.Load().Select(c => c.Code).OrderBy(c => c).ToArray();

@@ -232,6 +232,9 @@ namespace Worm.ExpressionVisitors {
 			if (method.Name == "Contains") {
 				Expression list = method.IsStatic ? call.Arguments[0] : call.Object;
 				Expression item = method.IsStatic ? call.Arguments[1] : call.Arguments[0];
+				// An array's Contains binds to MemoryExtensions over the array turned into a span; the array is the list.
+				if (list is MethodCallExpression span && span.Method.Name == "op_Implicit" && span.Arguments.Count == 1)
+					list = span.Arguments[0];
 				if (!UsesRow(list))
 					return In(item, (IEnumerable)Evaluate(list));
 			}
