@@ -32,9 +32,11 @@ namespace Manufacture.Tests.Templates
                 TemplateModule.AssemblyResources.Add(new AssemblyResources(assembly));
             TestDatabase.ClearModules();
             WormModule.RegisterModules(new WormUiModule(new string[0], Type.EmptyTypes, Type.EmptyTypes),
-                new ManufactureModule(), new PropertyPermissionModule());
+                new ManufactureModule(), new PropertyPermissionModule(), new Lorvirix.Manufacture.Location.LocationModule());
             Factory.ChangeProvider(provider);
             Business.BusinessDatabase.CreateErpTables(provider);
+            // An ERP database has its main store, which the install makes the default one.
+            Assert.True(new global::Hydra.Enova.Store { Shortcut = "MAG", Name = "Magazyn główny" }.Save().Succeed);
             ManufactureModule.SetUserSchemaToLorvirix();
             foreach (var adapter in new AuthenticationModule(true).RegisteredAdapters.Prepend(DbObject<User>.Adapter))
             {

@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorvirix.Manufacture.Business;
 using Worm;
+using Worm.Authentication;
 using Worm.Ui.Core;
 using Worm.Ui.Core.Templates;
 using Xunit;
+using static Manufacture.Tests.Business.BusinessDatabase;
 
 namespace Manufacture.Tests.Templates
 {
@@ -13,7 +16,7 @@ namespace Manufacture.Tests.Templates
     public class DefaultTemplatesTests
     {
         private const string Forms = "Lorvirix.Manufacture.Forms";
-        private static readonly string Business = typeof(BOM).Assembly.GetName().Name;
+        private const string Business = "Lorvirix.Manufacture.Business", Location = "Lorvirix.Manufacture.Location";
 
         public DefaultTemplatesTests(DefaultTemplatesDatabase db)
         {
@@ -67,6 +70,40 @@ namespace Manufacture.Tests.Templates
             new object[] { "Component", "ComponentList", "ComponentList", "MoveComponentsToWorkInProgress", "ManufactureControl" },
             new object[] { "RoutingLine", "RoutingLineList", "RoutingLineList", "AddToSchedule", "RoutingControls" },
             new object[] { "WorkOrderLabor", "WorkOrderLaborList", "WorkOrderLaborForm", nameof(WorkOrderLabor.UpdateEmployeesLabors), null },
+            new object[] { "Recipe", "RecipeList", "RecipeList", "CreateBaseBomFromRecipe", "ManufactureControl" },
+            new object[] { "WorkOrder", "WorkOrderList", "WorkOrderList", "ReleaseWorkOrder", null },
+            new object[] { "WorkOrder", "WorkOrderList", "WorkOrderList", "FinishWorkOrder", null },
+            new object[] { "WorkOrder", "WorkOrderList", "WorkOrderList", "CloseWorkOrder", null },
+            new object[] { "WorkOrder", "WorkOrderList", "WorkOrderList", "CancelWorkOrder", null },
+            new object[] { "ArticleItem", "ArticleItemList", "ArticleItemList", "SetProduct", null },
+            new object[] { "ArticleItem", "ArticleItemList", "ArticleItemList", "SetPurchase", null },
+            new object[] { "ArticleItem", "ArticleItemList", "ArticleItemList", "SetPhantom", null },
+            new object[] { "ArticleItem", "ArticleItemList", "ArticleItemList", "SetInstrumentation", null },
+            new object[] { "ArticleItem", "ArticleItemList", "ArticleItemList", "SetUnused", null },
+            new object[] { "ArticleItem", "ArticleItemList", "ArticleItemList", "DeleteItem", null },
+            new object[] { "Item", "ItemList", "ItemList", "SetItemAsManufacture", null },
+            new object[] { "Item", "ItemList", "ItemList", "SetItemAsPurchase", null },
+            new object[] { "Item", "ItemList", "ItemList", "SetItemAsPhantom", null },
+            new object[] { "Item", "ItemList", "ItemList", "SetItemAsUnused", null },
+            new object[] { "Manufacture", "ManufactureList", "ManufactureList", "SetActive", null },
+            new object[] { "Manufacture", "ManufactureList", "ManufactureList", "SetSuspended", null },
+            new object[] { "Manufacture", "ManufactureList", "ManufactureList", "SetCanceled", null },
+            new object[] { "Schedule", "ScheduleList", "ScheduleList", "SetActive", null },
+            new object[] { "Schedule", "ScheduleList", "ScheduleList", "SetSuspended", null },
+            new object[] { "Schedule", "ScheduleList", "ScheduleList", "SetCanceled", null },
+            new object[] { "Machine", "MachineList", "MachineList", "CreateMachineCopy", null },
+            new object[] { "WorkCenter", "WorkCenterList", "WorkCenterList", "CreateWorkCenterCopy", null },
+            new object[] { "Process", "ProcessList", "ProcessList", "CreateProcessCopy", null },
+            new object[] { "Process", "ProcessList", "ProcessList", "UpdateNorm", null },
+            new object[] { "TimeSheet", "TimeSheetList", "TimeSheetList", "CreateTimeSheetCopy", null },
+            new object[] { "TimeSheet", "TimeSheetList", "TimeSheetList", "AddEmployeesFromGroup", null },
+            new object[] { "MasterSchedule", "MasterScheduleList", "MasterScheduleList", "SetMasterScheduleAsDefault", null },
+            new object[] { "MasterSchedule", "MasterScheduleList", "MasterScheduleList", "CreateSubManufactureSchedule", null },
+            new object[] { "MasterSchedule", "MasterScheduleList", "MasterScheduleList", "CreatePurchaseSchedule", null },
+            new object[] { "BOM", "BOMList", "BOMList", "SetActiveState", null },
+            new object[] { "BOM", "BOMList", "BOMList", "CreateBOMCopy", null },
+            new object[] { "Product", "ProductList", "ProductList", "AddToMasterSchedule", null },
+            new object[] { "Product", "ProductList", "ProductList", "AddToMasterScheduleWithoutSubManufacture", null },
             new object[] { "ScheduleControl", "ScheduleControl", "WorkOrderLines", "AddToPlan", null },
             new object[] { "ScheduleControl", "ScheduleControl", "WorkOrderLines", "RemoveFromPlan", null },
             new object[] { "ScheduleControl", "ScheduleControl", "WorkOrderLines", "ClearPlan", null },
@@ -84,19 +121,118 @@ namespace Manufacture.Tests.Templates
 
             var container = UserView.GetContainter(template, view);
             var action = container.AllElements.OfType<UiDataGrid>().SelectMany(g => g.Actions).Single(a => a.Binding == binding);
-            var type = template == "ScheduleControl" ? null : UiHelper.ResolveType(template, Business);
+            var type = template == "ScheduleControl" ? null : container.ObjectType;
             if (view != menuView && type != null)
                 Assert.Equal(view, UserView.GetForm(type, null, false).Name);
             if (control != null)
             {
                 var custom = (UiCustomControl)container.FindElement(action.UiCustomControlRef);
                 Assert.Equal((Forms, control), (custom.Assembly, custom.Control));
+                // RoutingControls (007) is not built here.
+                type = System.Reflection.Assembly.Load(Forms).GetType(Forms + "." + control);
             }
             else if (type == null)
                 Assert.Equal(ActionSourceType.DataContext, action.SourceType);
-            else
-                Assert.NotNull(type.GetMethod(binding, System.Type.EmptyTypes));
+            if (type != null) // as UiActionControl.GetActionMethod finds it
+                Assert.NotNull(type.GetMethod(binding, new[] { typeof(Action<string>) }) ?? type.GetMethod(binding, Type.EmptyTypes));
         }
+
+        /// <summary>Template, the assembly of its object type, the views of it a new database gets.</summary>
+        [Theory]
+        [InlineData("Article", "Hydra.Forte", "ArticleList")]
+        [InlineData("Recipe", "Hydra.Forte", "RecipeList", "RecipeForm")]
+        [InlineData("Component", Business, "ComponentList")]
+        [InlineData("ArticleItem", Business, "ArticleItemList")]
+        [InlineData("Instrumentation", Business, "InstrumentationList", "InstrumentationForm")]
+        [InlineData("InstrumentationLine", Business, "InstrumentationLineList", "InstrumentationLineForm")]
+        [InlineData("WorkOrderType", Business, "WorkOrderTypeList", "WorkOrderTypeForm")]
+        [InlineData("MasterSchedule", Business, "MasterScheduleList", "MasterScheduleForm")]
+        [InlineData("Process", Business, "ProcessList", "ProcessForm")]
+        [InlineData("Operation", Business, "OperationList", "OperationForm")]
+        [InlineData("Employee", Business, "EmployeeList", "EmployeeForm")]
+        [InlineData("SubstituteItem", Business, "SubstituteItemList", "SubstituteItemForm")]
+        [InlineData("TimeSheet", Business, "TimeSheetList", "TimeSheetForm")]
+        [InlineData("Location", Location, "LocationList", "LocationForm")]
+        [InlineData("Stock", Location, "StockList", "StockForm")]
+        [InlineData("Setting", "Worm", "SettingList", "SettingForm")]
+        [InlineData("Machine", Business, "MachineList")]
+        [InlineData("WorkCenter", Business, "WorkCenterList")]
+        [InlineData("Schedule", Business, "ScheduleList")]
+        [InlineData("Item", Business, "ItemForm")]
+        [InlineData("Manufacture", Business, "ManufactureForm")]
+        [InlineData("WorkOrderLine", Business, "WorkOrderLineForm")]
+        public void EachViewListsItsTypeFromItsAssemblyAndBindsPropertiesOfIt(string template, string assembly, params string[] views)
+        {
+            foreach (var view in views)
+            {
+                var stored = DbObject<UserView>.Where(uv => uv.Name == template && uv.ViewName == view).Get();
+                Assert.True(stored != null, view);
+                var container = stored.Container;
+                var type = container.ObjectType;
+                Assert.Equal(assembly, type.Assembly.GetName().Name);
+                if (container.IsMenuItem)
+                    Assert.NotNull(DbObject<NavigationItem>.Where(ni => ni.ViewName == view).Get());
+                if (container.IsMainForm)
+                    Assert.Equal(view, UserView.GetForm(type, null, false).Name);
+                foreach (var control in container.AllElements.OfType<UiControl>().Where(c => !string.IsNullOrEmpty(c.Binding)))
+                    Assert.True(PropertyType(type, control.Binding) != null, view + ": " + control.Binding);
+                foreach (var grid in container.AllElements.OfType<UiDataGrid>())
+                {
+                    var rowType = string.IsNullOrEmpty(grid.Binding) ? type : PropertyType(type, grid.Binding).GetGenericObjectType();
+                    foreach (var column in grid.Columns)
+                        Assert.True(PropertyType(rowType, column.Binding) != null, view + ": " + column.Binding);
+                }
+            }
+        }
+
+        private static Type PropertyType(Type type, string path) =>
+            path.Split('.').Aggregate(type, (t, name) => t?.GetProperties().FirstOrDefault(p => p.Name == name)?.PropertyType);
+
+        [Fact]
+        public void TheStartPageIsAnEmptyLayout() =>
+            Assert.Empty(Assert.IsType<UiLayout>(UserView.LoadUserViews("StartPage").Single().Container).Items);
+
+        [Fact]
+        public void AnArticleBecomesAnItemAndItsWorkOrderIsReleasedThroughTheViewsActions()
+        {
+            // The program shows its views to a logged user.
+            Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);
+            var unit = new global::Hydra.Core.UnitOfMeasure { Shortcut = Code("J") };
+            Assert.True(unit.Save().Succeed);
+            var article = new global::Hydra.Enova.Article { Shortcut = Code("A"), Name = "Wyrób", UnitOfMeasure = unit };
+            Assert.True(article.Save().Succeed);
+
+            Assert.True(Invoke("Article", "ArticleList", "CreateItem", article.Id).Succeed);
+            var item = Item.Get(i => i.ArticleId == article.Id);
+            Assert.True(Invoke("Item", "ItemList", "SetItemAsManufacture", item.Id).Succeed);
+            NewBom(item, 1, (NewItem(), 2));
+            var created = WorkOrder.CreateWorkOrder(NewPlanLine(item, 3), NewWorkOrderType(), WorkOrderState.Accept, null);
+            Assert.True(created.Succeed, created.ToString());
+            var released = Invoke("WorkOrder", "WorkOrderList", "ReleaseWorkOrder", (int)created.Data);
+
+            Assert.True(released.Succeed, released.ToString());
+            Assert.Equal(WorkOrderState.Released, WorkOrder.Get((int)created.Data).WorkOrderState);
+            Assert.Contains(Rows(UserView.GetContainter("IssueLine", "IssueLineList")), l => ((IssueLine)l).WorkOrderId == (int)created.Data);
+            Session.Drop();
+        }
+
+        /// <summary>The view's action on its row of that id, called as UiActionControl calls it: on the connected custom control, or on the row.</summary>
+        private static Result Invoke(string template, string view, string binding, int id)
+        {
+            var container = UserView.GetContainter(template, view);
+            var action = container.AllElements.OfType<UiDataGrid>().SelectMany(g => g.Actions).Single(a => a.Binding == binding);
+            var row = Rows(container).Single(r => r.Id == id);
+            if (string.IsNullOrEmpty(action.UiCustomControlRef))
+                return (Result)container.ObjectType.GetMethod(binding, Type.EmptyTypes).Invoke(row, null);
+            var custom = (UiCustomControl)container.FindElement(action.UiCustomControlRef);
+            var control = (ICustomControl)Activator.CreateInstance(System.Reflection.Assembly.Load(custom.Assembly).GetType(custom.Assembly + "." + custom.Control));
+            control.Connect(new[] { row }, custom);
+            return (Result)control.GetType().GetMethod(binding, Type.EmptyTypes).Invoke(control, null);
+        }
+
+        /// <summary>The rows the view lists (UiViewUserControl.SetDataSource).</summary>
+        private static IEnumerable<IDbObject> Rows(UiContainer view) =>
+            UiHelper.SelectDbObjects(view.ObjectType.Name, view.Filters, view.ObjectType.Namespace).Load().Cast<IDbObject>();
 
         [Fact]
         public void ScheduleViewHostsTheScheduleControl()
