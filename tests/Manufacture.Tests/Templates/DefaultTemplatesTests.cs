@@ -128,7 +128,7 @@ namespace Manufacture.Tests.Templates
             {
                 var custom = (UiCustomControl)container.FindElement(action.UiCustomControlRef);
                 Assert.Equal((Forms, control), (custom.Assembly, custom.Control));
-                // RoutingControls (007) is not built here.
+                // By full name: the lookup by short name reads all the assembly's types, WPF ones too (none here).
                 type = System.Reflection.Assembly.Load(Forms).GetType(Forms + "." + control);
             }
             else if (type == null)
