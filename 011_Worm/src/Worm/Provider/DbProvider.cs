@@ -468,22 +468,30 @@ namespace Worm.Provider {
 		/// <summary>Reads the objects a query returns; columns the query lacks keep their defaults.</summary>
 		public List<TObj> Load<TObj>(TableAdapter adapter, string query, IEnumerable<KeyValuePair<string, TypedValue>> parameters) where TObj : IDbObject {
 			var list = new List<TObj>();
+			var columns = new List<KeyValuePair<int, FieldDef>>();
+			var rows = new List<object[]>();
 			using (WormConnection connection = GetConnection(null))
 			using (DbCommand command = CreateCommand(connection, query, parameters))
 			using (DbDataReader reader = command.ExecuteReader()) {
-				var columns = new List<KeyValuePair<int, FieldDef>>();
 				for (int i = 0; i < reader.FieldCount; i++) {
 					FieldDef field = adapter.GetFieldDefByDbName(reader.GetName(i));
 					if (field != null && field.CanWrite)
 						columns.Add(new KeyValuePair<int, FieldDef>(i, field));
 				}
 				while (reader.Read()) {
-					var obj = (TObj)adapter.CreateObject();
-					foreach (var c in columns)
-						c.Value.SetConvertValue(obj, reader.GetValue(c.Key));
-					(obj as DbObject)?.MarkLoaded();
-					list.Add(obj);
+					var values = new object[reader.FieldCount];
+					reader.GetValues(values);
+					rows.Add(values);
 				}
+			}
+			// The objects are built once the reader is closed: building one may read the database, and inside a
+			// transaction scope every read shares this connection.
+			foreach (object[] values in rows) {
+				var obj = (TObj)adapter.CreateObject();
+				foreach (var c in columns)
+					c.Value.SetConvertValue(obj, values[c.Key]);
+				(obj as DbObject)?.MarkLoaded();
+				list.Add(obj);
 			}
 			return list;
 		}
