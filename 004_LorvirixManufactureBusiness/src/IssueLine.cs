@@ -217,31 +217,30 @@ namespace Lorvirix.Manufacture.Business
             _bom = null;
         }
 
-        // Builds an unsaved BOM line from this view row with the same Id, carrying the planned
-        // issue amounts, lots and resolved store; reading Store here may trigger the store lookup.
+        // The stored BOM line with this Id, read afresh so it saves as that line, carrying this view
+        // row's planned issue amounts, lots and resolved store; reading Store here may trigger the store lookup.
         public BOMLine GetBOMLine()
         {
-            return new BOMLine
-            {
-                Id = Id,
-                ItemId = ComponentId,
-                WorkOrderLineId = WorkOrderLineId,
-                LineNr = LineNr,
-                Quantity = Quantity,
-                Scrap = Scrap,
-                Um = Um,
-                Description = Description,
-                Input = Input,
-                Output = Output,
-                Type = BOMLineType.IssueLine,
-                IssueQty = IssueQty,
-                ToIssueQty = ToIssueQty,
-                ToIssueScrapQty = ToIssueScrapQty,
-                IssueDate = IssueDate,
-                LotIssues = LotIssues,
-                BOMId = BOMId,
-                Store = Store
-            };
+            var line = new BOMLine();
+            line.Load(Id, true);
+            line.ItemId = ComponentId;
+            line.WorkOrderLineId = WorkOrderLineId;
+            line.LineNr = LineNr;
+            line.Quantity = Quantity;
+            line.Scrap = Scrap;
+            line.Um = Um;
+            line.Description = Description;
+            line.Input = Input;
+            line.Output = Output;
+            line.Type = BOMLineType.IssueLine;
+            line.IssueQty = IssueQty;
+            line.ToIssueQty = ToIssueQty;
+            line.ToIssueScrapQty = ToIssueScrapQty;
+            line.IssueDate = IssueDate;
+            line.LotIssues = LotIssues;
+            line.BOMId = BOMId;
+            line.Store = Store;
+            return line;
         }
 
         #endregion
