@@ -141,9 +141,9 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
             for (var i = 0; i < lotIssues.Length; i++)
             {
                 var lotIssue = lotIssues[i];
-                // A row matches an existing allocation by lot id and location shortcut. A row with
+                // A row matches an existing allocation by lot code and location shortcut. A row with
                 // no location matches only an allocation with no location.
-                LotIssue allocateLotIssue = LotIssues.FirstOrDefault(li => li.LotId == lotIssue.Id && li.LocationShortcut == lotIssue.LocationShortcut);
+                LotIssue allocateLotIssue = LotIssues.FirstOrDefault(li => li.LotGroupShortcut == lotIssue.Shortcut && li.LocationShortcut == lotIssue.LocationShortcut);
                 _allocateQties[i] = allocateLotIssue != null ? allocateLotIssue.Quantity : 0;
             }
         }
@@ -255,7 +255,8 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
                         Article = (Article)lotModel.Article,
                         Quantity = ad.Value,
                         LocationShortcut = lotModel.LocationShortcut,
-                        LotId = lotModel.Lot.Id
+                        LotGroup = (Lot)lotModel.Lot,
+                        StoreId = lotModel.StoreId
                     };
                     LotIssues.Add(lotIssue);
                 }

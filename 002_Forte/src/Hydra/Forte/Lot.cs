@@ -4,8 +4,13 @@ using Worm;
 
 namespace Hydra.Forte
 {
-    /// <summary>A Forte delivery (lot) of an article in a store (table Dostawy); Accepted is 1 once valued.</summary>
+    /// <summary>
+    /// A lot (delivery) of an article in a store: the same row as Hydra.Enova's LotGroup (table Partie), so each
+    /// converts to the other by Id; what remains of it is available, and it counts as valued (Accepted 1).
+    /// </summary>
     [DbTable("Dostawy", Schema = "")]
+    [DbCustomQuery(QueryType.Select, "SELECT {0} * FROM (SELECT Id, Kod, Towar, Magazyn, Ilosc, Ilosc AS Dostepne, 1 AS Zatwierdzona, Data FROM Partie) AS Dostawy {1}", "MsSql")]
+    [DbCustomQuery(QueryType.Select, "SELECT * FROM (SELECT Id, Kod, Towar, Magazyn, Ilosc, Ilosc AS Dostepne, 1 AS Zatwierdzona, Data FROM Partie) AS Dostawy {1} {0}", "MySql")]
     public class Lot : DbObject<Lot>, ILot
     {
         [DbField("Kod", 50)]
@@ -32,5 +37,7 @@ namespace Hydra.Forte
         public Article Article => DbObject<Article>.Get(ArticleId);
 
         IArticle ILot.Article => Article;
+
+        public static implicit operator Enova.LotGroup(Lot lot) => lot == null ? null : DbObject<Enova.LotGroup>.Get(lot.Id);
     }
 }
