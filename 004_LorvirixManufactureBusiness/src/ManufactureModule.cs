@@ -516,7 +516,7 @@ namespace Lorvirix.Manufacture.Business
             result += CreateSetting("Purchase.AllStores", true, "Uwzględniaj wszystkie magazyny");
             result += CreateSetting("Purchase.UpdateComponentFromMasterSchedule", true, "Aktualizacja potrzeb materiałowych przy zapisie Planu Zgrubnego");
             result += CreateSetting("Purchase.UpdateComponentFromPurchaseScheduleLine", true, "Aktualizacja potrzeb materiałowych przy zapisie pozycji kupowanej planu zgrubnego");
-            result += CreateSetting("MRP.ManufacturePurchaseWorkOrderStates", "None,Accept,Released", "");
+            result += CreateSetting("MRP.ManufacturePurchaseWorkOrderStates", string.Join(";", new[] { "None", "Accept", "Released" }.Select(st => st.GetUniqueId())), "");
 
             var d = DbObject<Hydra.Enova.DocumentDef>.All().Load();
             // With no document definitions, an unsaved new DocumentDef is stored as the default.

@@ -967,7 +967,7 @@ namespace Lorvirix.Manufacture.Forms
 			// When GetToIssueQty returns a value, it is multiplied by the batch size. When it
 			// returns null, the fallback is quantity plus scrap percent, e.g. 4 + 4*25/100 = 5.
 			component.WorkOutputQty = Math.Round(bomLine.GetToIssueQty() * bomLine.BaseBom.BatchSize ?? (bomLine.Quantity + bomLine.Quantity * bomLine.Scrap / 100), 6);
-			if (component.StoreId <= 0)
+			if ((component.StoreId ?? 0) <= 0)
 			{
 				component.StoreId = ManufactureModule.Settings.DefaultWorkOutputStore.Id;
 			}
