@@ -83,19 +83,22 @@ namespace Manufacture.Tests.Business
             Assert.True(lot.Save().Succeed);
             var line = wo.BomLines.Single(l => l.ItemId == a.Id && l.Quantity == 6);
             line.ToIssueQty = 6;
-            line.LotIssues.Add(new LotIssue { LotId = lot.Id, ArticleId = lot.ArticleId, ItemId = a.Id, Quantity = 6, StoreId = lot.StoreId });
+            // The window lists the store's lots (Hydra.Forte.Lot) and builds the allocation from the chosen row.
+            var listed = DbObject<global::Hydra.Forte.Lot>.Where(l => l.ArticleId == a.ArticleId && l.StoreId == lot.StoreId && l.Available > 0).Where(l => l.Accepted == 1).Load().Single();
+            line.LotIssues.Add(new LotIssue { Article = listed.Article, Quantity = 6, LotGroup = listed, StoreId = listed.StoreId });
             var issued = WorkOrder.CreateIssue(new[] { line }, true, false);
 
             Assert.True(issued.Succeed, issued.ToString());
             Assert.Equal(6, BOMLine.Get(line.Id).IssueQty);
-            var lotIssue = DbObject<LotIssue>.Where(li => li.LotId == lot.Id).Load().Single();
-            Assert.Equal(6, lotIssue.Quantity);
+            var lotIssue = DbObject<LotIssue>.Where(li => li.LotGroupShortcut == lot.Shortcut).Load().Single();
+            Assert.Equal((6m, lot.StoreId), (lotIssue.Quantity, lotIssue.StoreId));
+            Assert.Equal(6, DbObject<HMDocumentLot>.Where(l => l.Lot == lot.Shortcut).Load().Single().Quantity);
             Assert.NotEqual(0, lotIssue.WorkOrderIssueId);
 
             // A lot total other than the quantity to issue is refused.
             var other = wo.BomLines.Single(l => l.ItemId == a.Id && l.Quantity == 4);
             other.ToIssueQty = 4;
-            other.LotIssues.Add(new LotIssue { LotId = lot.Id, ArticleId = lot.ArticleId, ItemId = a.Id, Quantity = 3, StoreId = lot.StoreId });
+            other.LotIssues.Add(new LotIssue { LotGroup = lot, Quantity = 3, StoreId = lot.StoreId });
             Assert.Contains("Rożnica między ilością do rozliczenia", WorkOrder.CreateIssue(new[] { other }, true, false).ToString());
 
             var closed = wo.TryCloseWorkOrder();
