@@ -13,8 +13,8 @@ namespace Worm.Ui.Usability
     {
         /// <summary>
         /// Exports the print report of the stored report view named /r to /o, with the rows of the
-        /// report's data sets; its parameters take the -a name=value pairs. The file type follows
-        /// the extension of /o.
+        /// report's data sets, whose parameter filters and the report's parameters take the -a
+        /// name=value pairs. The file type follows the extension of /o.
         /// </summary>
         private static void GenerateReport()
         {
@@ -25,13 +25,23 @@ namespace Worm.Ui.Usability
                 .FirstOrDefault(r => !string.IsNullOrEmpty(r.LayoutData));
             if (report == null)
                 LineArgsHelper.ShowArgsHelp("Błąd: brak wydruku '" + reportName + "'");
-            if (!Enum.TryParse(Path.GetExtension(CommandlineArgs.Output ?? "").TrimStart('.'), true, out ExportType type))
-                LineArgsHelper.ShowArgsHelp("Błąd: nieobsługiwany rodzaj pliku wyjściowego '" + CommandlineArgs.Output + "'");
+            ExportType type;
+            try
+            {
+                type = GetExportType(CommandlineArgs.Output ?? "");
+            }
+            catch (WormException ex)
+            {
+                LineArgsHelper.ShowArgsHelp("Błąd: " + ex.Message + " '" + CommandlineArgs.Output + "'");
+                return;
+            }
 
             var result = new Result();
+            var parameters = ParseReportParameters(CommandlineArgs.Arguments);
             var data = new System.Data.DataSet(reportName);
             foreach (var dataSet in DataSet.GetDataSets(report, reportName))
             {
+                dataSet.SetArguments(parameters);
                 var table = dataSet.GetTable(result);
                 if (table == null)
                     continue;
@@ -41,7 +51,6 @@ namespace Worm.Ui.Usability
             if (result.Fail)
                 LineArgsHelper.ShowArgsHelp(result + "");
 
-            var parameters = ParseReportParameters(CommandlineArgs.Arguments);
             using (var xtraReport = new XtraReport())
             {
                 using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(report.LayoutData)))

@@ -1294,6 +1294,17 @@ namespace Worm.Ui.Usability
                 LineArgsHelper.ShowArgsHelp(result + "", activeWindowsOption);
             }
 
+            // Logs on as the login window does (the integrated user when /u is not given); the
+            // session ends with the process, whichever way it exits.
+            AppHelper.SetCustomSchemas();
+            UserLogOn(result, new LoginEventArgs(CommandlineArgs.UserName, CommandlineArgs.Password));
+            if (result.Fail)
+            {
+                LineArgsHelper.ShowArgsHelp(result + "", activeWindowsOption);
+            }
+
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => UserLogOut();
+
             var dataSource = DataSource.Get(CommandlineArgs.DatasourceName);
             if (dataSource == null)
             {
@@ -1312,7 +1323,11 @@ namespace Worm.Ui.Usability
                     LineArgsHelper.ShowArgsHelp("Błąd: źródło danych '" + CommandlineArgs.DatasourceName + "' nie ma wybranego źródła analitycznego");
                 }
 
-                dataSource.SyncAnalyticDataSource();
+                var synced = dataSource.SyncAnalyticDataSource();
+                if (synced.Fail)
+                {
+                    LineArgsHelper.ShowArgsHelp(synced + "");
+                }
             }
             else
             {

@@ -13,7 +13,20 @@ namespace Worm {
 		/// <summary>The schema of tables whose mapping names none.</summary>
 		public static string DefaultSchema { get; set; }
 
-		public static string AppId { get; set; }
+		private static string _appId;
+
+		/// <summary>The program's id; what is appended to it later (ProcessArgs' " CommandLine") leaves AppName as it was.</summary>
+		public static string AppId {
+			get => _appId;
+			set {
+				if (value == null || AppName == null || !value.StartsWith(AppName, StringComparison.Ordinal))
+					AppName = value;
+				_appId = value;
+			}
+		}
+
+		/// <summary>The program's own name, which names its folders (GlobalSettings).</summary>
+		public static string AppName { get; private set; }
 
 		/// <summary>Identifies this running program among those sharing the database.</summary>
 		public static string WorkstationId { get; } = Environment.MachineName + ":" + Process.GetCurrentProcess().Id;

@@ -2,9 +2,9 @@ using System;
 using System.IO;
 
 namespace Worm {
-	/// <summary>The program's folders (under the program's name, Factory.AppId) and whether views are being designed.</summary>
+	/// <summary>The program's folders (under the program's own name, Factory.AppName) and whether views are being designed.</summary>
 	public static class GlobalSettings {
-		private static string AppFolder => Factory.AppId ?? "Worm";
+		private static string AppFolder => Factory.AppName ?? "Worm";
 
 		/// <summary>Data shared by the machine's users: settings, licence cache, templates, plug-ins.</summary>
 		public static string CommonApplicationDataFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), AppFolder);

@@ -127,11 +127,17 @@ namespace Worm.Authentication {
 
 		#region Log on and off
 
-		/// <summary>Checks the login and password; on success the user is logged (Data holds it), with a session row when sessions are used.</summary>
+		/// <summary>The login of the Windows account running the program, the one an empty login logs on as (the integrated user).</summary>
+		public static string IntegratedLoginName => Environment.UserDomainName + "\\" + Environment.UserName;
+
+		/// <summary>Whether the user may log on with the typed login (empty for the integrated user) and password.</summary>
+		protected virtual bool CanLogOn(string loginName, string password) => IsPasswordMatch(password);
+
+		/// <summary>Checks the login (the integrated user's when empty) and password; on success the user is logged (Data holds it), with a session row when sessions are used.</summary>
 		public Result LogOn(string loginName, string password, bool createSession = true) {
 			var result = new Result();
-			T user = Get(loginName);
-			if (user == null || !user.IsPasswordMatch(password))
+			T user = Get(string.IsNullOrEmpty(loginName) ? IntegratedLoginName : loginName);
+			if (user == null || !user.CanLogOn(loginName, password))
 				return result.AddError("Login", Strings.WrongLoginOrPassword);
 			result.Data = user;
 			return result.Append(createSession && AuthenticationModule.UseSessions ? Session.Create(user) : Session.LogIn(user));

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Transactions;
 using Worm.Core;
@@ -342,12 +343,34 @@ namespace Worm.Provider {
 			return result;
 		}
 
-		/// <summary>Copies the rows of a table into the same-named table of the target, which must exist.</summary>
+		/// <summary>
+		/// Replaces the rows of the same-named table of the target by the table's rows; a missing
+		/// target table is first created from the class mapped to it (the one mapping most columns).
+		/// </summary>
 		protected Result CopyTableRows(ITableInfo tableInfo, DbProvider target) {
 			var result = new Result();
 			try {
-				if (!target.TableExists(tableInfo.Name))
-					return result.AddError(tableInfo.Name, "no such table in the target database");
+				if (!target.TableExists(tableInfo.Name)) {
+					string key = StripObjectName(ObjectName(tableInfo.Name));
+					TableAdapter mapped = Factory.RegisteredAdapters.Select(a => a.ObjectType).Concat(TypeResolver.GetAllTypes()
+							.Where(t => !t.IsAbstract && !t.ContainsGenericParameters && typeof(DbObject).IsAssignableFrom(t)
+										&& key.EndsWith(t.GetCustomAttribute<DbTableAttribute>(true)?.Name ?? t.Name, StringComparison.OrdinalIgnoreCase)))
+						.Distinct().Select(Factory.GetTableAdapter)
+						.Where(a => a.CustomQuery == null && string.Equals(StripObjectName(ObjectName(a.TableName)), key, StringComparison.OrdinalIgnoreCase))
+						.OrderByDescending(a => a.CreatableFields.Length).FirstOrDefault();
+					if (mapped == null)
+						return result.AddError(tableInfo.Name, "no such table in the target database");
+					DbProvider own = mapped.Provider;
+					mapped.Provider = target;
+					try {
+						if (result.Append(target.UpdateTable(mapped)).Fail)
+							return result;
+					}
+					finally {
+						mapped.Provider = own;
+					}
+				}
+				target.ExecuteNonQuery("DELETE FROM " + target.ObjectName(tableInfo.Name));
 				string[] columns = tableInfo.Columns.Select(c => c.ColumnName).ToArray();
 				string insert = "INSERT INTO " + target.ObjectName(tableInfo.Name) + " (" + string.Join(", ", columns.Select(target.ObjectName)) +
 								") VALUES (" + string.Join(", ", columns.Select((c, i) => target.ParameterName("p" + i))) + ")";

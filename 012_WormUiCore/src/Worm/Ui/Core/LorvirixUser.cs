@@ -30,6 +30,9 @@ namespace Worm.Ui.Core {
 
 		public bool IsPinMatch(string pin) => VerifyPassword(pin, PinHash);
 
+		/// <summary>An integrated user logs on by its Windows account, with no login typed and no password.</summary>
+		protected override bool CanLogOn(string loginName, string password) => IsIntegrated && string.IsNullOrEmpty(loginName) || base.CanLogOn(loginName, password);
+
 		public IEnumerable<ILorvirixUser> LoadAll() => All().Load().Cast<ILorvirixUser>();
 
 		/// <summary>Creates the "admin" user (password "admin") in the system role when no such login exists; true when it was created.</summary>

@@ -88,6 +88,15 @@ namespace Worm.Ui.Core.Reports {
 			return type == typeof(DateTime) ? DateTime.Parse(text, CultureInfo.InvariantCulture) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>Gives the parameter filters named by the bindings their values (name=value of the command line), as the report's parameter window does.</summary>
+		public void SetArguments(IDictionary<string, string> arguments) {
+			foreach (var filter in ParameterFilters) {
+				var argument = arguments.FirstOrDefault(a => string.Equals(a.Key, filter.Binding?.Trim(), StringComparison.InvariantCultureIgnoreCase));
+				if (argument.Key != null)
+					filter.ExpressionArguments = filter.DisplayValue = argument.Value;
+			}
+		}
+
 		#region Saved filters of a report
 
 		private string SettingKey(string reportName) => "Report." + reportName + ".DataSet." + Name;
