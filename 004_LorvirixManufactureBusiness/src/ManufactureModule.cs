@@ -407,8 +407,9 @@ namespace Lorvirix.Manufacture.Business
             var businessObjects = Worm.Ui.Core.BusinessObject.Objects.Select(ob => ob.ShortType).Concat(new[] { "StartPage", "Recipe" });
 
             // Only resource templates that match a business object type are seeded, with the start
-            // page and the Forte recipes (Hydra.Forte may not be loaded yet), leaving out User and Role. Names already present among the user views are skipped, and system
-            // templates are never restored.
+            // page and the Forte recipes (Hydra.Forte may not be loaded yet), leaving out User and
+            // Role. Names already present among the user views are skipped, and system templates
+            // are never restored.
             var names = provider.TemplateNames.Intersect(businessObjects).Except(new[] { "User", "Role" }).ToArray();
             var tNames = UserView.GetNames().ToArray();
 
