@@ -309,6 +309,12 @@ namespace Worm.Provider {
 			return CopyTableRows(tableInfo, targetProvider);
 		}
 
+		/// <summary>A copied row keeps its id, so an identity column of the table takes it for that insert.</summary>
+		protected override string CopyInsertQuery(string table, string insert) {
+			string hasIdentity = "IF OBJECTPROPERTY(OBJECT_ID('" + table + "'), 'TableHasIdentity') = 1 SET IDENTITY_INSERT " + table;
+			return hasIdentity + " ON; " + insert + "; " + hasIdentity + " OFF";
+		}
+
 		#endregion
 
 		#region Schema info classes

@@ -379,7 +379,7 @@ namespace Worm.Provider {
 				using (DbCommand command = CreateCommand(connection, "SELECT " + string.Join(", ", columns.Select(ObjectName)) + " FROM " + ObjectName(tableInfo.Name)))
 				using (DbDataReader reader = command.ExecuteReader())
 					while (reader.Read()) {
-						target.ExecuteNonQuery(insert, columns.Select((c, i) => new KeyValuePair<string, TypedValue>("p" + i,
+						target.ExecuteNonQuery(target.CopyInsertQuery(target.ObjectName(tableInfo.Name), insert), columns.Select((c, i) => new KeyValuePair<string, TypedValue>("p" + i,
 							new TypedValue(reader.GetFieldType(i), reader.IsDBNull(i) ? null : reader.GetValue(i)))).ToList());
 						rows++;
 					}
@@ -390,6 +390,9 @@ namespace Worm.Provider {
 			}
 			return result;
 		}
+
+		/// <summary>The insert of a copied row: the row keeps the source's id.</summary>
+		protected virtual string CopyInsertQuery(string table, string insert) => insert;
 
 		public Result CreateDatabase() {
 			try {
