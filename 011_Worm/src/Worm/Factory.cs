@@ -45,12 +45,12 @@ namespace Worm {
 			Trace?.Invoke(null, new TraceEventArgs(result));
 		}
 
-		/// <summary>The adapter of a mapped type (the DbObject&lt;T&gt; it derives from).</summary>
+		/// <summary>The adapter of a mapped type (the DbObject&lt;T&gt; it derives from); null for a type that is not mapped.</summary>
 		public static TableAdapter GetTableAdapter(Type type) {
 			for (Type t = type; t != null; t = t.BaseType)
 				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(DbObject<>))
 					return (TableAdapter)t.GetProperty("Adapter").GetValue(null);
-			throw new ArgumentException(type + " is not a DbObject");
+			return null;
 		}
 
 		/// <summary>Makes the provider current for the factory and every registered adapter.</summary>

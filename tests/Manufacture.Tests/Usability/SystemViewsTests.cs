@@ -11,6 +11,7 @@ using Worm.Authentication;
 using Worm.Settings;
 using Worm.Ui.Core;
 using Xunit;
+using BusinessObject = Worm.Ui.Core.BusinessObject;
 
 namespace Manufacture.Tests.Usability
 {
@@ -35,7 +36,7 @@ namespace Manufacture.Tests.Usability
         public void SystemMenuOpensTheUserRoleAndMenuViews()
         {
             var items = NavigationGroup.Get(NavigationGroup.SystemGroupName).Children;
-            Assert.Equal(new[] { "NavigationItems", "RoleList", "UserList" }, items.Select(i => i.ViewName).OrderBy(n => n));
+            Assert.Equal(new[] { "BusinessObjectList", "NavigationItems", "RoleList", "UserList" }, items.Select(i => i.ViewName).OrderBy(n => n));
             foreach (var item in items)
             {
                 Assert.NotNull(item.UserView.Container);
@@ -44,10 +45,13 @@ namespace Manufacture.Tests.Usability
                 Assert.All(customs, c => Assert.Contains(c.Control, TypeNames(c.Assembly)));
             }
 
-            foreach (var type in new[] { typeof(User), typeof(Role), typeof(NavigationItem) })
+            foreach (var type in new[] { typeof(User), typeof(Role), typeof(NavigationItem), typeof(BusinessObject) })
                 Assert.Equal(type, UserView.GetForm(type, null, false).ObjectType);
             Assert.Equal(typeof(User), UserView.GetLookupOrList(typeof(User)).ObjectType);
             Assert.Equal(typeof(Role), UserView.GetLookupOrList(typeof(Role)).ObjectType);
+            // The events list reads its rows as the window host does: the static ItemsSource property of the view's type.
+            var events = UserView.GetLookupOrList(typeof(BusinessObject));
+            Assert.Contains((IEnumerable<BusinessObject>)events.ObjectType.GetProperty(events.ItemsSource).GetValue(null), b => b.TypeName == typeof(Role).FullName);
         }
 
         [Fact]
