@@ -1289,7 +1289,7 @@ namespace Worm.Ui.Usability
                     option => CommandlineArgs.Arguments.Add(option))
                 .Add("?|help|h", "Wypisuje dostępne opcje.",
                     option => CommandlineArgs.ShowHelp = option != null);
-            LineArgsHelper.TryParse(activeWindowsOption, args, CommandlineArgs.ShowHelp);
+            LineArgsHelper.TryParse(activeWindowsOption, args, () => CommandlineArgs.ShowHelp);
             if (string.IsNullOrEmpty(CommandlineArgs.DatasourceName))
             {
                 LineArgsHelper.ShowArgsHelp("Błąd: Musisz podać źródło danych (/d):", activeWindowsOption);

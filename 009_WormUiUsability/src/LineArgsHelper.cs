@@ -75,9 +75,10 @@ namespace Worm.Ui.Usability
         }
 
         /// <summary>
-        /// A parse error or a help request never returns, because ShowArgsHelp exits the process.
+        /// A parse error or a help request never returns, because ShowArgsHelp exits the process. Whether
+        /// help was requested is read after the parse, which sets it.
         /// </summary>
-        public static void TryParse(OptionSet optionSet, string[] args, bool showHelp)
+        public static void TryParse(OptionSet optionSet, string[] args, Func<bool> showHelp)
         {
             try
             {
@@ -88,7 +89,7 @@ namespace Worm.Ui.Usability
                 ShowArgsHelp("Error - usage is:", optionSet);
             }
 
-            if (showHelp)
+            if (showHelp())
                 ShowArgsHelp(Assembly.GetExecutingAssembly().GetName().Name, optionSet);
         }
     }
