@@ -2,16 +2,8 @@
 namespace Enova {
 	public class EnovaHost {
 		public EnovaHost(string company, string operatorName, string password, bool integrated) {
-			Company = company;
-			OperatorName = operatorName;
-			Password = password;
-			IsIntegrated = integrated;
 		}
 
-		public string Company { get; }
-		public string OperatorName { get; }
-		public string Password { get; }
-		public bool IsIntegrated { get; }
 		public bool IsLoaded { get; private set; }
 		public bool ExtensionsLoaded { get; private set; }
 

@@ -12,6 +12,7 @@ namespace Manufacture.Tests.ClientCenter
     public class CacherTests : IDisposable
     {
         private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cxm");
+        private readonly string _storageFile = Cacher.StorageFile;
 
         public CacherTests()
         {
@@ -25,6 +26,7 @@ namespace Manufacture.Tests.ClientCenter
         public void Dispose()
         {
             File.Delete(_file);
+            Cacher.StorageFile = _storageFile;
         }
 
         [Fact]

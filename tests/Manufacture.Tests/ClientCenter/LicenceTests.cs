@@ -9,6 +9,7 @@ namespace Manufacture.Tests.ClientCenter
     public class LicenceTests : IDisposable
     {
         private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cxm");
+        private readonly string _storageFile = Cacher.StorageFile;
 
         public LicenceTests()
         {
@@ -19,6 +20,7 @@ namespace Manufacture.Tests.ClientCenter
         public void Dispose()
         {
             File.Delete(_file);
+            Cacher.StorageFile = _storageFile;
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace Manufacture.Tests.Templates
     /// A new MariaDB database installed as the program does it (the authentication tables, then the modules App.Main
     /// registers that build here), with the program's templates (Templates/*.xml) among the template resources.
     /// </summary>
-    public class DefaultTemplatesDatabase
+    public class DefaultTemplatesDatabase : IDisposable
     {
         public Result InstallResult { get; }
 
@@ -29,7 +29,7 @@ namespace Manufacture.Tests.Templates
 
             var assembly = typeof(DefaultTemplatesDatabase).Assembly;
             if (TemplateModule.AssemblyResources.All(r => r.Assembly != assembly))
-                TemplateModule.AssemblyResources.Add(new AssemblyResources(assembly));
+                TemplateModule.AssemblyResources.Add(_resources = new AssemblyResources(assembly));
             TestDatabase.ClearModules();
             WormModule.RegisterModules(new WormUiModule(new string[0], Type.EmptyTypes, Type.EmptyTypes),
                 new ManufactureModule(), new PropertyPermissionModule(), new Lorvirix.Manufacture.Location.LocationModule(),
@@ -48,6 +48,10 @@ namespace Manufacture.Tests.Templates
             NavigationItem.ClearCache();
             InstallResult = WormModule.InstallModules();
         }
+
+        private readonly AssemblyResources _resources;
+
+        public void Dispose() => TemplateModule.AssemblyResources.Remove(_resources);
     }
 
     [CollectionDefinition("Default templates", DisableParallelization = true)]

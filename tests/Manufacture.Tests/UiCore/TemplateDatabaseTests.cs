@@ -9,7 +9,7 @@ namespace Manufacture.Tests.UiCore
 {
     /// <summary>Views restored from the test assembly's Templates/UiTestOrder.xml into UserView on MariaDB.</summary>
     [Collection("UserView")]
-    public class TemplateDatabaseTests
+    public class TemplateDatabaseTests : System.IDisposable
     {
         public class UiTestOrder { }
 
@@ -20,9 +20,13 @@ namespace Manufacture.Tests.UiCore
             var created = TestDatabase.Fresh<UserView>("uicore").CreateTable();
             Assert.True(created.Succeed, created.ToString());
             if (TemplateModule.AssemblyResources.All(r => r.Assembly != GetType().Assembly))
-                TemplateModule.AssemblyResources.Add(new AssemblyResources(GetType().Assembly));
+                TemplateModule.AssemblyResources.Add(_resources = new AssemblyResources(GetType().Assembly));
             UserView.ClearCache();
         }
+
+        private readonly AssemblyResources _resources;
+
+        public void Dispose() => TemplateModule.AssemblyResources.Remove(_resources);
 
         private static Result RestoreFromResources()
         {

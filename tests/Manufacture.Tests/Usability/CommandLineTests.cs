@@ -27,7 +27,7 @@ namespace Manufacture.Tests.Usability
     {
         private readonly BusinessDatabase _db;
         private readonly int _maxSessions = Session.MaxSessions;
-        private readonly string _settingsFile, _saved;
+        private readonly string _settingsFile, _saved, _appId = Factory.AppId;
 
         public CommandLineTests(BusinessDatabase db)
         {
@@ -48,7 +48,7 @@ namespace Manufacture.Tests.Usability
         {
             if (_saved == null) File.Delete(_settingsFile);
             else File.WriteAllText(_settingsFile, _saved);
-            Factory.AppId = null;
+            Factory.AppId = _appId;
             Session.Drop();
             Factory.ChangeProvider(_db.Provider);
             Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);

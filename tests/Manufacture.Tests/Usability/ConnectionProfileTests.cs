@@ -22,6 +22,7 @@ namespace Manufacture.Tests.Usability
 
         public ConnectionProfileTests()
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(LocalSettings.SettingsFilePath));
             _saved = File.Exists(LocalSettings.SettingsFilePath) ? File.ReadAllText(LocalSettings.SettingsFilePath) : null;
         }
 

@@ -11,9 +11,6 @@ namespace Hydra.Enova {
 		/// <summary>Whether the host also loads the company's extensions.</summary>
 		public static bool WithExtensions { get; set; }
 
-		/// <summary>The host of the last load that finished.</summary>
-		public static EnovaHost Host { get; private set; }
-
 		public static void SetConnection(string company, string operatorName, string password, bool integrated) {
 			_company = company;
 			_operatorName = operatorName;
@@ -29,7 +26,6 @@ namespace Hydra.Enova {
 					throw new InvalidOperationException("Nie wskazano firmy enova.");
 				var host = new EnovaHost(company, operatorName, password, integrated);
 				host.Load(withExtensions);
-				Host = host;
 			});
 		}
 	}
