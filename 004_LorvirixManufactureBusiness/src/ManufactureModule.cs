@@ -222,6 +222,15 @@ namespace Lorvirix.Manufacture.Business
                 (args.DbObject as WorkOrderLine)?.WorkOrder?.ClearBackfields();
             };
 
+            // A setting saved (the Setting form) must be readable as its key's type, and is what the program reads
+            // from then on.
+            DbObject<Worm.Settings.Setting>.Adapter.ObjectChanging += (sender, args) =>
+            {
+                if (args.Operation != OperationType.Delete)
+                    args.Result.Append(Settings.Check((Worm.Settings.Setting)args.DbObject));
+            };
+            DbObject<Worm.Settings.Setting>.Adapter.ObjectChanged += (sender, args) => ReloadSettings();
+
             // Template and UserView changes are revision-tracked only when Init has had no error
             // so far and the adapter is chosen as revisable in settings. The revisable set is
             // cached on first read, so settings changed later need _revisableAdapters to be

@@ -71,7 +71,7 @@ namespace Worm.Ui.Usability.CustomControls
             // and would hold null if created earlier.
             _dbObjectEventItems = CreateDbObjectEventItemSource();
 
-            _currentObjectEvents.Product = System.Windows.Forms.Application.ProductName;
+            _currentObjectEvents.Product = ObjectEvents.CurrentProduct;
 
             if (_currentDbObjectActionEvents != null)
             {
@@ -137,7 +137,7 @@ namespace Worm.Ui.Usability.CustomControls
 
                 _currentObjectEvents.Source = _currentDbObjectActionEvents.GetScriptWithoutUsings();
                 _currentObjectEvents.Usings = _currentDbObjectActionEvents.GetUsings();
-                _currentObjectEvents.Product = System.Windows.Forms.Application.ProductName;
+                _currentObjectEvents.Product = ObjectEvents.CurrentProduct;
                 _businessObject.OnEventChanged();
                 OnRefresh();
             }

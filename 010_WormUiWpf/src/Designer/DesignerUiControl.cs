@@ -26,6 +26,7 @@ namespace Worm.Ui.Wpf.Designer
                 {typeof(UiMultiObjectControl),new UiControlProperties("MultiObiekt","_object",typeof(UiMultiObject))},
                 {typeof(UiReferenceControl),new UiControlProperties("Referencja","_object",typeof(UiReference))},
                 {typeof(UiTextBoxControl),new UiControlProperties("Pole tekstowe","textField",typeof(UiTextBox))},
+                {typeof(UiPasswordBoxControl),new UiControlProperties("Hasło","textField",typeof(UiTextBox))},
                 {typeof(UiExpressionEditorControl),new UiControlProperties("Edytor wyrażeń","textField",typeof(UiExpressionEditor))},
                 {typeof(UiHintTextBoxControl),new UiControlProperties("Pole tekstowe podpowiedzi","textField",typeof(UiTextBox))},
                 {typeof(UiCheckBoxControl),new UiControlProperties("Wartość logiczna","checkBox",typeof(UiCheckBox))},

@@ -206,7 +206,7 @@ namespace Worm.Ui.Wpf.Views
                     control = new UiExpressionEditorControl(expressionEditor, context);
                     break;
                 case UiTextBox textBox:
-                    control = new UiTextBoxControl(textBox, context);
+                    control = textBox.IsPassword ? (FrameworkElement)new UiPasswordBoxControl(textBox, context) : new UiTextBoxControl(textBox, context);
                     break;
                 case UiLabel label:
                     control = new UiLabelControl(label, context);

@@ -13,7 +13,7 @@ namespace Worm {
 		Id = 1,
 		Required = 2,
 		NotNull = Required,
-		Mandatory = Required,
+		Mandatory = 1 << 26,
 		NotEmpty = Required,
 		Unique = 4,
 		Nullable = 8,

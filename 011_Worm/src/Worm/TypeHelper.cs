@@ -97,10 +97,11 @@ namespace Worm {
 
 		private static Type MemberType(MemberInfo member) => member is PropertyInfo p ? p.PropertyType : ((FieldInfo)member).FieldType;
 
+		/// <summary>The member's value; null for a null object or member and for a write-only property (a password the form only sets).</summary>
 		public static object GetMemberValue(object obj, MemberInfo member) {
 			if (obj == null || member == null)
 				return null;
-			return member is PropertyInfo p ? p.GetValue(obj) : ((FieldInfo)member).GetValue(obj);
+			return member is PropertyInfo p ? (p.CanRead ? p.GetValue(obj) : null) : ((FieldInfo)member).GetValue(obj);
 		}
 
 		/// <summary>The value at the path, or null when a step is null or missing.</summary>

@@ -43,17 +43,20 @@ namespace Worm
                 case Type type:
                     return "T:" + type.FullName?.Replace('+', '.');
                 case PropertyInfo property:
-                    return "P:" + property.DeclaringType?.FullName?.Replace('+', '.') + "." + property.Name;
+                    return "P:" + TypeName(property.DeclaringType) + "." + property.Name;
                 case FieldInfo field:
-                    return "F:" + field.DeclaringType?.FullName?.Replace('+', '.') + "." + field.Name;
+                    return "F:" + TypeName(field.DeclaringType) + "." + field.Name;
                 case MethodInfo method:
                     var parameters = method.GetParameters().Select(p => p.ParameterType.FullName).ToArray();
-                    return "M:" + method.DeclaringType?.FullName?.Replace('+', '.') + "." + method.Name +
+                    return "M:" + TypeName(method.DeclaringType) + "." + method.Name +
                            (parameters.Length == 0 ? "" : "(" + string.Join(",", parameters) + ")");
                 default:
                     return member.Name;
             }
         }
+
+        /// <summary>The documentation's name of a declaring type: a closed generic base (ItemBase`1[[…]]) by its definition (ItemBase`1).</summary>
+        private static string TypeName(Type type) => (type != null && type.IsGenericType ? type.GetGenericTypeDefinition() : type)?.FullName?.Replace('+', '.');
 
         private XmlDocument GetDocument(Assembly assembly)
         {

@@ -46,6 +46,20 @@ namespace Manufacture.Tests.Business
         }
 
         [Fact]
+        public void ProcessIsSavedWithItsOperations()
+        {
+            var center = new WorkCenter { Shortcut = Code("WC"), Name = "Stanowisko" };
+            Assert.True(center.Save().Succeed);
+            var process = new Process { Shortcut = Code("P"), Name = "Proces", WorkCenter = center };
+            process.Operations.Add(new Operation { OperationNr = 1, Name = "Cięcie" });
+
+            var saved = process.Save();
+
+            Assert.True(saved.Succeed, saved.ToString());
+            Assert.Equal(1, DbObject<Operation>.Where(o => o.ProcessId == process.Id).Count());
+        }
+
+        [Fact]
         public void RoutingLineIsAddedWithAComponentUnderItsProcessAndDeletedWithIt()
         {
             Item product = NewItem(ItemType.Manufacture), a = NewItem();

@@ -15,6 +15,28 @@ namespace Manufacture.Tests.Business
         public WorkOrderTests(BusinessDatabase db, ITestOutputHelper output) { _out = output; }
 
         [Fact]
+        public void DefaultWorkOrderTypeSavedInTheSettingFormIsReadFromThenOn_AndItsNameIsRefused()
+        {
+            var type = NewWorkOrderType();
+            new LevelGroup(true, new object[0]); // the program reads its settings, and keeps them
+            var setting = global::Worm.Settings.Setting.Get(s => s.Key == "WorkOrder.DefaultWorkOrderType" && s.OwnerId == null);
+            var stored = setting.ValueText;
+            try
+            {
+                setting.ValueText = type.WorkOrderName;
+                Assert.True(setting.Save().Fail);
+                setting.ValueText = type.Id.ToString();
+                Assert.True(setting.Save().Succeed);
+                Assert.Equal(type.Id, new LevelGroup(true, new object[0]).WorkOrderType.Id);
+            }
+            finally
+            {
+                setting.ValueText = stored;
+                Assert.True(setting.Save().Succeed);
+            }
+        }
+
+        [Fact]
         public void WorkOrderFromAPlanLineGetsItsLineAndBomAndGoesThroughItsStates()
         {
             Item product = NewItem(ItemType.Manufacture), a = NewItem(), b = NewItem();

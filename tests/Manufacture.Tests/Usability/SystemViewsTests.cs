@@ -55,6 +55,22 @@ namespace Manufacture.Tests.Usability
         }
 
         [Fact]
+        public void UserFormSetsThePasswordTheUserLogsOnWithAndMarksItIntegrated()
+        {
+            var form = UserView.GetForm(typeof(User), null, false);
+            var password = form.AllElements.OfType<UiTextBox>().Single(t => t.IsPassword);
+            Assert.Contains(form.AllElements.OfType<UiCheckBox>(), c => c.Binding == nameof(User.IsIntegrated));
+            var user = new User { LoginName = BusinessDatabase.Code("haslo"), Name = "Hasło" };
+
+            // The password box binds as every text box: the property its binding path finds on the user, written two-way.
+            ((PropertyInfo)TypeHelper.GetMemberByPath(typeof(User), password.Binding, user)).SetValue(user, "tajne");
+
+            Assert.True(user.Save().Succeed);
+            Assert.True(User.Get(user.LoginName).IsPasswordMatch("tajne"));
+            Assert.True(user.Delete().Succeed);
+        }
+
+        [Fact]
         public void InstallingAgainLeavesAStoredSystemViewAlone()
         {
             var form = UserView.GetContainter("Role", "RoleForm");

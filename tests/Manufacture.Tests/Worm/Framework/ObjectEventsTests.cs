@@ -31,6 +31,24 @@ namespace Manufacture.Tests.Worm.Framework
             Assert.True(new Gauge { Code = "X" }.Save().Fail);
             Assert.Equal(1, DbObject<Gauge>.All().Count());
         }
+
+        [Fact]
+        public void ObjectEventsScriptStoredUnderTheProgramsName_IsTheTypesScript()
+        {
+            TestDatabase.Fresh<ObjectEvents>("FwEvents").CreateTable();
+            var appId = Factory.AppId;
+            // App.Main names the program (Factory.AppId); the object-events editor stores a script under that name.
+            Factory.AppId = Lorvirix.Manufacture.Business.ManufactureModule.AppId;
+            try
+            {
+                Assert.True(new ObjectEvents { Type = typeof(Gauge).FullName, Source = "//", Product = Factory.AppName }.Save().Succeed);
+                Assert.NotNull(new BusinessObject(typeof(Gauge)).Events);
+            }
+            finally
+            {
+                Factory.AppId = appId;
+            }
+        }
     
         [Fact]
         public void UnitOfWorkRollbackDeletesTheInsertedAndRestoresTheChanged()

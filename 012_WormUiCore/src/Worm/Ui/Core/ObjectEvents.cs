@@ -21,7 +21,8 @@ namespace Worm.Ui.Core {
 		/// <summary>The whole script: the usings, then the source.</summary>
 		public string Script => (Usings ?? "") + (Source ?? "");
 
-		public static string CurrentProduct => Assembly.GetEntryAssembly()?.GetCustomAttribute<AssemblyProductAttribute>()?.Product;
+		/// <summary>The program's own name (Factory.AppName), under which the object-events editor stores a script.</summary>
+		public static string CurrentProduct => Factory.AppName;
 
 		/// <summary>Compiles the program's object-event scripts and hooks them to their types' adapters; the errors of each script are returned.</summary>
 		public static Result InitObjectEvents() {

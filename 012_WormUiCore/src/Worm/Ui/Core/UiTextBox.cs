@@ -17,6 +17,7 @@ namespace Worm.Ui.Core {
 		[XmlAttribute] public string Mask { get; set; }
 
 		[XmlAttribute] public bool IsMultiline { get; set; }
+		[XmlAttribute] public bool IsPassword { get; set; }
 		[XmlAttribute] public bool IsReadOnly { get; set; }
 		[XmlAttribute] public bool DisableValidate { get; set; }
 		[XmlAttribute] public bool DisableOnKeyPressUpdate { get; set; }
