@@ -896,8 +896,8 @@ namespace Worm.Ui.Wpf.Forms
 			var result = new Result();
 			foreach (var templateProperty in UiViewContent.UiControls.Where(ct => ct.IsBindable))
 			{
-			    // Only fields the current user may write are checked, so read-only or hidden
-			    // fields never block a save.
+			    // Only fields marked ReadWrite (All) are required; writable (Write, also with no
+			    // rights entry), read-only or hidden fields never block a save.
 			    if (PropertyPermission.Get(templateProperty.ContextType, templateProperty.BindingPropertyName) != PropertyRights.ReadWrite)
 			    {
 			        continue;

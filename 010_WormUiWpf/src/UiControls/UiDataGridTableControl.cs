@@ -11,5 +11,27 @@ namespace Worm.Ui.Wpf.UiControls
         {
             CreateContent();
         }
+
+        /// <summary>As UiDataGridTreeControl: the item source is set before the bars load, since they read the view's data.</summary>
+        public override void CreateContent()
+        {
+            base.CreateContent();
+            SetItemSource(DataContext);
+            DataGrid.MouseDoubleClick += DataGridMouseDoubleClick;
+            DataGrid.KeyDown += DataGridOnKeyDown;
+            DataGrid.KeyUp += DataGridKeyUp;
+            LoadBars();
+        }
+
+        public override void LoadBars()
+        {
+            CreateEditButtons();
+            CreatePreviewButton();
+            if (IsFeatureable)
+                CreateFeatureButton();
+            if (IsAttachable)
+                CreateAttachmentButton();
+            base.LoadBars();
+        }
     }
 }

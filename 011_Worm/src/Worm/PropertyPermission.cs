@@ -33,10 +33,10 @@ namespace Worm {
 			return all.Where(p => p.ObjectType == type?.FullName && p.PropertyName == property);
 		}
 
-		/// <summary>The logged user's rights to the property (all rights with nobody logged or in a system role).</summary>
+		/// <summary>The logged user's rights to the property (Write, writable but not required, with nobody logged or in a system role).</summary>
 		public static PropertyRights Get(Type type, string property) {
 			IUser user = Session.LoggedUser;
-			return user == null || user.IsInSystemRole ? PropertyRights.ReadWrite : AggregateRights(type, property, user, false);
+			return user == null || user.IsInSystemRole ? PropertyRights.Write : AggregateRights(type, property, user, false);
 		}
 
 		/// <summary>The user's own entry when a user is given, else the role's entry, or null.</summary>
@@ -45,14 +45,14 @@ namespace Worm {
 				: For(type, property).FirstOrDefault(p => role != null && p.RoleId == role.Id);
 		}
 
-		/// <summary>The user's own entry unless onlyRoles, else the widest rights of the user's roles' entries; ReadWrite with no entry.</summary>
+		/// <summary>The user's own entry unless onlyRoles, else the widest rights of the user's roles' entries; Write with no entry.</summary>
 		public static PropertyRights AggregateRights(Type type, string property, IUser user, bool onlyRoles) {
 			PropertyPermission own = onlyRoles ? null : Get(type, property, user, null);
 			if (own != null)
 				return own.Rights;
 			var roleIds = new HashSet<int>(user.UserRoles.Select(ur => ur.RoleId));
 			PropertyPermission[] entries = For(type, property).Where(p => p.RoleId.HasValue && roleIds.Contains(p.RoleId.Value)).ToArray();
-			return entries.Length == 0 ? PropertyRights.ReadWrite : entries.Max(p => p.Rights);
+			return entries.Length == 0 ? PropertyRights.Write : entries.Max(p => p.Rights);
 		}
 
 		public static Result Set(Type type, string property, PropertyRights rights, IUser user) => Set(type, property, rights, user, null);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Lorvirix.Manufacture.Business;
 using Worm.Authentication;
@@ -40,6 +41,40 @@ namespace Manufacture.Tests.Business
 
             Assert.Equal("użytkownik", UserView.GetContainter(nameof(WorkOrder), view.Name).Text);
             Assert.Equal("użytkownik", UserView.GetForm(typeof(WorkOrder), view.Name, false).Text);
+        }
+
+        [Fact]
+        public void AGridsSavedLayoutIsFoundAgainUnderItsView()
+        {
+            var view = NewForm("Lista");
+            view.Items.Add(new UiDataGrid { Name = "grid" });
+            NavigationItem.Create(view, "Widoki");
+            // "Zapisz widok" of the grid (UiDataGridControlBase.SaveTemplate), twice, on the view as it is opened again
+            for (var text = 1; text <= 2; text++)
+            {
+                var grid = UserView.GetContainter(nameof(WorkOrder), view.Name).GetElement<UiDataGrid>("grid");
+                grid.Caption = "układ " + text;
+                Assert.True(grid.MainContainer.SaveUserTemplate(grid.ViewName, null));
+            }
+
+            Assert.Equal("układ 2", UserView.GetContainter(nameof(WorkOrder), view.Name).GetElement<UiDataGrid>("grid").Caption);
+            Assert.Equal(1, UserView.Where(uv => uv.ViewName == view.Name && uv.UserId == Session.LoggedUser.Id).Count());
+        }
+
+        [Fact]
+        public void SavingAMenuEntryStoresItAndRunsTheActionsOfBothPermissionTabs()
+        {
+            var item = NavigationItem.Create(NewForm("Wpis"), "Widoki");
+            var saved = new List<string>();
+            // MenuUserPermission and MenuRolePermission, each on its tab of NavigationItemForm
+            item.SetSaveCustomAction(() => saved.Add("użytkownicy"));
+            item.SetSaveCustomAction(() => saved.Add("role"));
+            item.Name = "Wpis zmieniony";
+
+            Assert.True(item.Save().Succeed);
+
+            Assert.Equal(1, NavigationItem.Where(ni => ni.Id == item.Id && ni.Name == "Wpis zmieniony").Count());
+            Assert.Equal(new[] { "użytkownicy", "role" }, saved);
         }
     }
 }

@@ -8,6 +8,7 @@ using Worm.Ui.Core;
 using Worm.Ui.Core.Templates;
 using Xunit;
 using static Manufacture.Tests.Business.BusinessDatabase;
+using LaborPlant = Manufacture.Tests.Business.LaborPlant;
 
 namespace Manufacture.Tests.Templates
 {
@@ -242,6 +243,24 @@ namespace Manufacture.Tests.Templates
             Assert.True(lines.AllowPreFilter);
             Assert.Null(lines.Items.OfType<UiDataGrid>().Single().Binding);
             Assert.Equal("Gaps", UserView.GetContainter("ScheduleControl", "Gaps").Items.OfType<UiDataGrid>().Single().Binding);
+        }
+
+        [Fact]
+        public void TheScheduleWorkOrderGridsPrefiltersListTheAcceptedLinesDueThisMonth()
+        {
+            // The grid's bar (UiDataGridControlBase.LoadBars) shows the view's prefilters; "Zastosuj" loads the grid's row type
+            // (Scheduler.LoadGrid sets it) by them, as UiViewUserControl.SetDataSource does.
+            Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);
+            var plant = new LaborPlant(Code("SCF"));
+            plant.WorkOrder.WorkOrderState = WorkOrderState.Accept;
+            plant.WorkOrder.RequiredDate = DateTime.Today;
+            LaborPlant.Ok(plant.WorkOrder.Save());
+            var filters = UserView.GetContainter("ScheduleControl", "WorkOrderLines").Filters;
+
+            var rows = UiHelper.SelectDbObjects(nameof(WorkOrderLine), filters, typeof(WorkOrderLine).Namespace).Load().Cast<WorkOrderLine>();
+
+            Assert.Contains(rows, l => l.Id == plant.Line.Id);
+            Session.Drop();
         }
 
         [Fact]

@@ -55,6 +55,19 @@ namespace Manufacture.Tests.Usability
         }
 
         [Fact]
+        public void AFieldWithNoRightsEntryIsWritableNotRequired()
+        {
+            // UiFormContent.CheckRequiredProperties requires each bound field whose rights are ReadWrite (and UiFormView hides None, locks Read).
+            var form = UserView.GetForm(typeof(Role), null, false);
+            var bindings = form.AllElements.OfType<UiControl>().Select(c => c.Binding).Where(b => !string.IsNullOrEmpty(b)).ToList();
+            Assert.Contains(nameof(Role.IsSystem), bindings);
+            Assert.All(bindings, b => Assert.Equal(PropertyRights.Write, PropertyPermission.Get(typeof(Role), b)));
+            var user = new User { LoginName = BusinessDatabase.Code("u"), Password = "x" };
+            Assert.True(user.Save().Succeed);
+            Assert.Equal(PropertyRights.Write, PropertyPermission.AggregateRights(typeof(Role), nameof(Role.IsSystem), user, false));
+        }
+
+        [Fact]
         public void InstallingAgainLeavesAStoredSystemViewAlone()
         {
             var form = UserView.GetContainter("Role", "RoleForm");

@@ -41,13 +41,13 @@ namespace Worm.Ui.Core {
 			Save();
 		}
 
-		/// <summary>Work done instead of saving the item itself (e.g. saving the roles its rights live on).</summary>
-		public void SetSaveCustomAction(Action action) => _saveCustomAction = action;
+		/// <summary>Work done after the item is saved (e.g. saving the roles or users its rights live on); every action registered runs.</summary>
+		public void SetSaveCustomAction(Action action) => _saveCustomAction += action;
 
 		public override Result Save() {
-			if (_saveCustomAction == null) return base.Save();
-			_saveCustomAction();
-			return new Result();
+			var result = base.Save();
+			if (result.Succeed) _saveCustomAction?.Invoke();
+			return result;
 		}
 
 		/// <summary>

@@ -8,8 +8,10 @@ namespace Worm.Ui.Core {
 		public UiGridView DefaultView { get; set; }
 		public List<UiGridView> SubViews { get; set; } = new List<UiGridView>();
 		[XmlAttribute] public string GridFilter { get; set; }
-		/// <summary>Name of the view the grid's layout is saved under.</summary>
-		[XmlAttribute] public string ViewName { get; set; }
+		private string _viewName;
+		/// <summary>Name of the view the grid's layout is saved under: unless set, the view (outermost container) holding the grid.</summary>
+		[XmlAttribute] public string ViewName { get => _viewName ?? MainContainer?.Name; set => _viewName = value; }
+		public bool ShouldSerializeViewName() => _viewName != null;
 		[XmlAttribute] public string Caption { get; set; }
 		[XmlAttribute] public bool AllowPrint { get; set; } = true;
 		[XmlAttribute] public bool AllowExportToExcel { get; set; } = true;
