@@ -896,8 +896,8 @@ namespace Worm.Ui.Wpf.Forms
 			var result = new Result();
 			foreach (var templateProperty in UiViewContent.UiControls.Where(ct => ct.IsBindable))
 			{
-			    // Only fields the current user may write are checked, so read-only or hidden
-			    // fields never block a save.
+			    // Only fields marked ReadWrite (All) are required; writable (Write, also with no
+			    // rights entry), read-only or hidden fields never block a save.
 			    if (PropertyPermission.Get(templateProperty.ContextType, templateProperty.BindingPropertyName) != PropertyRights.ReadWrite)
 			    {
 			        continue;
@@ -909,7 +909,7 @@ namespace Worm.Ui.Wpf.Forms
                 // a non-null empty list fails.
                 if (typeof(IEnumerable).IsAssignableFrom(type))
 				{
-					if (templateProperty.Value != null && ((IEnumerable<object>)templateProperty.Value).Any() == false)
+					if (templateProperty.Value != null && ((IEnumerable)templateProperty.Value).Cast<object>().Any() == false)
 						result.AddError(templateProperty.BindingPropertyName, "Lista '" + template.Text + "(" + templateProperty.BindingPropertyName + ")' nie może być pusta");
 					continue;
 				}
