@@ -33,7 +33,7 @@ namespace Lorvirix.Manufacture.Business
     {
         #region Fields
 
-        private BOM _bom;
+        private WorkOrderBOM _bom;
         private WorkOrder _workOrder;
         private WorkOrderLine _workOrderLine;
         private Item _product;
@@ -109,9 +109,9 @@ namespace Lorvirix.Manufacture.Business
         [DbField(FieldFlags.Nullable)]
         public Int32? StoreId { get; set; }
 
-        public BOM BOM
+        public WorkOrderBOM BOM
         {
-            get { return (_bom ?? (_bom = DbObject<BOM>.GetOrCreate(BOMId))); }
+            get { return (_bom ?? (_bom = DbObject<WorkOrderBOM>.GetOrCreate(BOMId))); }
         }
 
         public WorkOrder WorkOrder

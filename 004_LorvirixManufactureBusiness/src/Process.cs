@@ -134,6 +134,12 @@ namespace Lorvirix.Manufacture.Business {
 			}
 
 			CopyFeatures(sourceProcess, newProcess, false);
+			newProcess.WorkCenters.AddRange(sourceProcess.WorkCenters);
+			foreach (var sourceNorm in sourceProcess.Norms) {
+				var destNorm = sourceNorm.CloneAsNew();
+				CopyFeatures(sourceNorm, destNorm, false);
+				newProcess.Norms.Add(destNorm);
+			}
 
 			var result = newProcess.Save();
 

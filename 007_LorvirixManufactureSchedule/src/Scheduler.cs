@@ -18,7 +18,7 @@ namespace Lorvirix.Manufacture.Schedule
   public sealed class Scheduler
   {
     /// <summary>
-    /// States of work orders that can be put on the plan; lines already in it are listed whatever their date.
+    /// States of work orders that can be put on the plan; lines already in it or with a stored schedule are listed whatever their date.
     /// </summary>
     private static readonly IEnumerable<WorkOrderState> StatesToPlan = new[] { WorkOrderState.Accept, WorkOrderState.Released, WorkOrderState.NotInPlan };
 
@@ -43,7 +43,7 @@ namespace Lorvirix.Manufacture.Schedule
     /// <summary>
     /// Rows of the work-order grid, loaded once (a reload refills the same set): lines of work orders to plan that
     /// are due in the plan window (ScheduleSettings.PlanStart plus PlanHorizon) or have no date, and every line
-    /// in the plan.
+    /// in the plan or with a stored schedule.
     /// </summary>
     public DbSet<WorkOrderLine> LinesToPlan => _linesToPlan ?? (_linesToPlan = SelectLinesToPlan(ScheduleSettings.PlanStart, ScheduleSettings.PlanHorizon).Load());
 
@@ -112,6 +112,7 @@ namespace Lorvirix.Manufacture.Schedule
     {
       var planEnd = planStart + planHorizon;
       return DbObject<WorkOrderLine>.Where(line => line.WorkOrderState == WorkOrderState.InPlan
+        || DbObject<Business.Schedules.Schedule>.All().GetVector(s => s.WorkOrderLineId).Contains(line.Id)
         || StatesToPlan.Contains(line.WorkOrderState) && (line.RequiredDate == null || line.RequiredDate >= planStart && line.RequiredDate <= planEnd));
     }
 

@@ -314,6 +314,11 @@ namespace Worm.Provider {
 			return CopyTableRows(tableInfo, targetProvider);
 		}
 
+		/// <summary>A text or binary column without a size, or longer than a varchar holds, is made longtext / longblob.</summary>
+		protected override string CopyColumnType(IFieldInfo column) =>
+			(column.DataType == DbType.String || column.DataType == DbType.Binary) && (column.Size <= 0 || column.Size > MaxVarcharLength)
+				? (column.DataType == DbType.String ? "longtext" : "longblob") : base.CopyColumnType(column);
+
 		#endregion
 
 		#region Schema info classes

@@ -55,6 +55,26 @@ namespace Manufacture.Tests.Business
         }
 
         [Fact]
+        public void CreateProcessCopy_SavesTheCopyWithTheSourcesWorkCentresAndNorms()
+        {
+            // A process with its work centre and a norm of its machine (no BOM: the demo version's thirty are shared)
+            var center = new WorkCenter { Shortcut = BusinessDatabase.Code("WC"), Name = "Gniazdo" };
+            Ok(center.Save());
+            var machine = new Machine { Shortcut = BusinessDatabase.Code("M"), Name = "Maszyna", WorkCenter = center };
+            Ok(machine.Save());
+            var process = new Process { Shortcut = BusinessDatabase.Code("P"), Name = "Proces", WorkCenter = center };
+            process.Norms.Add(new Norm { MachineId = machine.Id, WorkCenterId = center.Id, CycleTime = TimeSpan.FromMinutes(6), ItemsPerCycle = 1 });
+            Ok(process.Save());
+
+            var copied = process.CreateProcessCopy();
+
+            Ok(copied);
+            var copy = DbObject<Process>.Where(p => p.Id == ((Process)copied.Data).Id).Get();
+            Assert.Equal(new[] { center.Id }, copy.WorkCenters.Select(wc => wc.Id));
+            Assert.Equal(new[] { (machine.Id, TimeSpan.FromMinutes(6)) }, copy.Norms.Select(n => (n.MachineId, n.CycleTime)));
+        }
+
+        [Fact]
         public void EmployeeTimeSheet_WithoutAShiftLastsTheSheetsLaborTime_AndNeedsAnEmployee()
         {
             var sheet = new TimeSheet { SheetDate = new DateTime(2026, 3, 4, 7, 30, 0), LaborTime = TimeSpan.FromHours(6) };

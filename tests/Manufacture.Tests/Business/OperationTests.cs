@@ -17,10 +17,10 @@ namespace Manufacture.Tests.Business
     {
         public OperationTests(BusinessDatabase db) { }
 
-        private static WorkOrder NewReleasedOrder(Item product, decimal qty, out Item a)
+        private static WorkOrder NewReleasedOrder(Item product, decimal qty, out Item a, decimal batch = 1)
         {
             a = NewItem();
-            NewBom(product, 1, (a, 2));
+            NewBom(product, batch, (a, 2 * batch));
             var created = WorkOrder.CreateWorkOrder(NewPlanLine(product, qty), NewWorkOrderType(), WorkOrderState.Accept, null);
             Assert.True(created.Succeed, created.ToString());
             var wo = WorkOrder.Get((int)created.Data);
@@ -56,6 +56,22 @@ namespace Manufacture.Tests.Business
             Assert.Equal(3, wo.Lines.Single().CompletedQty);
             Assert.Equal(2, DbObject<HMDocument>.Where(d => d.Description.StartsWith(wo.Shortcut)).Count());
             Assert.Equal(WorkOrderState.Closed, wo.WorkOrderState);
+        }
+
+        [Fact]
+        public void SetIssueLinesToIssueQty_TakesTheOutputThroughTheWorkOrderBomsBatch()
+        {
+            var wo = NewReleasedOrder(NewItem(ItemType.Manufacture), 4, out var a, 4);
+            var rows = DbObject<IssueLine>.Where(l => l.WorkOrderId == wo.Id).Load().ToArray();
+            rows.Single(r => r.Output).ToIssueQty = 2;
+
+            // "Wylicz ilości do rozliczenia" on the issue-lines list's rows of the order.
+            var control = new Lorvirix.Manufacture.Forms.ManufactureControl();
+            control.Connect(rows);
+            Assert.True(control.SetIssueLinesToIssueQty().Succeed);
+
+            // 8 of a per batch of 4: 2 made take 4, as the work-order form gives.
+            Assert.Equal(4m, rows.Single(r => r.ComponentId == a.Id).ToIssueQty);
         }
 
         [Fact]

@@ -4,6 +4,8 @@ using Lorvirix.Manufacture.Business;
 using Lorvirix.Manufacture.Business.Schedules;
 using Lorvirix.Manufacture.Schedule;
 using Worm;
+using Worm.Ui.Core;
+using Worm.Ui.Core.Templates;
 using Xunit;
 using static Manufacture.Tests.Business.LaborPlant;
 
@@ -22,7 +24,7 @@ namespace Manufacture.Tests.Business
         }
 
         [Fact]
-        public void SchedulerRows_AreTheLinesDueInThePlanWindowOrInThePlan_TheirRoutingLinesAndTheGaps()
+        public void SchedulerRows_AreTheLinesDueInThePlanWindowInThePlanOrScheduled_TheirRoutingLinesAndTheGaps()
         {
             // "Planuj po" (ScheduleControl.SetDataSource) sets the plan start; ScheduleControl.LoadGrids binds the rows
             var start = new DateTime(2031, 3, 3);
@@ -46,7 +48,7 @@ namespace Manufacture.Tests.Business
                 Item = overdue.Product, RoutingLine = overdue.Routing, PlanQty = 10 }.Save());
             overdue.WorkOrder.WorkOrderState = WorkOrderState.InPlan;
             Ok(overdue.WorkOrder.Save());
-            var gap = new ScheduleEvent { Shortcut = "Awaria", MachineId = overdue.Machine.Id, StartDate = start, FinishDate = start.AddHours(2) };
+            var gap = new ScheduleEvent { Shortcut = "Awaria", Description = "przegląd", MachineId = overdue.Machine.Id, StartDate = start, FinishDate = start.AddHours(2) };
             Ok(gap.Save());
             rows.Reload();
 
@@ -54,6 +56,15 @@ namespace Manufacture.Tests.Business
             var planned = Assert.Single(rows, l => l.Id == overdue.Line.Id);
             Assert.Equal(overdue.WorkOrder.Id, Assert.Single(planned.Schedules).WorkOrderId);
             Assert.Contains(scheduler.Gaps, g => g.Id == gap.Id);
+
+            // released after "Zapisz", the order's line is still a row with its schedule, so SavePlan keeps it
+            Ok(overdue.WorkOrder.ReleaseWorkOrder());
+            rows.Reload();
+            Assert.Single(Assert.Single(rows, l => l.Id == overdue.Line.Id).Schedules);
+            // the gaps grid's "Powód" column, as the program's template binds it, shows the gap's text
+            var column = TemplateProvider.GetTemplateFromSource(new ResourceTemplateProvider(new[] { new AssemblyResources(GetType().Assembly) })
+                .GetTemplateFromResource("ScheduleControl")).GetContainer("Gaps").AllElements.OfType<UiDataGrid>().Single().Columns.Single(c => c.Text == "Powód");
+            Assert.Equal("przegląd", typeof(ScheduleEvent).GetProperty(column.Binding).GetValue(scheduler.Gaps.Single(g => g.Id == gap.Id)));
         }
 
         [Fact]

@@ -213,6 +213,22 @@ namespace Manufacture.Tests.Templates
             Session.Drop();
         }
 
+        [Fact]
+        public void TheMachineFormsFieldsMakeAMachine()
+        {
+            var center = new WorkCenter { Shortcut = Code("WC"), Name = "Gniazdo" };
+            Assert.True(center.Save().Succeed);
+            var typed = new Dictionary<string, object> { ["Shortcut"] = Code("M"), ["Name"] = "Maszyna", ["WorkCenter"] = center };
+
+            // A new machine filled through the fields of its form, then saved.
+            var machine = new Machine();
+            foreach (var field in UserView.GetForm(typeof(Machine), null, false).AllElements.OfType<UiControl>().Where(c => !string.IsNullOrEmpty(c.Binding)))
+                typeof(Machine).GetProperty(field.Binding).SetValue(machine, typed[field.Binding]);
+            var saved = machine.Save();
+
+            Assert.True(saved.Succeed, saved.ToString());
+        }
+
         /// <summary>The view's action on its row of that id, called as UiActionControl calls it: on the connected custom control, or on the row.</summary>
         private static Result Invoke(string template, string view, string binding, int id)
         {

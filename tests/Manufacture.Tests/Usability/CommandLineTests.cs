@@ -80,7 +80,7 @@ namespace Manufacture.Tests.Usability
         }
 
         [Fact]
-        public void AnalyticSync_AsTheIntegratedUser_LeavesTheSourcesRowsOnEachRun()
+        public void AnalyticSync_AsTheIntegratedUser_LeavesTheSourcesTablesAndRowsOnEachRun()
         {
             var p = _db.Provider.ConnectParams;
             var analytic = new MySqlProvider(p.Server, TestDatabase.CreateProvider().ConnectParams.Database + "_analytic", p.User, p.Password);
@@ -94,6 +94,11 @@ namespace Manufacture.Tests.Usability
             Assert.True(new DataSource { Name = "Produkcja", AnalyticSourceId = target.Id }.Save().Succeed);
             var store = new global::Hydra.Enova.Store { Shortcut = BusinessDatabase.Code("S"), Name = "Usuwany" };
             Assert.True(store.Save().Succeed);
+            // A real ERP database has columns and tables the program does not map.
+            _db.Provider.ExecuteNonQuery("ALTER TABLE Towary ADD EAN VARCHAR(13) NULL");
+            _db.Provider.ExecuteNonQuery("UPDATE Towary SET EAN = '5900001'");
+            _db.Provider.ExecuteNonQuery("CREATE TABLE Cennik (Kod VARCHAR(20) NOT NULL, Cena DECIMAL(12,2) NULL)");
+            _db.Provider.ExecuteNonQuery("INSERT INTO Cennik VALUES ('A', 1.5)");
 
             var logOn = ProcessArgs(null, null);
 
@@ -109,6 +114,7 @@ namespace Manufacture.Tests.Usability
                 if (run == 1)
                     Assert.True(store.Delete().Succeed);
             }
+            _db.Provider.ExecuteNonQuery("ALTER TABLE Towary DROP COLUMN EAN; DROP TABLE Cennik");
         }
 
         [Fact]

@@ -344,34 +344,18 @@ namespace Worm.Provider {
 		}
 
 		/// <summary>
-		/// Replaces the rows of the same-named table of the target by the table's rows; a missing
-		/// target table is first created from the class mapped to it (the one mapping most columns).
+		/// Makes the same-named table of the target anew from the table's own columns (name, type, size, scale,
+		/// nullability; an existing one is dropped), as PervasiveProvider.CopyTable does, and copies the rows into it.
 		/// </summary>
 		protected Result CopyTableRows(ITableInfo tableInfo, DbProvider target) {
 			var result = new Result();
 			try {
-				if (!target.TableExists(tableInfo.Name)) {
-					string key = StripObjectName(ObjectName(tableInfo.Name));
-					TableAdapter mapped = Factory.RegisteredAdapters.Select(a => a.ObjectType).Concat(TypeResolver.GetAllTypes()
-							.Where(t => !t.IsAbstract && !t.ContainsGenericParameters && typeof(DbObject).IsAssignableFrom(t)
-										&& key.EndsWith(t.GetCustomAttribute<DbTableAttribute>(true)?.Name ?? t.Name, StringComparison.OrdinalIgnoreCase)))
-						.Distinct().Select(Factory.GetTableAdapter)
-						.Where(a => a.CustomQuery == null && string.Equals(StripObjectName(ObjectName(a.TableName)), key, StringComparison.OrdinalIgnoreCase))
-						.OrderByDescending(a => a.CreatableFields.Length).FirstOrDefault();
-					if (mapped == null)
-						return result.AddError(tableInfo.Name, "no such table in the target database");
-					DbProvider own = mapped.Provider;
-					mapped.Provider = target;
-					try {
-						if (result.Append(target.UpdateTable(mapped)).Fail)
-							return result;
-					}
-					finally {
-						mapped.Provider = own;
-					}
-				}
-				target.ExecuteNonQuery("DELETE FROM " + target.ObjectName(tableInfo.Name));
-				string[] columns = tableInfo.Columns.Select(c => c.ColumnName).ToArray();
+				IFieldInfo[] fields = tableInfo.Columns.ToArray();
+				if (target.TableExists(tableInfo.Name))
+					target.ExecuteNonQuery("DROP TABLE " + target.ObjectName(tableInfo.Name));
+				target.ExecuteNonQuery("CREATE TABLE " + target.ObjectName(tableInfo.Name) + " (" + string.Join(", ", fields.Select(f =>
+					target.ObjectName(f.ColumnName) + " " + target.CopyColumnType(f) + (f.IsNullable ? " NULL" : " NOT NULL"))) + ")");
+				string[] columns = fields.Select(c => c.ColumnName).ToArray();
 				string insert = "INSERT INTO " + target.ObjectName(tableInfo.Name) + " (" + string.Join(", ", columns.Select(target.ObjectName)) +
 								") VALUES (" + string.Join(", ", columns.Select((c, i) => target.ParameterName("p" + i))) + ")";
 				int rows = 0;
@@ -389,6 +373,16 @@ namespace Worm.Provider {
 				result.AddError(tableInfo.Name, ex.Message);
 			}
 			return result;
+		}
+
+		/// <summary>The type a column of another database's table is made with here: the type its DbType is stored in, with the column's size and scale.</summary>
+		protected virtual string CopyColumnType(IFieldInfo column) {
+			_supportedTypes = _supportedTypes ?? CreateSupportedTypes();
+			DbType type = column.DataType == DbType.Date ? DbType.DateTime : column.DataType;
+			string sqlType = _supportedTypes.Values.FirstOrDefault(p => p.DbType == (int)type)?.SqlType ?? throw new NotSupportedException(GetType().Name + ": " + type);
+			if (type == DbType.String || type == DbType.Binary)
+				return sqlType + "(" + column.Size + ")";
+			return type == DbType.Decimal ? sqlType + "(" + column.Size + "," + column.Scale + ")" : sqlType;
 		}
 
 		/// <summary>The insert of a copied row: the row keeps the source's id.</summary>
