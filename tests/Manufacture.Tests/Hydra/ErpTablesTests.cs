@@ -11,8 +11,10 @@ namespace Manufacture.Tests.Hydra
 {
     /// <summary>The ERP tables Hydra maps, created by Worm on the test MariaDB under the schema "Hydra".</summary>
     [Collection("ERP tables")]
-    public class ErpTablesTests
+    public class ErpTablesTests : IDisposable
     {
+        // The adapters pointed at the test database, with the provider (null: the program's, Factory.Provider) and schema they had.
+        private readonly System.Collections.Generic.List<(TableAdapter, DbProvider, string)> _adapters = new System.Collections.Generic.List<(TableAdapter, DbProvider, string)>();
         private readonly Store _store;
         private readonly Article _article;
 
@@ -43,8 +45,22 @@ namespace Manufacture.Tests.Hydra
             Assert.True(_article.Save().Succeed);
         }
 
-        private static void Create<T>(MySqlProvider provider) where T : DbObject<T>, new()
+        public void Dispose()
         {
+            foreach (var (adapter, provider, schema) in _adapters)
+                (adapter.Provider, adapter.TableSchema) = (provider, schema);
+        }
+
+        private TableAdapter Keep<T>() where T : DbObject<T>, new()
+        {
+            var adapter = DbObject<T>.Adapter;
+            _adapters.Add((adapter, adapter.Provider == Factory.Provider ? null : adapter.Provider, adapter.TableSchema));
+            return adapter;
+        }
+
+        private void Create<T>(MySqlProvider provider) where T : DbObject<T>, new()
+        {
+            Keep<T>();
             Assert.True(TestDatabase.Fresh<T>("Hydra", provider).CreateTable().Succeed);
         }
 
@@ -188,7 +204,7 @@ namespace Manufacture.Tests.Hydra
         [Fact]
         public void ForteArticle_IsTheSameRowAsTheEnovaArticle()
         {
-            DbObject<global::Hydra.Forte.Article>.Adapter.Provider = DbObject<Article>.Adapter.Provider;
+            Keep<global::Hydra.Forte.Article>().Provider = DbObject<Article>.Adapter.Provider;
             DbObject<global::Hydra.Forte.Article>.Adapter.TableSchema = "Hydra";
 
             var forte = (global::Hydra.Forte.Article)_article;
