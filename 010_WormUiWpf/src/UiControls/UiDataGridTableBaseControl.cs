@@ -231,6 +231,16 @@ namespace Worm.Ui.Wpf.UiControls {
                     null,
                     BarItemDisplayMode.ContentAndGlyph );
             }
+            // The actions manager is offered only to system-role users in a window host.
+            if ( this.IsWindowHost && Session.Current.User.IsInSystemRole ) {
+                 this.UiBarManager.AddButton( caption: "Akcje",
+                    category: CategoryName,
+                    action: ShowActionCreator,
+                    icon: "createEvent",
+                    hint: "Otwiera okno zarządzania akcjami",
+                    displayMode: BarItemDisplayMode.Default,
+                    barName: "Operacje administracyjne" );
+            }
         }
 
         private IEnumerable<RowElement> GetRows() {
@@ -378,20 +388,6 @@ namespace Worm.Ui.Wpf.UiControls {
 
         /// <inheritdoc />
         public override System.Data.DataTable SourceDataTable => this.DataTable;
-
-        public override void LoadBars() {
-            base.LoadBars();
-            // The actions manager is offered only to system-role users in a window host.
-            if ( this.IsWindowHost && Session.Current.User.IsInSystemRole ) {
-                 this.UiBarManager.AddButton( caption: "Akcje",
-                    category: CategoryName,
-                    action: ShowActionCreator,
-                    icon: "createEvent",
-                    hint: "Otwiera okno zarządzania akcjami",
-                    displayMode: BarItemDisplayMode.Default,
-                    barName: "Operacje administracyjne" );
-            }
-        }
 
         protected override void CreatePrefilterBar() { }
 
