@@ -314,12 +314,6 @@ namespace Worm.Provider {
 			(column.DataType == DbType.String || column.DataType == DbType.Binary) && (column.Size <= 0 || column.Size > MaxNVarcharLength)
 				? (column.DataType == DbType.String ? "nvarchar(max)" : "varbinary(max)") : base.CopyColumnType(column);
 
-		/// <summary>A copied row keeps its id, so an identity column of the table takes it for that insert.</summary>
-		protected override string CopyInsertQuery(string table, string insert) {
-			string hasIdentity = "IF OBJECTPROPERTY(OBJECT_ID('" + table + "'), 'TableHasIdentity') = 1 SET IDENTITY_INSERT " + table;
-			return hasIdentity + " ON; " + insert + "; " + hasIdentity + " OFF";
-		}
-
 		#endregion
 
 		#region Schema info classes

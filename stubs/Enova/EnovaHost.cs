@@ -1,15 +1,10 @@
-// Stand-in for the Enova ERP host program (Soneta enova, not served): opens a company as an operator and loads its extensions.
+// Stand-in for the Enova ERP host program (Soneta enova, not served): it takes the loader's company and operator; no company is opened here.
 namespace Enova {
 	public class EnovaHost {
 		public EnovaHost(string company, string operatorName, string password, bool integrated) {
 		}
 
-		public bool IsLoaded { get; private set; }
-		public bool ExtensionsLoaded { get; private set; }
-
 		public void Load(bool withExtensions) {
-			IsLoaded = true;
-			ExtensionsLoaded = withExtensions;
 		}
 	}
 }

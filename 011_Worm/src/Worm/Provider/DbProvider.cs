@@ -363,7 +363,7 @@ namespace Worm.Provider {
 				using (DbCommand command = CreateCommand(connection, "SELECT " + string.Join(", ", columns.Select(ObjectName)) + " FROM " + ObjectName(tableInfo.Name)))
 				using (DbDataReader reader = command.ExecuteReader())
 					while (reader.Read()) {
-						target.ExecuteNonQuery(target.CopyInsertQuery(target.ObjectName(tableInfo.Name), insert), columns.Select((c, i) => new KeyValuePair<string, TypedValue>("p" + i,
+						target.ExecuteNonQuery(insert, columns.Select((c, i) => new KeyValuePair<string, TypedValue>("p" + i,
 							new TypedValue(reader.GetFieldType(i), reader.IsDBNull(i) ? null : reader.GetValue(i)))).ToList());
 						rows++;
 					}
@@ -384,9 +384,6 @@ namespace Worm.Provider {
 				return sqlType + "(" + column.Size + ")";
 			return type == DbType.Decimal ? sqlType + "(" + column.Size + "," + column.Scale + ")" : sqlType;
 		}
-
-		/// <summary>The insert of a copied row: the row keeps the source's id.</summary>
-		protected virtual string CopyInsertQuery(string table, string insert) => insert;
 
 		public Result CreateDatabase() {
 			try {
