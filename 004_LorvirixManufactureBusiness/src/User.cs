@@ -66,7 +66,7 @@ namespace Lorvirix.Manufacture.Business
             // Only another logged-in user editing the "admin" account is blocked; admin may still
             // edit itself, and with no logged user the check is skipped. The login name match
             // ignores case.
-            if (Session.LoggedUser != null && Session.LoggedUser.Id != Id && LoginName.Equals("admin", StringComparison.InvariantCultureIgnoreCase))
+            if (Session.LoggedUser != null && Session.LoggedUser.Id != Id && string.Equals(LoginName, "admin", StringComparison.InvariantCultureIgnoreCase))
             {
                 result.AddError("Nie masz prawa do edycji konta administracyjnego");
             }

@@ -52,6 +52,7 @@ namespace Worm.Ui.Wpf.UiControls
                 e.Handled = true;
                 _chooseAndClose?.Invoke();
             };
+            LoadBars();
         }
 
         public override void LoadBars()

@@ -16,6 +16,9 @@ namespace Worm {
 
 		public override TableAdapter GetAdapter() => Adapter;
 
+		/// <summary>The object itself: a form's object field of this type shows and chooses by it (the designer's Binding "This").</summary>
+		public T This => (T)this;
+
 		/// <summary>A copy of the mapped values, the id included (the same row).</summary>
 		public T Clone() {
 			T copy = CloneAsNew();

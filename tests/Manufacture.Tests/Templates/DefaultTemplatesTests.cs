@@ -119,6 +119,8 @@ namespace Manufacture.Tests.Templates
 
             var container = UserView.GetContainter(template, view);
             var action = container.AllElements.OfType<UiDataGrid>().SelectMany(g => g.Actions).Single(a => a.Binding == binding);
+            // UiDataGridControlBase.CreateAction: a Menu place is a button of the grid's bar, a Row place an item of its row menu.
+            Assert.True(action.Place.HasFlag(UiButtonPlace.Menu) || action.Place.HasFlag(UiButtonPlace.Row), action.Place.ToString());
             var type = template == "ScheduleControl" ? null : container.ObjectType;
             if (view != menuView && type != null)
                 Assert.Equal(view, UserView.GetForm(type, null, false).Name);
@@ -172,7 +174,9 @@ namespace Manufacture.Tests.Templates
                     Assert.NotNull(DbObject<NavigationItem>.Where(ni => ni.ViewName == view).Get());
                 if (container.IsMainForm)
                     Assert.Equal(view, UserView.GetForm(type, null, false).Name);
-                foreach (var control in container.AllElements.OfType<UiControl>().Where(c => !string.IsNullOrEmpty(c.Binding)))
+                // An object field chooses for its Context property (UiObjectControl.CreateLookUpEdit) and shows its Binding of the choice.
+                Assert.All(container.AllElements.OfType<UiObject>(), o => Assert.True(PropertyType(type, o.Context)?.GetProperty(o.Binding) != null, view + ": " + o.Name));
+                foreach (var control in container.AllElements.OfType<UiControl>().Where(c => !string.IsNullOrEmpty(c.Binding) && !(c is UiObject)))
                     Assert.True(PropertyType(type, control.Binding) != null, view + ": " + control.Binding);
                 foreach (var grid in container.AllElements.OfType<UiDataGrid>())
                 {
@@ -219,15 +223,32 @@ namespace Manufacture.Tests.Templates
         {
             var center = new WorkCenter { Shortcut = Code("WC"), Name = "Gniazdo" };
             Assert.True(center.Save().Succeed);
-            var typed = new Dictionary<string, object> { ["Shortcut"] = Code("M"), ["Name"] = "Maszyna", ["WorkCenter"] = center };
+            var typed = new Dictionary<string, object> { ["Shortcut"] = Code("M"), ["Name"] = "Maszyna" };
 
-            // A new machine filled through the fields of its form, then saved.
+            // A new machine filled through the fields of its form, the work centre chosen in its object field, then saved.
             var machine = new Machine();
             foreach (var field in UserView.GetForm(typeof(Machine), null, false).AllElements.OfType<UiControl>().Where(c => !string.IsNullOrEmpty(c.Binding)))
-                typeof(Machine).GetProperty(field.Binding).SetValue(machine, typed[field.Binding]);
+                if (field is UiObject objectField)
+                    Choose(machine, objectField, center.Id);
+                else
+                    typeof(Machine).GetProperty(field.Binding).SetValue(machine, typed[field.Binding]);
             var saved = machine.Save();
 
             Assert.True(saved.Succeed, saved.ToString());
+            Assert.Equal(center.Id, Machine.Get(machine.Id).WorkCenter.Id);
+        }
+
+        /// <summary>
+        /// An object field's choice of the row of that id, as UiObjectControl makes it: among the rows LoadDbObjects offers (the
+        /// Context property's type, the active ones of a stateful type), shown by the field's Binding, written to the Context property.
+        /// </summary>
+        private static void Choose(object target, UiObject field, int id)
+        {
+            var property = (System.Reflection.PropertyInfo)target.GetType().GetMemberByPath(field.Context, target);
+            var filter = typeof(IState).IsAssignableFrom(property.PropertyType) ? " (State=1)" : null;
+            var row = UiHelper.SelectDbObjects(property.PropertyType.FullName, filter).Load().Cast<IDbObject>().Single(r => r.Id == id);
+            Assert.Same(row, row.GetMemberValue(field.Binding));
+            property.SetValue(target, row);
         }
 
         /// <summary>The view's action on its row of that id, called as UiActionControl calls it: on the connected custom control, or on the row.</summary>

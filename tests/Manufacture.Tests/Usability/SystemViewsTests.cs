@@ -71,6 +71,15 @@ namespace Manufacture.Tests.Usability
         }
 
         [Fact]
+        public void AUserLeftWithoutALoginIsRefusedForTheLogin()
+        {
+            // The User form requires no field (none has ReadWrite rights), so an empty login reaches User.Save.
+            var saved = new User { Name = "Bez loginu", Password = "x" }.Save();
+
+            Assert.Equal(nameof(User.LoginName), Assert.Single(saved.Errors).PropertyName);
+        }
+
+        [Fact]
         public void AFieldWithNoRightsEntryIsWritableNotRequired()
         {
             // UiFormContent.CheckRequiredProperties requires each bound field whose rights are ReadWrite (and UiFormView hides None, locks Read).

@@ -9,7 +9,7 @@ namespace Worm.Ui.Core {
 		[XmlAttribute] public RefreshMode RefreshMode { get; set; }
 		[XmlAttribute] public bool SoftRefresh { get; set; }
 
-		[XmlAttribute] public UiButtonPlace Place { get; set; }
+		[XmlAttribute] public UiButtonPlace Place { get; set; } = UiButtonPlace.Default;
 		[XmlAttribute] public string KeyGesture { get; set; }
 		/// <summary>Actions with a higher priority come first.</summary>
 		[XmlAttribute] public int Priority { get; set; }

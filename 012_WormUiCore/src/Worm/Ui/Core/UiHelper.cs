@@ -260,10 +260,15 @@ namespace Worm.Ui.Core {
 					: Expression.Lambda<Func<T, bool>>(Expression.Invoke(predicate, Expression.Convert(row = Expression.Parameter(typeof(T), "o"), predicate.Parameters[0].Type)), row);
 				selector = selector.Where(typed);
 			}
-			if (!string.IsNullOrWhiteSpace(filter)) selector = selector.Where(filter);
+			if (!string.IsNullOrWhiteSpace(filter)) selector = selector.Where(ToColumnNames(filter, DbObject<T>.Adapter));
 			if (!string.IsNullOrEmpty(orderBy)) selector = selector.OrderBy(orderBy);
 			return top.HasValue ? selector.Top(top.Value) : selector;
 		}
+
+		/// <summary>A view's filter text, which names the type's properties (an object field's "(State=1)"), with their columns; quoted text and other words stay.</summary>
+		private static string ToColumnNames(string filter, TableAdapter adapter) =>
+			System.Text.RegularExpressions.Regex.Replace(filter, @"'[^']*'|\b[A-Za-z_]\w*\b", m => m.Value[0] != '\'' && adapter.GetFieldDefByDbName(m.Value) == null
+				&& adapter.GetFieldDefByClrName(m.Value) is FieldDef field ? field.DbName : m.Value);
 
 		/// <summary>The filter's condition on the member its binding names; null for query filters, feature bindings and empty values.</summary>
 		private static Expression CreateCondition(FilterBase filter, ParameterExpression row) {
