@@ -12,7 +12,7 @@ namespace Manufacture.Tests.Templates
 {
     /// <summary>
     /// A new MariaDB database installed as the program does it (the authentication tables, then the modules App.Main
-    /// registers that build here), with the program's templates (Templates/*.xml) among the template resources.
+    /// registers that build here, installed and started), with the program's templates (Templates/*.xml) among the template resources.
     /// </summary>
     public class DefaultTemplatesDatabase : IDisposable
     {
@@ -46,7 +46,8 @@ namespace Manufacture.Tests.Templates
             }
             UserView.ClearCache();
             NavigationItem.ClearCache();
-            InstallResult = WormModule.InstallModules();
+            // AppBase.Init starts the modules after the install (ManufactureModule.Init keeps a work order's lines current).
+            InstallResult = WormModule.InstallModules().Append(WormModule.InitModules());
         }
 
         private readonly AssemblyResources _resources;

@@ -261,21 +261,31 @@ namespace Manufacture.Tests.Templates
             Assert.Equal("Gaps", UserView.GetContainter("ScheduleControl", "Gaps").Items.OfType<UiDataGrid>().Single().Binding);
         }
 
+        /// <summary>The rows "Zastosuj" gives the schedule's work-order grid: its row type (Scheduler.LoadGrid sets it) by the view's
+        /// prefilters, as UiViewUserControl.SetDataSource loads them.</summary>
+        private static IEnumerable<WorkOrderLine> ScheduleGridRows() =>
+            UiHelper.SelectDbObjects(nameof(WorkOrderLine), UserView.GetContainter("ScheduleControl", "WorkOrderLines").Filters, typeof(WorkOrderLine).Namespace)
+                .Load().Cast<WorkOrderLine>();
+
         [Fact]
         public void TheScheduleWorkOrderGridsPrefiltersListTheAcceptedLinesDueThisMonth()
         {
-            // The grid's bar (UiDataGridControlBase.LoadBars) shows the view's prefilters; "Zastosuj" loads the grid's row type
-            // (Scheduler.LoadGrid sets it) by them, as UiViewUserControl.SetDataSource does.
+            // The grid's bar (UiDataGridControlBase.LoadBars) shows the view's prefilters; the hidden "Status" one is an SQL condition.
             Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);
-            var plant = new LaborPlant(Code("SCF"));
-            plant.WorkOrder.WorkOrderState = WorkOrderState.Accept;
-            plant.WorkOrder.RequiredDate = DateTime.Today;
-            LaborPlant.Ok(plant.WorkOrder.Save());
-            var filters = UserView.GetContainter("ScheduleControl", "WorkOrderLines").Filters;
+            var lines = new[] { WorkOrderState.Accept, WorkOrderState.Buffer, WorkOrderState.Canceled }.Select(state =>
+            {
+                var plant = new LaborPlant(Code("SCF"));
+                plant.WorkOrder.WorkOrderState = state;
+                plant.WorkOrder.RequiredDate = DateTime.Today;
+                LaborPlant.Ok(plant.WorkOrder.Save());
+                return plant.Line.Id;
+            }).ToArray();
 
-            var rows = UiHelper.SelectDbObjects(nameof(WorkOrderLine), filters, typeof(WorkOrderLine).Namespace).Load().Cast<WorkOrderLine>();
+            var rows = ScheduleGridRows().Select(l => l.Id).ToList();
 
-            Assert.Contains(rows, l => l.Id == plant.Line.Id);
+            Assert.Contains(lines[0], rows);
+            Assert.DoesNotContain(lines[1], rows);
+            Assert.DoesNotContain(lines[2], rows);
             Session.Drop();
         }
 

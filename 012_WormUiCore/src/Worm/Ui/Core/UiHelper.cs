@@ -207,11 +207,12 @@ namespace Worm.Ui.Core {
 		public static IDbObjectCommand SelectDbObjects(this string typeName, string filter = null, string assembly = null, string orderBy = null) =>
 			Select(ResolveQueryType(typeName, assembly), null, filter, orderBy, null);
 
-		/// <summary>The query of the type's objects meeting the enabled filters.</summary>
+		/// <summary>The query of the type's objects meeting the enabled filters (a query filter by its SQL condition, as the view holds it).</summary>
 		public static IDbObjectCommand SelectDbObjects(string typeName, IEnumerable<UiFilter> filters, string assembly = null) {
 			var type = ResolveQueryType(typeName, assembly);
 			var preFilters = filters?.Select(f => f.CreatePreFilter()).Where(f => f != null).ToList() ?? new List<FilterBase>();
-			return Select(type, type == null ? null : CreatePredicate(preFilters, type), null, null, null);
+			var queries = preFilters.OfType<QueryFilter>().Where(f => f.IsEnabled && !string.IsNullOrWhiteSpace(f.Query)).Select(f => "(" + f.Query + ")");
+			return Select(type, type == null ? null : CreatePredicate(preFilters, type), string.Join(" AND ", queries), null, null);
 		}
 
 		/// <summary>The query of the type's objects meeting the predicate (a lambda on the type), ordered and limited.</summary>
