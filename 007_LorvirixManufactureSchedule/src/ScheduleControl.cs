@@ -2078,6 +2078,8 @@ namespace Lorvirix.Manufacture.Schedule
       WW.BeginLongOperation("Ładowanie harmonogramu");
 
       Reload(scheduler.WorkOrderLinesGrid);
+      // The grid's filters may have replaced its rows, so the lines drawn are reloaded apart from them.
+      scheduler.LinesToPlan.Reload();
       LoadScheduleOperations();
 
       WW.EndLongOperation();

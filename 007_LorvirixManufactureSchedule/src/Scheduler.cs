@@ -34,9 +34,10 @@ namespace Lorvirix.Manufacture.Schedule
     public UiDataGridControlBase GapsGrid { get; private set; }
 
     /// <summary>
-    /// The lines shown in the work-order grid; only they are planned and drawn.
+    /// The lines whose schedules the plan draws and keeps: the rows of the Scheduler (LinesToPlan), whatever rows
+    /// the work-order grid's filters show.
     /// </summary>
-    public IEnumerable<WorkOrderLine> WorkOrderLines => Rows<WorkOrderLine>(WorkOrderLinesGrid?.ItemsSource);
+    public IEnumerable<WorkOrderLine> WorkOrderLines => LinesToPlan;
 
     public IEnumerable<WorkOrderLine> SelectedWorkOrderLines => Rows<WorkOrderLine>(WorkOrderLinesGrid?.SelectedRows);
 

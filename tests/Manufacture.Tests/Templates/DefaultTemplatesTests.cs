@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorvirix.Manufacture.Business;
+using Lorvirix.Manufacture.Business.Schedules;
+using Lorvirix.Manufacture.Schedule;
 using Worm;
 using Worm.Authentication;
 using Worm.Ui.Core;
@@ -286,6 +288,27 @@ namespace Manufacture.Tests.Templates
             Assert.Contains(lines[0], rows);
             Assert.DoesNotContain(lines[1], rows);
             Assert.DoesNotContain(lines[2], rows);
+            Session.Drop();
+        }
+
+        [Fact]
+        public void TheSchedulePlanDrawsAndKeepsTheScheduledLinesTheWorkOrderGridsPrefiltersHide()
+        {
+            // ScheduleControl.LoadSchedule makes the Scheduler and binds its rows; an order is then planned and saved ("Zapisz")
+            Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);
+            var plant = new LaborPlant(Code("SCP"));
+            var scheduler = new Scheduler();
+            Assert.DoesNotContain(scheduler.LinesToPlan, l => l.Id == plant.Line.Id);
+            LaborPlant.Ok(new Schedule { StartDate = DateTime.Today, FinishDate = DateTime.Today.AddHours(1), MachineId = plant.Machine.Id,
+                WorkCenterId = plant.WorkCenter.Id, Item = plant.Product, RoutingLine = plant.Routing, PlanQty = 10 }.Save());
+            plant.WorkOrder.WorkOrderState = WorkOrderState.InPlan;
+            LaborPlant.Ok(plant.WorkOrder.Save());
+
+            // "Zastosuj": the grid's prefilters hide the planned order; "Wczytaj" (LoadPlan) reloads the Scheduler's rows and draws
+            // a brick for each schedule of its WorkOrderLines, and "Zapisz" (DeleteRemovedSchedules) keeps the orders with a brick
+            Assert.DoesNotContain(ScheduleGridRows(), l => l.Id == plant.Line.Id);
+            scheduler.LinesToPlan.Reload();
+            Assert.Single(Assert.Single(scheduler.WorkOrderLines, l => l.Id == plant.Line.Id).Schedules);
             Session.Drop();
         }
 
