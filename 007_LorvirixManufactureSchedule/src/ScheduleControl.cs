@@ -836,10 +836,7 @@ namespace Lorvirix.Manufacture.Schedule
           continue;
         }
 
-        var duration = scheduleEvent.FinishDate - scheduleEvent.StartDate;
-        var text = $"{scheduleEvent.Shortcut}, {scheduleEvent.Description}";
-
-        new Gap(timeline.Resources.GetById(scheduleEvent.MachineId.Value), scheduleEvent.StartDate, duration, scheduleEvent.Event, scheduleEvent.Id, text);
+        Gap.FromEvent(timeline.Resources.GetById(scheduleEvent.MachineId.Value), scheduleEvent);
       }
 
       timeline.EndUpdate();

@@ -19,6 +19,13 @@ namespace Lorvirix.Manufacture.Schedule.Planer
             resource?.Add(this);
         }
 
+        /// <summary>
+        /// The gap of a stored event, as the schedule loads it: its text is the event's reason (Description), which
+        /// ScheduleControl.SaveScheduleEvents stores back as it is.
+        /// </summary>
+        public static Gap FromEvent(Resource resource, ScheduleEvent scheduleEvent) =>
+            new Gap(resource, scheduleEvent.StartDate, scheduleEvent.FinishDate - scheduleEvent.StartDate, scheduleEvent.Event, scheduleEvent.Id, scheduleEvent.Description);
+
         public Resource Resource { get; }
 
         public Event EventType { get; }

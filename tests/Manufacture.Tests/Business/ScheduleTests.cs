@@ -3,6 +3,7 @@ using System.Linq;
 using Lorvirix.Manufacture.Business;
 using Lorvirix.Manufacture.Business.Schedules;
 using Lorvirix.Manufacture.Schedule;
+using Lorvirix.Manufacture.Schedule.Planer;
 using Worm;
 using Worm.Ui.Core;
 using Worm.Ui.Core.Templates;
@@ -93,6 +94,27 @@ namespace Manufacture.Tests.Business
             Ok(new WorkOrderLabor { WorkOrderLine = plant.Line, RoutingLine = plant.Routing, Schedule = loaded, LaborQty = 1, StartDate = start }.Save());
             Assert.True(DbObject<Schedule>.Where(s => s.Id == loaded.Id).Get().Delete().Fail);
             Assert.Equal(1, DbObject<Schedule>.Where(s => s.Id == loaded.Id).Count());
+        }
+
+        [Fact]
+        public void GapReason_IsStoredUnchangedThroughSaveAndLoad()
+        {
+            var plant = new LaborPlant("SCG");
+            var downtime = DbObject<Event>.All().Load().First();
+            var start = new DateTime(2031, 5, 5, 6, 0, 0);
+            var stored = new ScheduleEvent { Shortcut = downtime.Name, Description = "przegląd", MachineId = plant.Machine.Id,
+                StartDate = start, FinishDate = start.AddHours(2), Event = downtime };
+            Ok(stored.Save());
+            for (var save = 0; save < 2; save++)
+            {
+                // "Wczytaj" (LoadScheduleEvents) draws the stored gap; "Zapisz" (SaveScheduleEvents) stores it anew with its text
+                var gap = Gap.FromEvent(null, DbObject<ScheduleEvent>.Where(e => e.Id == stored.Id).Get());
+                Ok(stored.Delete());
+                stored = new ScheduleEvent { Shortcut = gap.EventType.Name, Description = gap.Text, MachineId = plant.Machine.Id,
+                    StartDate = gap.Start, FinishDate = gap.End, Event = gap.EventType };
+                Ok(stored.Save());
+            }
+            Assert.Equal("przegląd", DbObject<ScheduleEvent>.Where(e => e.Id == stored.Id).Get().Description);
         }
 
         [Fact]
