@@ -313,6 +313,17 @@ namespace Manufacture.Tests.Templates
         }
 
         [Fact]
+        public void TheScheduleGridsOfferNeitherNewNorDelete()
+        {
+            // UiDataGridControlBase.CreateEditButtons and DataGridOnKeyDown add and delete rows by AllowAdd and AllowRemove
+            foreach (var name in new[] { "WorkOrderLines", "RoutingLines", "Gaps" })
+            {
+                var grid = UserView.GetContainter("ScheduleControl", name).Items.OfType<UiDataGrid>().Single();
+                Assert.False(grid.AllowAdd || grid.AllowRemove, name);
+            }
+        }
+
+        [Fact]
         public void RestoringATemplateAgainKeepsOneMenuEntryPerView()
         {
             Assert.True(RestoreFromResources("Manufacture").Succeed);
