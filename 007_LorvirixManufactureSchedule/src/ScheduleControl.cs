@@ -836,10 +836,7 @@ namespace Lorvirix.Manufacture.Schedule
           continue;
         }
 
-        var duration = scheduleEvent.FinishDate - scheduleEvent.StartDate;
-        var text = $"{scheduleEvent.Shortcut}, {scheduleEvent.Description}";
-
-        new Gap(timeline.Resources.GetById(scheduleEvent.MachineId.Value), scheduleEvent.StartDate, duration, scheduleEvent.Event, scheduleEvent.Id, text);
+        Gap.FromEvent(timeline.Resources.GetById(scheduleEvent.MachineId.Value), scheduleEvent);
       }
 
       timeline.EndUpdate();
@@ -2078,6 +2075,8 @@ namespace Lorvirix.Manufacture.Schedule
       WW.BeginLongOperation("Ładowanie harmonogramu");
 
       Reload(scheduler.WorkOrderLinesGrid);
+      // The grid's filters may have replaced its rows, so the lines drawn are reloaded apart from them.
+      scheduler.LinesToPlan.Reload();
       LoadScheduleOperations();
 
       WW.EndLongOperation();

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorvirix.Manufacture.Business;
+using Lorvirix.Manufacture.Business.Schedules;
+using Lorvirix.Manufacture.Schedule;
 using Worm;
 using Worm.Authentication;
 using Worm.Ui.Core;
@@ -282,22 +284,64 @@ namespace Manufacture.Tests.Templates
             Assert.Equal("Gaps", UserView.GetContainter("ScheduleControl", "Gaps").Items.OfType<UiDataGrid>().Single().Binding);
         }
 
+        /// <summary>The rows "Zastosuj" gives the schedule's work-order grid: its row type (Scheduler.LoadGrid sets it) by the view's
+        /// prefilters, as UiViewUserControl.SetDataSource loads them.</summary>
+        private static IEnumerable<WorkOrderLine> ScheduleGridRows() =>
+            UiHelper.SelectDbObjects(nameof(WorkOrderLine), UserView.GetContainter("ScheduleControl", "WorkOrderLines").Filters, typeof(WorkOrderLine).Namespace)
+                .Load().Cast<WorkOrderLine>();
+
         [Fact]
         public void TheScheduleWorkOrderGridsPrefiltersListTheAcceptedLinesDueThisMonth()
         {
-            // The grid's bar (UiDataGridControlBase.LoadBars) shows the view's prefilters; "Zastosuj" loads the grid's row type
-            // (Scheduler.LoadGrid sets it) by them, as UiViewUserControl.SetDataSource does.
+            // The grid's bar (UiDataGridControlBase.LoadBars) shows the view's prefilters; the hidden "Status" one is an SQL condition.
             Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);
-            var plant = new LaborPlant(Code("SCF"));
-            plant.WorkOrder.WorkOrderState = WorkOrderState.Accept;
-            plant.WorkOrder.RequiredDate = DateTime.Today;
-            LaborPlant.Ok(plant.WorkOrder.Save());
-            var filters = UserView.GetContainter("ScheduleControl", "WorkOrderLines").Filters;
+            var lines = new[] { WorkOrderState.Accept, WorkOrderState.Buffer, WorkOrderState.Canceled }.Select(state =>
+            {
+                var plant = new LaborPlant(Code("SCF"));
+                plant.WorkOrder.WorkOrderState = state;
+                plant.WorkOrder.RequiredDate = DateTime.Today;
+                LaborPlant.Ok(plant.WorkOrder.Save());
+                return plant.Line.Id;
+            }).ToArray();
 
-            var rows = UiHelper.SelectDbObjects(nameof(WorkOrderLine), filters, typeof(WorkOrderLine).Namespace).Load().Cast<WorkOrderLine>();
+            var rows = ScheduleGridRows().Select(l => l.Id).ToList();
 
-            Assert.Contains(rows, l => l.Id == plant.Line.Id);
+            Assert.Contains(lines[0], rows);
+            Assert.DoesNotContain(lines[1], rows);
+            Assert.DoesNotContain(lines[2], rows);
             Session.Drop();
+        }
+
+        [Fact]
+        public void TheSchedulePlanDrawsAndKeepsTheScheduledLinesTheWorkOrderGridsPrefiltersHide()
+        {
+            // ScheduleControl.LoadSchedule makes the Scheduler and binds its rows; an order is then planned and saved ("Zapisz")
+            Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);
+            var plant = new LaborPlant(Code("SCP"));
+            var scheduler = new Scheduler();
+            Assert.DoesNotContain(scheduler.LinesToPlan, l => l.Id == plant.Line.Id);
+            LaborPlant.Ok(new Schedule { StartDate = DateTime.Today, FinishDate = DateTime.Today.AddHours(1), MachineId = plant.Machine.Id,
+                WorkCenterId = plant.WorkCenter.Id, Item = plant.Product, RoutingLine = plant.Routing, PlanQty = 10 }.Save());
+            plant.WorkOrder.WorkOrderState = WorkOrderState.InPlan;
+            LaborPlant.Ok(plant.WorkOrder.Save());
+
+            // "Zastosuj": the grid's prefilters hide the planned order; "Wczytaj" (LoadPlan) reloads the Scheduler's rows and draws
+            // a brick for each schedule of its WorkOrderLines, and "Zapisz" (DeleteRemovedSchedules) keeps the orders with a brick
+            Assert.DoesNotContain(ScheduleGridRows(), l => l.Id == plant.Line.Id);
+            scheduler.LinesToPlan.Reload();
+            Assert.Single(Assert.Single(scheduler.WorkOrderLines, l => l.Id == plant.Line.Id).Schedules);
+            Session.Drop();
+        }
+
+        [Fact]
+        public void TheScheduleGridsOfferNeitherNewNorDelete()
+        {
+            // UiDataGridControlBase.CreateEditButtons and DataGridOnKeyDown add and delete rows by AllowAdd and AllowRemove
+            foreach (var name in new[] { "WorkOrderLines", "RoutingLines", "Gaps" })
+            {
+                var grid = UserView.GetContainter("ScheduleControl", name).Items.OfType<UiDataGrid>().Single();
+                Assert.False(grid.AllowAdd || grid.AllowRemove, name);
+            }
         }
 
         [Fact]
