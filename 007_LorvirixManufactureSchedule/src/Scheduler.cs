@@ -18,7 +18,7 @@ namespace Lorvirix.Manufacture.Schedule
   public sealed class Scheduler
   {
     /// <summary>
-    /// States of work orders that can be put on the plan; lines already in it or with a stored schedule are listed whatever their date.
+    /// States of work orders that can be put on the plan; lines already in it, and lines of these states with a stored schedule, are listed whatever their date.
     /// </summary>
     private static readonly IEnumerable<WorkOrderState> StatesToPlan = new[] { WorkOrderState.Accept, WorkOrderState.Released, WorkOrderState.NotInPlan };
 
@@ -39,12 +39,12 @@ namespace Lorvirix.Manufacture.Schedule
     /// </summary>
     public IEnumerable<WorkOrderLine> WorkOrderLines => LinesToPlan;
 
-    public IEnumerable<WorkOrderLine> SelectedWorkOrderLines => Rows<WorkOrderLine>(WorkOrderLinesGrid?.SelectedRows);
+    public IEnumerable<WorkOrderLine> SelectedWorkOrderLines => PlanLines(Rows<WorkOrderLine>(WorkOrderLinesGrid?.SelectedRows));
 
     /// <summary>
     /// Rows of the work-order grid, loaded once (a reload refills the same set): lines of work orders to plan that
-    /// are due in the plan window (ScheduleSettings.PlanStart plus PlanHorizon) or have no date, and every line
-    /// in the plan or with a stored schedule.
+    /// are due in the plan window (ScheduleSettings.PlanStart plus PlanHorizon), have no date or have a stored schedule,
+    /// and every line in the plan.
     /// </summary>
     public DbSet<WorkOrderLine> LinesToPlan => _linesToPlan ?? (_linesToPlan = SelectLinesToPlan(ScheduleSettings.PlanStart, ScheduleSettings.PlanHorizon).Load());
 
@@ -113,8 +113,8 @@ namespace Lorvirix.Manufacture.Schedule
     {
       var planEnd = planStart + planHorizon;
       return DbObject<WorkOrderLine>.Where(line => line.WorkOrderState == WorkOrderState.InPlan
-        || DbObject<Business.Schedules.Schedule>.All().GetVector(s => s.WorkOrderLineId).Contains(line.Id)
-        || StatesToPlan.Contains(line.WorkOrderState) && (line.RequiredDate == null || line.RequiredDate >= planStart && line.RequiredDate <= planEnd));
+        || StatesToPlan.Contains(line.WorkOrderState) && (DbObject<Business.Schedules.Schedule>.All().GetVector(s => s.WorkOrderLineId).Contains(line.Id)
+          || line.RequiredDate == null || line.RequiredDate >= planStart && line.RequiredDate <= planEnd));
     }
 
     /// <summary>
@@ -143,6 +143,18 @@ namespace Lorvirix.Manufacture.Schedule
         grid.ReloadData();
       return grid;
     }
+
+    /// <summary>
+    /// The Scheduler's rows of the lines chosen in the work-order grid, whose applied filters list other objects of the
+    /// same lines; a line not among the rows becomes one. So every action of the plan acts on one object a line.
+    /// </summary>
+    public IEnumerable<WorkOrderLine> PlanLines(IEnumerable<WorkOrderLine> rows) => rows.Select(row =>
+    {
+      var line = LinesToPlan.Get(l => l.Id == row.Id);
+      if (line == null)
+        LinesToPlan.Add(line = row);
+      return line;
+    }).ToList();
 
     private static IEnumerable<T> Rows<T>(IEnumerable rows) => rows?.OfType<T>() ?? Enumerable.Empty<T>();
   }

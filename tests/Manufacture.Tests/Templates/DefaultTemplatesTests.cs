@@ -334,6 +334,52 @@ namespace Manufacture.Tests.Templates
         }
 
         [Fact]
+        public void TheSchedulePlanLeavesTheScheduledLinesOfCancelledOrders()
+        {
+            // an order planned and saved ("Zapisz"), then "Anuluj" in the WorkOrder view: "Wczytaj" (LoadPlan) reloads the
+            // Scheduler's rows, so no brick is drawn for it and "Zapisz" (DeleteRemovedSchedules) drops its schedules
+            Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);
+            var plant = new LaborPlant(Code("SCC"));
+            LaborPlant.Ok(new Schedule { StartDate = DateTime.Today, FinishDate = DateTime.Today.AddHours(1), MachineId = plant.Machine.Id,
+                WorkCenterId = plant.WorkCenter.Id, Item = plant.Product, RoutingLine = plant.Routing, PlanQty = 10 }.Save());
+            plant.WorkOrder.WorkOrderState = WorkOrderState.Accept;
+            LaborPlant.Ok(plant.WorkOrder.Save());
+            var scheduler = new Scheduler();
+            Assert.Contains(scheduler.WorkOrderLines, l => l.Id == plant.Line.Id);
+
+            LaborPlant.Ok(plant.WorkOrder.CancelWorkOrder());
+            scheduler.LinesToPlan.Reload();
+            Assert.DoesNotContain(scheduler.WorkOrderLines, l => l.Id == plant.Line.Id);
+            Session.Drop();
+        }
+
+        [Fact]
+        public void TheSchedulesActionsTakeTheSchedulersObjectOfALineChosenInTheFilteredGrid()
+        {
+            // "Dodaj do planu" and "Usuń z planu" take the grid's selected rows (Scheduler.SelectedWorkOrderLines), "Wyczyść plan"
+            // the Scheduler's WorkOrderLines; after "Zastosuj" the grid lists other objects, one line loaded before the Scheduler's rows and one after
+            Assert.True(new User().LogOn(LorvirixUser<User>.MasterLogin, "admin").Succeed);
+            var plants = new List<LaborPlant>();
+            var scheduler = new Scheduler();
+            foreach (var code in new[] { "SCA", "SCB" })
+            {
+                var plant = new LaborPlant(Code(code));
+                plant.WorkOrder.WorkOrderState = WorkOrderState.Accept;
+                plant.WorkOrder.RequiredDate = DateTime.Today;
+                LaborPlant.Ok(plant.WorkOrder.Save());
+                plants.Add(plant);
+                if (plants.Count == 1)
+                    scheduler.LinesToPlan.Reload();
+            }
+
+            var ids = plants.Select(p => p.Line.Id).ToList();
+            var chosen = scheduler.PlanLines(ScheduleGridRows().Where(l => ids.Contains(l.Id)).ToList());
+            Assert.Equal(2, chosen.Count());
+            Assert.All(chosen, line => Assert.Contains(scheduler.WorkOrderLines, l => ReferenceEquals(l, line)));
+            Session.Drop();
+        }
+
+        [Fact]
         public void TheScheduleGridsOfferNeitherNewNorDelete()
         {
             // UiDataGridControlBase.CreateEditButtons and DataGridOnKeyDown add and delete rows by AllowAdd and AllowRemove
