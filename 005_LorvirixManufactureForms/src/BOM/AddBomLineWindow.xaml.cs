@@ -5,6 +5,7 @@ using System.Windows;
 using DevExpress.Xpf.Grid.LookUp;
 using Lorvirix.Manufacture.Business;
 using Worm;
+using Worm.Ui.Core;
 using Worm.Ui.Wpf.UiControls;
 using Item = Lorvirix.Manufacture.Business.Item;
 
@@ -28,6 +29,8 @@ namespace Lorvirix.Manufacture.Forms.BOM
                 _businessObjects = objects;
 
             InitializeComponent();
+            uocItem.ControlTemplate = new UiObject { Context = "Item", Binding = "Shortcut" };
+            uocProcess.ControlTemplate = new UiObject { Context = "Process", Binding = "Shortcut" };
 
             if (_businessObjects != null)
                 _parentLine = _businessObjects.OfType<BOMLine>().FirstOrDefault();

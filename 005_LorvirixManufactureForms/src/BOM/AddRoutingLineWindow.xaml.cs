@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Lorvirix.Manufacture.Business;
 using Worm;
+using Worm.Ui.Core;
 using Worm.Ui.Wpf.UiControls;
 
 namespace Lorvirix.Manufacture.Forms.BOM
@@ -93,6 +94,8 @@ namespace Lorvirix.Manufacture.Forms.BOM
             if (objects != null)
                 _businessObjects = objects;
             InitializeComponent();
+            uocProcess.ControlTemplate = new UiObject { Context = "Process", Binding = "Shortcut" };
+            uocRefProcess.ControlTemplate = new UiObject { Context = "RefProcess", Binding = "Shortcut" };
             DataContext = this;
         }
 
