@@ -11,8 +11,8 @@ namespace Worm.Ui.Wpf.UiControls
 {
     /// <summary>
     /// The drop-down of a lookup editor: a grid (PART_GridControl) with the visible columns of
-    /// the type's lookup or list view (sorted by the editor's OrderBy), and above it a choice of
-    /// record type when the lookup offers several.
+    /// the type's lookup or list view, or with no such view the editor's own Binding (sorted by
+    /// the editor's OrderBy), and above it a choice of record type when the lookup offers several.
     /// </summary>
     public static class LookUpEditGridTemplate
     {
@@ -37,7 +37,8 @@ namespace Worm.Ui.Wpf.UiControls
             }
 
             var columns = type == null ? null : (UserView.GetLookupOrList(type)?.Items.OfType<UiDataGrid>().FirstOrDefault())?.Columns
-                .Where(c => !c.IsHidden).OrderBy(c => c.VisibleIndex).ToList();
+                .Where(c => !c.IsHidden).OrderBy(c => c.VisibleIndex).ToList()
+                ?? (string.IsNullOrEmpty(uiObject?.Binding) ? null : new List<Column> { new Column { Binding = uiObject.Binding, Text = uiObject.Text } });
             var grid = new FrameworkElementFactory(typeof(GridControl));
             grid.Name = "PART_GridControl";
             grid.SetValue(FrameworkElement.MinWidthProperty, 300.0);
