@@ -82,6 +82,8 @@ namespace Lorvirix.Manufacture.Location
 
         public bool UseQueue => ((this.StockType == StockIssueType.Fifo) || (this.StockType == StockIssueType.Lifo));
 
+        public override string ToString() => this.Shortcut;
+
         /// <summary>
         /// Feature changes count as changes, so editing only a feature still makes the location
         /// dirty.

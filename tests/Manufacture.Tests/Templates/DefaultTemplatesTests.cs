@@ -240,6 +240,16 @@ namespace Manufacture.Tests.Templates
             Assert.Equal(center.Id, Machine.Get(machine.Id).WorkCenter.Id);
         }
 
+        [Fact]
+        public void TheStockFormsLocationFieldShowsTheLocationsCode()
+        {
+            var location = new Lorvirix.Manufacture.Location.Location { Shortcut = Code("L") };
+            var field = UserView.GetForm(typeof(Lorvirix.Manufacture.Location.Stock), null, false).AllElements.OfType<UiObject>().Single(o => o.Context == "Location");
+
+            // UiObjectControl's editor shows the Context property's value (CreateContext) by its Binding, as text.
+            Assert.Equal(location.Shortcut, new Lorvirix.Manufacture.Location.Stock("P", location, 1).GetMemberValue(field.Context).GetMemberValue(field.Binding).ToString());
+        }
+
         /// <summary>
         /// An object field's choice of the row of that id, as UiObjectControl makes it: among the rows LoadDbObjects offers (the
         /// Context property's type, the active ones of a stateful type), shown by the field's Binding, written to the Context property.
