@@ -240,6 +240,59 @@ namespace Manufacture.Tests.Templates
             Assert.Equal(center.Id, Machine.Get(machine.Id).WorkCenter.Id);
         }
 
+        [Fact]
+        public void TheGridsWhoseActionsOrFormReadTypedValuesAreEditedInlineAndAddNoRow()
+        {
+            // UiDataGridTableBaseControl.CreateGridView edits cells only in an EditInline grid, where "Nowy" would add a row
+            // (UiDataGridControlBase.AddItem); CreateGridControlColumn makes a column of a property without a setter read-only.
+            foreach (var (template, view, name, typed) in new[] { ("Product", "ProductList", "grid", "PlanQty"),
+                ("SalesOrderLine", "SalesOrderLineList", "grid", "PlanQty"), ("IssueLine", "IssueLineList", "grid", "ToIssueQty"),
+                ("Component", "ComponentList", "grid", "WorkOutputQty"), ("Component", "ComponentList", "grid", "Store"),
+                ("MasterSchedule", "MasterScheduleForm", "gridManufactureLines", "PlanQty"), ("MasterSchedule", "MasterScheduleForm", "gridPurchaseLines", "PlanQty"),
+                ("WorkOrder", "WorkOrderForm", "gridBomLines", "ToIssueQty"), ("WorkOrderLabor", "WorkOrderLaborForm", "gridEmployeeLabors", "Quantity") })
+            {
+                var container = UserView.GetContainter(template, view);
+                var grid = container.GetElement<UiDataGrid>(name);
+                var rowType = grid.Binding == null ? container.ObjectType : PropertyType(container.ObjectType, grid.Binding).GetGenericObjectType();
+                Assert.True(grid.EditInline && !grid.AllowAdd, view + ": " + name);
+                Assert.True(rowType.GetProperties().First(p => p.Name == grid.Columns.Single(c => c.Binding == typed).Binding).GetSetMethod() != null, typed);
+            }
+            Assert.Equal(UiColumnChooserType.LookUp, UserView.GetContainter("Component", "ComponentList").GetElement<UiDataGrid>("grid").Columns.Single(c => c.Binding == "Store").Chooser);
+        }
+
+        [Fact]
+        public void AProcessGetsItsMachinesFromTheNormsTypedInItsFormsGrid()
+        {
+            // "Normy": inline with "Nowy"; its Machine column is an object column once the grid works out its type
+            // (CreateGridControlColumn, GetBindPropertyType), so CreateEditSettings gives it its LookUp chooser.
+            var grid = UserView.GetContainter("Process", "ProcessForm").GetElement<UiDataGrid>("gridNorms");
+            var machineColumn = grid.Columns.Single(c => c.Binding == "Machine");
+            machineColumn.PropertyType = UiHelper.GetPropertyType(machineColumn.Binding, typeof(Norm));
+            Assert.True(grid.EditInline && grid.AllowAdd && machineColumn.IsDbObject);
+            Assert.Equal(UiColumnChooserType.LookUp, machineColumn.Chooser);
+
+            var center = new WorkCenter { Shortcut = Code("WC"), Name = "Gniazdo" };
+            Assert.True(center.Save().Succeed);
+            var machines = new[] { Code("M"), Code("M") }.Select(code => new Machine { Shortcut = code, Name = "Maszyna", WorkCenter = center }).ToArray();
+            Assert.All(machines, m => Assert.True(m.Save().Succeed));
+            var process = new Process { Shortcut = Code("P"), Name = "Proces", WorkCenter = center };
+            // Each row as "Nowy" adds it (UiControlCore.CreateObject saves it temporary), its machine chosen among the rows the
+            // chooser offers (GetChooserItemSource) and its cycle typed; then "Zapisz".
+            foreach (var machine in machines)
+            {
+                var norm = new Norm();
+                Assert.True(norm.SaveTemporary().Succeed);
+                process.Norms.Add(norm);
+                norm.Machine = UiHelper.SelectDbObjects(typeof(Machine).FullName).Load().Cast<Machine>().Single(m => m.Id == machine.Id);
+                norm.CycleTime = TimeSpan.FromMinutes(2);
+            }
+            var saved = process.Save();
+
+            Assert.True(saved.Succeed, saved.ToString());
+            Assert.Equal(machines.Select(m => m.Id), process.Machines.Select(m => m.Id).OrderBy(id => id));
+            Assert.All(Norm.Load(process), n => Assert.Equal(TimeSpan.FromMinutes(2), n.CycleTime));
+        }
+
         /// <summary>
         /// An object field's choice of the row of that id, as UiObjectControl makes it: among the rows LoadDbObjects offers (the
         /// Context property's type, the active ones of a stateful type), shown by the field's Binding, written to the Context property.

@@ -39,7 +39,7 @@ namespace Worm.Ui.Core {
 		[XmlIgnore] public bool IsFeature { get; set; }
 		[XmlIgnore] public bool IsNativeFeature { get; set; }
 		[XmlIgnore] public bool IsIndexed { get; set; }
-		[XmlIgnore] public bool IsDbObject { get; set; }
+		[XmlIgnore] public bool IsDbObject => typeof(IDbObject).IsAssignableFrom(PropertyType);
 		[XmlIgnore] public bool IsSubjectIface { get; set; }
 		[XmlIgnore] public System.Type PropertyType { get; set; }
 		[XmlIgnore] public string PropertyName { get; set; }
