@@ -82,7 +82,8 @@ namespace Worm.Ui.Wpf.UiControls {
                 // The chooser template is created only on the first assignment; later assignments
                 // swap only the items source.
                 if ( this.PopupContentTemplate is null ) {
-                    this.PopupContentTemplate = LookUpEditGridTemplate.CreateLookUpEditTemplate( match.Key, this.multiItemsSource.Keys, this.ChangeItemsSource );
+                    this.PopupContentTemplate = LookUpEditGridTemplate.CreateLookUpEditTemplate( match.Key, this.multiItemsSource.Keys, this.ChangeItemsSource,
+                        new UiObject { Binding = string.IsNullOrEmpty( this.DisplayMember ) ? "This" : this.DisplayMember, Text = GridColumn.UiColumn.Text } );
                 }
             }
         }
