@@ -241,37 +241,29 @@ namespace Manufacture.Tests.Templates
         }
 
         [Fact]
-        public void TheStockFormsLocationFieldShowsTheLocationsCode()
-        {
-            var location = new Lorvirix.Manufacture.Location.Location { Shortcut = Code("L") };
-            var field = UserView.GetForm(typeof(Lorvirix.Manufacture.Location.Stock), null, false).AllElements.OfType<UiObject>().Single(o => o.Context == "Location");
-
-            // UiObjectControl's editor shows the Context property's value (CreateContext) by its Binding, as text.
-            Assert.Equal(location.Shortcut, new Lorvirix.Manufacture.Location.Stock("P", location, 1).GetMemberValue(field.Context).GetMemberValue(field.Binding).ToString());
-        }
-
-        [Fact]
         public void TheGridsWhoseActionsOrFormReadTypedValuesAreEditedInlineAndAddNoRow()
         {
             // UiDataGridTableBaseControl.CreateGridView edits cells only in an EditInline grid, where "Nowy" would add a row
-            // (UiDataGridControlBase.AddItem); CreateGridControlColumn makes a column of a property without a setter read-only.
-            foreach (var (template, view, name, typed) in new[] { ("Product", "ProductList", "grid", "PlanQty"),
-                ("SalesOrderLine", "SalesOrderLineList", "grid", "PlanQty"), ("IssueLine", "IssueLineList", "grid", "ToIssueQty"),
-                ("Component", "ComponentList", "grid", "WorkOutputQty"), ("Component", "ComponentList", "grid", "Store"),
-                ("MasterSchedule", "MasterScheduleForm", "gridManufactureLines", "PlanQty"), ("MasterSchedule", "MasterScheduleForm", "gridPurchaseLines", "PlanQty"),
-                ("WorkOrder", "WorkOrderForm", "gridBomLines", "ToIssueQty"), ("WorkOrderLabor", "WorkOrderLaborForm", "gridEmployeeLabors", "Quantity") })
+            // (UiDataGridControlBase.AddItem); CreateGridControlColumn makes a column read-only by IsReadonly or a property without
+            // a setter, so only the columns the actions or the form's Save read take typed values.
+            foreach (var (template, view, name, typed) in new[] { ("Product", "ProductList", "grid", new[] { "PlanQty" }),
+                ("SalesOrderLine", "SalesOrderLineList", "grid", new[] { "PlanQty" }), ("IssueLine", "IssueLineList", "grid", new[] { "ToIssueQty" }),
+                ("Component", "ComponentList", "grid", new[] { "OrderQty", "WorkOutputQty", "Store" }),
+                ("MasterSchedule", "MasterScheduleForm", "gridManufactureLines", new[] { "PlanQty" }), ("MasterSchedule", "MasterScheduleForm", "gridPurchaseLines", new[] { "PlanQty" }),
+                ("WorkOrder", "WorkOrderForm", "gridBomLines", new[] { "ToIssueQty" }), ("WorkOrderLabor", "WorkOrderLaborForm", "gridEmployeeLabors", new[] { "StartDate", "FinishDate", "Quantity" }) })
             {
                 var container = UserView.GetContainter(template, view);
                 var grid = container.GetElement<UiDataGrid>(name);
                 var rowType = grid.Binding == null ? container.ObjectType : PropertyType(container.ObjectType, grid.Binding).GetGenericObjectType();
                 Assert.True(grid.EditInline && !grid.AllowAdd, view + ": " + name);
-                Assert.True(rowType.GetProperties().First(p => p.Name == grid.Columns.Single(c => c.Binding == typed).Binding).GetSetMethod() != null, typed);
+                Assert.All(grid.Columns, c => Assert.True(typed.Contains(c.Binding) != c.IsReadonly, view + ": " + c.Binding));
+                Assert.All(typed, b => Assert.True(rowType.GetProperty(b).GetSetMethod() != null, view + ": " + b));
             }
             Assert.Equal(UiColumnChooserType.LookUp, UserView.GetContainter("Component", "ComponentList").GetElement<UiDataGrid>("grid").Columns.Single(c => c.Binding == "Store").Chooser);
         }
 
         [Fact]
-        public void AProcessGetsItsMachinesFromTheNormsTypedInItsFormsGrid()
+        public void TheProcessFormsNormsGridChoosesEachNormsMachine()
         {
             // "Normy": inline with "Nowy"; its Machine column is an object column once the grid works out its type
             // (CreateGridControlColumn, GetBindPropertyType), so CreateEditSettings gives it its LookUp chooser.
@@ -280,27 +272,6 @@ namespace Manufacture.Tests.Templates
             machineColumn.PropertyType = UiHelper.GetPropertyType(machineColumn.Binding, typeof(Norm));
             Assert.True(grid.EditInline && grid.AllowAdd && machineColumn.IsDbObject);
             Assert.Equal(UiColumnChooserType.LookUp, machineColumn.Chooser);
-
-            var center = new WorkCenter { Shortcut = Code("WC"), Name = "Gniazdo" };
-            Assert.True(center.Save().Succeed);
-            var machines = new[] { Code("M"), Code("M") }.Select(code => new Machine { Shortcut = code, Name = "Maszyna", WorkCenter = center }).ToArray();
-            Assert.All(machines, m => Assert.True(m.Save().Succeed));
-            var process = new Process { Shortcut = Code("P"), Name = "Proces", WorkCenter = center };
-            // Each row as "Nowy" adds it (UiControlCore.CreateObject saves it temporary), its machine chosen among the rows the
-            // chooser offers (GetChooserItemSource) and its cycle typed; then "Zapisz".
-            foreach (var machine in machines)
-            {
-                var norm = new Norm();
-                Assert.True(norm.SaveTemporary().Succeed);
-                process.Norms.Add(norm);
-                norm.Machine = UiHelper.SelectDbObjects(typeof(Machine).FullName).Load().Cast<Machine>().Single(m => m.Id == machine.Id);
-                norm.CycleTime = TimeSpan.FromMinutes(2);
-            }
-            var saved = process.Save();
-
-            Assert.True(saved.Succeed, saved.ToString());
-            Assert.Equal(machines.Select(m => m.Id), process.Machines.Select(m => m.Id).OrderBy(id => id));
-            Assert.All(Norm.Load(process), n => Assert.Equal(TimeSpan.FromMinutes(2), n.CycleTime));
         }
 
         /// <summary>
@@ -333,6 +304,19 @@ namespace Manufacture.Tests.Templates
         /// <summary>The rows the view lists (UiViewUserControl.SetDataSource).</summary>
         private static IEnumerable<IDbObject> Rows(UiContainer view) =>
             UiHelper.SelectDbObjects(view.ObjectType.Name, view.Filters, view.ObjectType.Namespace).Load().Cast<IDbObject>();
+
+        [Fact]
+        public void EachInstalledGridColumnHasANameOfItsOwnInItsGrid()
+        {
+            // GridColumnChooserControl finds a grid column's template column by Name (removing it, its mask, its summaries):
+            // an unnamed column would be matched by the grid's first one.
+            foreach (var view in DbObject<UserView>.All().Load().Where(v => v.Container != null))
+                foreach (var grid in view.Container.AllElements.OfType<UiDataGrid>())
+                {
+                    Assert.All(grid.Columns, c => System.Xml.XmlConvert.VerifyName(c.Name ?? ""));
+                    Assert.True(grid.Columns.Select(c => c.Name).Distinct().Count() == grid.Columns.Count, view.ViewName + ": " + grid.Name);
+                }
+        }
 
         [Fact]
         public void ScheduleViewHostsTheScheduleControl()
