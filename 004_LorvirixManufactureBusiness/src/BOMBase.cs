@@ -804,9 +804,9 @@ namespace Lorvirix.Manufacture.Business
                 {
                     if (bom.MultiLevelBOM && bomLine.Children.Any())
                     {
-                        // Assigns rather than adds: the children's sum replaces everything summed
-                        // before this line.
-                        estimatedCost = bomLine.Children.Sum(child => child.EstimatedCost);
+                        // The children are lines of this structure that this loop costs one by
+                        // one, so the line itself adds nothing; adding their sum would count them
+                        // twice.
                     }
                     else
                     {
@@ -850,10 +850,10 @@ namespace Lorvirix.Manufacture.Business
 
                     estimatedCost += bomLine.SetupCost + laborCost + bomLine.FixedCost + bomLine.VariableCost;
                 }
-                else if (bomLine.IsPhantomLine && bomLine.Item != null)
+                else if (bomLine.IsPhantomLine && bomLine.Item != null && !bomLine.Children.Any())
                 {
-                    // Phantom lines are costed through the item's phantom structure with the same
-                    // per-batch scaling.
+                    // Phantom lines not expanded into lines of this structure are costed through
+                    // the item's phantom structure with the same per-batch scaling.
                     var parentBom = bomLine.Item.PhantomBOM;
                     if (parentBom != null)
                     {
@@ -992,19 +992,18 @@ namespace Lorvirix.Manufacture.Business
                 var deps = defaultBom.Lines.Where(line => !ExistsLine(bom, line.Item, line.Input, line.Output));
                 foreach (var dependencyLine in deps)
                 {
-                    // Evaluates to the line's own quantity whenever the batch is positive, since
-                    // the batch cancels out. For example, 10 × 3 / 10 = 3.
-                    var quantity = dependencyLine.BaseBom.BatchSize > 0 ? dependencyLine.BaseBom.BatchSize * dependencyLine.Quantity / dependencyLine.BaseBom.BatchSize : 0;
-                    // The new line is created in the default structure the line came from, not in
-                    // the target structure.
-                    var parentLine = CreateLine(dependencyLine.BaseBom, dependencyLine.Item, null, quantity, dependencyLine.Scrap, dependencyLine.Input, dependencyLine.Output);
+                    // Scales the line's quantity from the default structure's batch to the target
+                    // batch. For example, 20 × 3 / 10 = 6.
+                    var quantity = dependencyLine.BaseBom.BatchSize > 0 ? bom.BatchSize * dependencyLine.Quantity / dependencyLine.BaseBom.BatchSize : 0;
+                    // The new line is created in the target structure.
+                    var parentLine = CreateLine(bom, dependencyLine.Item, null, quantity, dependencyLine.Scrap, dependencyLine.Input, dependencyLine.Output);
                     if (parentLine.Succeed && parentLine.Data != null)
                     {
                         var newBomLine = (BOMLine)parentLine.Data;
-                        parentLine.AddInfo("Dodano nową pozycję " + newBomLine.Item.Shortcut + " do struktury " + dependencyLine.BaseBom.Shortcut);
-                        if (newBomLine.IsPhantomLine && dependencyLine.BaseBom.Type == BOMType.WorkOrderBOM)
+                        parentLine.AddInfo("Dodano nową pozycję " + newBomLine.Item.Shortcut + " do struktury " + bom.Shortcut);
+                        if (newBomLine.IsPhantomLine && bom.Type == BOMType.WorkOrderBOM)
                         {
-                            parentLine += AddPhantomLines(dependencyLine.BaseBom, newBomLine.Item, newBomLine.Id);
+                            parentLine += AddPhantomLines(bom, newBomLine.Item, newBomLine.Id);
                         }
                     }
 
