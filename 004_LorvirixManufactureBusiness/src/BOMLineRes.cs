@@ -195,7 +195,9 @@ namespace Lorvirix.Manufacture.Business
                 Type = resType
             };
 
-            if (res.Save().Succeed)
+            var saveResult = res.Save();
+            result.Append(saveResult);
+            if (saveResult.Succeed)
             {
                 switch (resType)
                 {
@@ -237,6 +239,7 @@ namespace Lorvirix.Manufacture.Business
                     {
                         blReservation.Quantity = blReservation.Quantity - issueQty;
                         issueQty = 0;
+                        result.Append(blReservation.Save());
                     }
 
                     // The quantity is already zero here, so the logged amount is always 0.
@@ -262,6 +265,7 @@ namespace Lorvirix.Manufacture.Business
                     {
                         blReservation.Quantity = blReservation.Quantity - issueQty;
                         issueQty = 0;
+                        result.Append(blReservation.Save());
                     }
 
                     if (blReservation.Quantity == 0)
