@@ -88,14 +88,17 @@ namespace Lorvirix.Manufacture.Business
         public Machine Machine
         {
             get => _machine ?? (_machine = DbObject<Machine>.GetOrCreate(MachineId));
-            // Assigning null keeps the previous MachineId, so the stored machine remains after the
-            // object is cleared.
+            // Assigning null clears MachineId, so no machine is stored.
             set
             {
                 _machine = value;
                 if (_machine != null )
                 {
                     MachineId = _machine.Id;
+                }
+                else
+                {
+                    MachineId = null;
                 }
                     
                 OnPropertyChanged("Machine");
