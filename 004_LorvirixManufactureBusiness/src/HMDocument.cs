@@ -331,6 +331,8 @@ namespace Lorvirix.Manufacture.Business
                 }
                 result += savedDocument;
             }
+            else
+                result.Append(savedDocument);
             return result;
         }
 
@@ -769,6 +771,8 @@ namespace Lorvirix.Manufacture.Business
 
             }
 
+            if (mgDocResult.Fail && result.Succeed)
+                result += mgDocResult;
             return result;
         }
 
@@ -811,6 +815,8 @@ namespace Lorvirix.Manufacture.Business
 
             }
 
+            if (mgDocResult.Fail && result.Succeed)
+                result += mgDocResult;
             return result;
         }
 
@@ -832,10 +838,9 @@ namespace Lorvirix.Manufacture.Business
                 issueDate, "Rezerwacja składników Zlecenia " + workOrder.Shortcut);
 
             var savedDocument = HMDocument.Save();
-            // When the header save fails, the result returned is empty and does not carry the
-            // failure.
+            // When the header save fails, the failed save result is returned.
             if (savedDocument.Fail)
-                return result;
+                return savedDocument;
             foreach (var issue in reservations)
             {
                 var hmDocumentLine = issue.Item.CreateHmDocumentLine(store, Convert.ToDouble(issue.Quantity));
@@ -900,6 +905,8 @@ namespace Lorvirix.Manufacture.Business
                 }
                 result.Append(savedDocument);
             }
+            else
+                result.Append(savedDocument);
 
             return result;
         }
@@ -980,6 +987,8 @@ namespace Lorvirix.Manufacture.Business
                 }
                 result.Append(savedDocument);
             }
+            else
+                result.Append(savedDocument);
             return result;
         }
 
