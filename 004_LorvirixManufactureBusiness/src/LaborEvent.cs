@@ -73,7 +73,7 @@ namespace Lorvirix.Manufacture.Business
         {
             // Temporary records skip validation entirely.
             if (IsTemp) return;
-            if (WorkOrderLaborId == ZeroId)
+            if ((WorkOrderLaborId ?? ZeroId) == ZeroId)
                 result.AddError("Nie wybrano pozycji Rozliczenia Produkcji!");
             if (EventId == ZeroId)
                 result.AddError("Nie wybrano wzorca Zdarzenia!");
