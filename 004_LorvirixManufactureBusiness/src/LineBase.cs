@@ -724,10 +724,10 @@ namespace Lorvirix.Manufacture.Business
 				if (string.IsNullOrEmpty(Shortcut))
 					result.AddError($"Brak kodu procesu w pozycji {LineNr}.");
 
-				if (ProcessId == ZeroId)
+				if (ProcessId == null || ProcessId == ZeroId)
 					result.AddError($"Nie wybrano procesu technologicznego w pozycji {LineNr}.");
 
-				if (WorkCenterId == ZeroId)
+				if (WorkCenterId == null || WorkCenterId == ZeroId)
 					result.AddError($"Nie wybrano stanowiska roboczego w pozycji {LineNr}.");
 
 				if (!Norms.Any())
@@ -887,9 +887,9 @@ namespace Lorvirix.Manufacture.Business
 				var other = (LineBase<T>)line;
 				if (other.BOMId != BOMId)
 					return result.AddError("Nie można przenieść składnika! Wskazany składnik pochodzi z innej struktury!");
-				// A line cannot become the parent of one of its own ancestors, because that would
-				// create a cycle in the tree.
-				if (IsDescendantOf(other))
+				// A line cannot become the parent of itself or of one of its own ancestors, because
+				// that would create a cycle in the tree.
+				if (other.Id == Id || IsDescendantOf(other))
 					return result.AddError("Nie można przenieść składnika! Wskazany składnik jest podrzędny!");
 			}
 			return result;

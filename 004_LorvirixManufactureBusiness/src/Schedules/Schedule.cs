@@ -347,7 +347,7 @@ namespace Lorvirix.Manufacture.Business.Schedules
     /// </summary>
     protected override void OnBeforeSave(Result result)
     {
-      if (RoutingLineId == DbObject.ZeroId)
+      if ((RoutingLineId ?? DbObject.ZeroId) == DbObject.ZeroId)
         result.AddError("Brak wybranego Procesu Marszruty Zlecenia Produkcyjnego!");
 
       if (WorkCenterId == DbObject.ZeroId)
