@@ -332,7 +332,7 @@ namespace Lorvirix.Manufacture.Business
 
 			// For a process norm, the work center must be one of the process's work centers. The
 			// check is skipped when the process is new and unsaved.
-			if(needsProcess && !Process.IsNew
+			if(needsProcess && Process != null && !Process.IsNew
 				&& Process.WorkCenters.All(wc => wc.Id != WorkCenterId))
 				result.AddError("Norma może być określona dla maszyny ze stanowiska roboczego procesu.");
 		}
