@@ -84,9 +84,11 @@ namespace Lorvirix.Manufacture.Business
 		{
 			base.Clear();
 
-			// Only the cached document is reset; the cached parent line, lot group and lot
-			// document line stay.
+			// The cached document, lot group and lot document line are reset; the cached parent
+			// line stays.
 			_hmDocument = null;
+			_lotGroup = null;
+			_lot = null;
 		}
 
         public static DbSet<HMDocumentLot> Load(HmDocumentLine hmLine)

@@ -84,9 +84,9 @@ namespace Lorvirix.Manufacture.Business
             {
                 _lotGroup = value;
                 LotGroupShortcut = _lotGroup?.Shortcut;
-                // Setting the group overwrites ArticleId, but leaves the cached _article
-                // untouched.
+                // Setting the group overwrites ArticleId and drops the cached _article.
                 ArticleId = _lotGroup?.ArticleId ?? ZeroId;
+                _article = null;
             }
         }
 
@@ -167,8 +167,9 @@ namespace Lorvirix.Manufacture.Business
 
         public override void Clear()
         {
-            // The cached lot group is not reset here.
+            // The cached lot group is reset here as well.
             base.Clear();
+            _lotGroup = null;
             _article = null;
             _item = null;
             _lot = null;
