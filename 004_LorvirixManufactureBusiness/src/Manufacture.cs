@@ -684,7 +684,7 @@ namespace Lorvirix.Manufacture.Business
                 // setting is on, which Save also does when no children exist.
                 result.Data = manufacture.Id;
                 result.AddInfo("Dodano produkt " + product.Shortcut + " do planu produkcji w ilości " + product.PlanQty);
-                if (ManufactureModule.Settings.AutoAddSubManufactureToPlan)
+                if (ManufactureModule.Settings.AutoAddSubManufactureToPlan && !manufacture.ChildManufactures.Any())
                 {
                     result += CreateChildManufactures(manufacture, manufacture.BOM, manufacture.PlanQty, manufacture.Level + 1);
                 }
@@ -836,6 +836,12 @@ namespace Lorvirix.Manufacture.Business
                 result += resultLink;
                 result.AddInfo("Dodano do planu produkcji indeks " + workOrderLine.Item.Shortcut + " w ilości " + workOrderLine.PlanQty.ToString("n2") + " wg Zlecenie " + workOrderLine.WorkOrder.Shortcut);
                 result.Data = manufacture.Id;
+            }
+            else
+            {
+                // The work order line is kept; the plan entry's errors reach it as warnings.
+                foreach (var message in resultLink.Messages)
+                    result.AddWarning(message.PropertyName, message.Text);
             }
             return result;
         }
