@@ -348,7 +348,7 @@ namespace Lorvirix.Manufacture.Business
                     // action and a ManufactureControl. It reuses that action's control reference.
                     // An existing aggregate action makes the step skip the grid.
                     var action = grids.Actions.FirstOrDefault(a => a.Binding == ManufactureModule.AcShowCreateWorkOrders && !string.IsNullOrEmpty(a.UiCustomControlRef));
-                    var ccontrol = grids.Container.Items.OfType<UiCustomControl>().FirstOrDefault(c => c.Name == "ManufactureControl");
+                    var ccontrol = grids.Container.Items.OfType<UiCustomControl>().FirstOrDefault(c => c.Control == "ManufactureControl");
 
                     if (action == null || ccontrol == null)
                         continue;
