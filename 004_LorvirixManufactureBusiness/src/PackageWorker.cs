@@ -17,9 +17,10 @@ namespace Lorvirix.Manufacture.Business
 
         public PackageWorker(SalesOrder salesOrder)
         {
-            // This constructor only clears the package cache of every order line and leaves
-            // SalesOrder and the shortcut unset.
+            // This constructor clears the package cache of every order line and leaves
+            // the shortcut unset.
             salesOrder.Lines.ForEach(l => l.WorkOrderLine.ClearPackageCache());
+            SalesOrder = salesOrder;
         }
 
         internal PackageWorker(string shortcut, SalesOrder salesOrder)
