@@ -136,11 +136,13 @@ namespace Lorvirix.Manufacture.Business {
                 try {
                     string tableName = $"[{nameof(Manufacture)}].[{nameof(ApplicationLog)}]";
                     Factory.Provider.ExecuteNonQuery(
+                        $"IF NOT EXISTS (SELECT 1 FROM sys.indexes WHERE name = 'IX_{nameof(ApplicationLog.CreatedDate)}' AND object_id = OBJECT_ID('{tableName}')) " +
                         $"CREATE NONCLUSTERED INDEX [IX_{nameof(ApplicationLog.CreatedDate)}] ON {tableName}([{nameof(ApplicationLog.CreatedDate)}] ASC) " +
-                        $"WITH(PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, DROP_EXISTING = ON, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON[PRIMARY]");
+                        $"WITH(PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON[PRIMARY]");
                     Factory.Provider.ExecuteNonQuery(
+                        $"IF NOT EXISTS (SELECT 1 FROM sys.indexes WHERE name = 'IX_{nameof(ApplicationLog.Type)}' AND object_id = OBJECT_ID('{tableName}')) " +
                         $"CREATE NONCLUSTERED INDEX [IX_{nameof(ApplicationLog.Type)}] ON {tableName}([{nameof(ApplicationLog.Type)}] ASC) " +
-                        $"WITH(PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, DROP_EXISTING = ON, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON[PRIMARY]");
+                        $"WITH(PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON[PRIMARY]");
                 } catch (Exception ex) {
                     result.AddError(ex);
                 }
