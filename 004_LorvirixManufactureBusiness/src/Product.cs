@@ -250,7 +250,8 @@ namespace Lorvirix.Manufacture.Business
             // successful save.
             AvailableSubManufactureQty = count;
 
-            if(Save().Succeed)
+            result = Save();
+            if(result.Succeed)
                 result.AddInfo("Ilość możliwa do wyprodukowania produktu " + Shortcut + ": " + count.ToString("n2"));
 
             return result;
