@@ -233,6 +233,14 @@ namespace Lorvirix.Manufacture.Business
                     }
 
                     mp.SetPlanQty<TP>(manufacture, lineQty, line);
+                    if (level > 0)
+                    {
+                        // Below a phantom the passed-down quantity replaces the manufacture's to-do quantity.
+                        decimal requiredQty = manufacture.BOM.BatchSize > 0 ? planQty * lineQty / manufacture.BOM.BatchSize : 0;
+                        mp.RequiredQty = requiredQty > 0 ? requiredQty : 0;
+                        decimal availableQty = ManufactureModule.Settings.AllStores ? line.Item.StockQty : line.Item.DefaultStockQty;
+                        mp.PlanQty = requiredQty - availableQty > 0 ? requiredQty - availableQty : 0;
+                    }
 
                     if (mp.RequiredDate.HasValue)
                     {
