@@ -84,7 +84,7 @@ namespace Lorvirix.Manufacture.Business
                 // Runs after the base save so that a new user already has its Id when the features
                 // are tied to it.
                 Features.ForEach(f => f.ObjectId = Id);
-                Features.Save();
+                result += Features.Save();
             }
         }
 
