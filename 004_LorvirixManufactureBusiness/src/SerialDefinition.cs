@@ -45,8 +45,8 @@ namespace Lorvirix.Manufacture.Business
             set
             {
                 _item = value;
-                // Clearing the item stores ZeroId, not NullId, so the item-or-code check below
-                // does not see it as empty.
+                // Clearing the item stores ZeroId, which the item-or-code check below sees as
+                // empty, as it does NullId.
                 ItemId = _item == null ? ZeroId : _item.Id;
             }
         }
@@ -58,7 +58,7 @@ namespace Lorvirix.Manufacture.Business
         protected override void OnBeforeSave(Result result)
         {
             // At least one of item or shortcut is required.
-            if (ItemId == NullId && string.IsNullOrEmpty(Shortcut))
+            if ((ItemId ?? ZeroId) == ZeroId && string.IsNullOrEmpty(Shortcut))
                 result.AddError("Musi być wprowadzony Towar lub Kod");
 
             base.OnBeforeSave(result);
