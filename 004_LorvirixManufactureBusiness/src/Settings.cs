@@ -82,7 +82,7 @@ namespace Lorvirix.Manufacture.Business
         /// </summary>
         private static IEnumerable<T> GetObjects<T>(string ids) where T : DbObject<T>, IDbObject, new()
         {
-            return ids
+            return (ids ?? "")
                     .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
                     .Where(sid => !string.IsNullOrEmpty(sid))
                     .Select(sid => DbObject<T>.Get(Convert.ToInt32(sid)))
