@@ -105,13 +105,14 @@ namespace Lorvirix.Manufacture.Business
                 result.Append(CreateSubManufactureByLevel(subManufacturesList, null, manufacture, bom, manufacture.ToDoQty, 0));
             }
             // Rows are saved once before stock is subtracted and saved again after; only rows with
-            // demand left above zero are saved the second time.
+            // demand left above zero are reported.
             result.Append(subManufacturesList.Save());
             UpdateSubManufacturesLevels(subManufacturesList);
-            foreach (SubManufacture subManufacture in subManufacturesList.Where( s => s.RequiredQty > 0))
+            foreach (SubManufacture subManufacture in subManufacturesList)
             {
                 result.Append(subManufacture.Save());
-                result.AddInfo("Zapotrzebowanie na półprodukt " + subManufacture.Item.Shortcut + " w ilości " + subManufacture.RequiredQty.ToString("n2"));
+                if (subManufacture.RequiredQty > 0)
+                    result.AddInfo("Zapotrzebowanie na półprodukt " + subManufacture.Item.Shortcut + " w ilości " + subManufacture.RequiredQty.ToString("n2"));
             }
             return result;
         }
