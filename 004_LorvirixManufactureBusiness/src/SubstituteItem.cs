@@ -43,9 +43,9 @@ namespace Lorvirix.Manufacture.Business {
         public override Result Save()
             {
             var result = base.Save();
-            // The reverse pairing is attempted even when the base save reported errors; only zero
-            // ids and an existing reverse pairing stop it.
-            if (IsReciprocal)
+            // The reverse pairing is attempted only when the base save succeeded; zero ids and an
+            // existing reverse pairing also stop it.
+            if (IsReciprocal && result.Succeed)
             {
                 if (ItemId != DbObject.ZeroId
                     && SubstituteItemId != DbObject.ZeroId
