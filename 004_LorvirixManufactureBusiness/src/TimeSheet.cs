@@ -153,14 +153,19 @@ namespace Lorvirix.Manufacture.Business
 
         /// <summary>
         /// Moves every entry onto SheetDate and keeps its time of day. An entry that ended on the
-        /// next day is moved back onto the same date.
+        /// next day keeps its finish on the day after SheetDate.
         /// </summary>
         public void SetSheetDate()
         {
             foreach (EmployeeTimeSheet vEts in EmployeeTimeSheets)
             {
                 vEts.StartDate = DateTime.Parse(SheetDate.ToString("yyyy-MM-dd") + ' ' + vEts.StartDate.ToString("HH:mm:ss"));
+                bool vHasFinish = vEts.FinishDate.HasValue;
                 vEts.FinishDate = DateTime.Parse(SheetDate.ToString("yyyy-MM-dd") + ' ' + vEts.FinishDate?.ToString("HH:mm:ss"));
+                if (vHasFinish && vEts.FinishDate < vEts.StartDate)
+                {
+                    vEts.FinishDate = vEts.FinishDate.Value.AddDays(1);
+                }
             }
         }
 
@@ -196,8 +201,8 @@ namespace Lorvirix.Manufacture.Business
 
         /// <summary>
         /// IsTempNew records that the sheet was temporary so a failed save can restore IsTemp.
-        /// CreateLabors runs even if the save failed, but children are saved only after a success
-        /// so they get the sheet's Id.
+        /// CreateLabors runs only after a successful save, and children are saved only after a
+        /// success so they get the sheet's Id.
         /// </summary>
         public override Result Save()
         {
@@ -217,7 +222,10 @@ namespace Lorvirix.Manufacture.Business
             }
 
             //Create Labors
-            CreateLabors();
+            if (vResult.Succeed)
+            {
+                CreateLabors();
+            }
 
             if (vResult.Succeed && EmployeeTimeSheets.Any())
             {
