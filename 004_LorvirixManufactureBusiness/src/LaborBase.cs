@@ -306,12 +306,12 @@ namespace Lorvirix.Manufacture.Business
                 result.AddError("Nie przypisano Pracownika!");
             }
 
-            if (WorkCenterId == ZeroId)
+            if ((WorkCenterId ?? ZeroId) == ZeroId)
             {
                 result.AddWarning("Nie przypisano Stanowiska Roboczego!");
             }
 
-            if (MachineId == ZeroId)
+            if ((MachineId ?? ZeroId) == ZeroId)
             {
                 result.AddWarning("Nie przypisano Maszyny w realizacji Pracownika!");
             }

@@ -361,8 +361,8 @@ namespace Lorvirix.Manufacture.Business
 			else
 				CheckWorkOrderState(result);
 			if(WorkOrderLineId == DbObject.ZeroId) result.AddError("Nie wybrano pozycji Zlecenia Produkcyjnego!");
-			if(RoutingLineId == DbObject.ZeroId) result.AddWarning("Nie wybrano Procesu Marszruty!");
-			if(WorkCenterId == DbObject.ZeroId) result.AddWarning("Nie wybrano Stanowiska Roboczego!");
+			if((RoutingLineId ?? DbObject.ZeroId) == DbObject.ZeroId) result.AddWarning("Nie wybrano Procesu Marszruty!");
+			if((WorkCenterId ?? DbObject.ZeroId) == DbObject.ZeroId) result.AddWarning("Nie wybrano Stanowiska Roboczego!");
 			// Data flags whether the issued quantity may have changed (new record or different
 			// stored LaborQty); OnAfterSave reads it.
 			result.Data = IsNew || (LaborQty != Adapter.GetObject( Id, true )?.LaborQty);
