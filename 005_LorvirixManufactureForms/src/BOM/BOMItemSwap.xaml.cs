@@ -57,6 +57,9 @@ namespace Lorvirix.Manufacture.Forms.BOM
 
 		private void btnOk_Click(object sender, RoutedEventArgs e)
 		{
+			if (this._srcBOM.ItemId == DbObject.ZeroId || this._dstBOM.ItemId == DbObject.ZeroId)
+				return;
+
 			SwapBomItems();
 
 			this.DialogResult = true;
