@@ -709,6 +709,8 @@ namespace Lorvirix.Manufacture.Forms
 
 		private static void SetToIssueQty(BOMLine inputLine, BOMLine parentLine, decimal parentIssueQty)
 		{
+			if (inputLine.BaseBom.BatchSize == 0)
+				return;
 			inputLine.IssueDate = parentLine.IssueDate;
 			// A quantity already computed for the line takes precedence over the plain BOM
 			// quantity. Rounding to 6 decimals keeps the value in line with the scrap split below.
