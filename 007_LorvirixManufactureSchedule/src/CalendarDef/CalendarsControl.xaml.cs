@@ -98,6 +98,9 @@ namespace Lorvirix.Manufacture.Schedule.CalendarDef
             Calendars.Clear();
             foreach (var calendar in DbObject<Calendar>.All().AsEnumerable())
             {
+                // Calendars queued for deletion stay out of the list.
+                if (CalendarsToDeleteOnCommit.Any(c => c.Id == calendar.Id))
+                    continue;
                 Calendars.Add(calendar);
                 // Matched by Id because the passed calendar may be a different instance from the
                 // loaded one.
@@ -187,6 +190,8 @@ namespace Lorvirix.Manufacture.Schedule.CalendarDef
             if (calendar != null)
             {
                 Calendars.Remove(calendar);
+                if (calendar == DefaultCalendar || (!calendar.IsNew && calendar.Id == DefaultCalendar?.Id))
+                    DefaultCalendar = null;
                 // A new calendar was never stored, so removing it from the list is enough.
                 if (!calendar.IsNew)
                 {
