@@ -147,6 +147,7 @@ namespace Lorvirix.Manufacture.Schedule.Forms
             Resource = _backup.Resource;
             PlanQty = _backup.PlanQty;
             Start = _backup.Start;
+            AutoExtend = _backup.AutoExtend;
             SetupTime = _backup.SetupTime;
             CyclesDuration = _backup.CyclesDuration;
             CycleTime = _backup.CycleTime;
