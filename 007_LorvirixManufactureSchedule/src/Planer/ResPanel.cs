@@ -179,7 +179,7 @@ namespace Lorvirix.Manufacture.Schedule.Planer
                 return;
 
             StringFormat sform = new StringFormat(StringFormatFlags.DirectionRightToLeft | StringFormatFlags.DirectionVertical);
-            var clipRect = e.ClipRectangle;
+            var clipRect = this.ClientRectangle;
             var resourceRectangle = clipRect;
             resourceRectangle.X += this.GroupPanelWidth;
             resourceRectangle.Width -= this.GroupPanelWidth;

@@ -53,7 +53,7 @@ namespace Lorvirix.Manufacture.Schedule.Planer
         protected override void OnPaint(PaintEventArgs e)
         {
             var g = e.Graphics;
-            Rectangle clipRect = e.ClipRectangle;
+            Rectangle clipRect = this.ClientRectangle;
             g.FillRectangle(new SolidBrush(Color.Beige), clipRect);
             if (this.Timeline == null)
                 return;
