@@ -271,7 +271,7 @@ namespace Lorvirix.Manufacture.Schedule
         {
           TimelineBeginUpdate();
 
-          timeline.Resources.GetById(e.DbObjectId).Machine.Reload();
+          timeline.Resources.GetById(e.DbObjectId)?.Machine.Reload();
 
           TimelineEndUpdate();
         });
@@ -1195,6 +1195,10 @@ namespace Lorvirix.Manufacture.Schedule
 
       scheduler.LoadGrids(View.TemplateName);
 
+      woiTab.Children.Clear();
+      rpTab.Children.Clear();
+      gapTab.Children.Clear();
+
       woiTab.Children.Add(scheduler.WorkOrderLinesGrid);
       rpTab.Children.Add(scheduler.RoutingLinesGrid);
       gapTab.Children.Add(scheduler.GapsGrid);
@@ -1730,7 +1734,11 @@ namespace Lorvirix.Manufacture.Schedule
         var pd = availRegions[iRegion];
 
         if (pd.Duration < minDur)
+        {
+          brick.Start = availRegions[iRegion + 1].Start;
+          brick.Resource = availRegions[iRegion + 1].Resource;
           continue;
+        }
 
         // Integer division of ticks by items. A zero result is replaced by 1 below, which stops a
         // divide-by-zero when the cycle is shorter than one tick per item.
