@@ -470,7 +470,7 @@ namespace Worm.Provider {
 					tableName,
 					string.Join(@",", columns.Select(field => field.DataType == DbType.Date ? string.Format(IsDateFormat, field.ColumnName) : ObjectName(field.ColumnName))),
 					string.Join(@",", columns.Select(f => f.DataType == DbType.Date ? string.Format(CastToVarcharFormat, f.ColumnName) : ObjectName(f.ColumnName))),
-					((IDbObject)tableInfo).GetAdapter().Provider.ConnectParams.Database);
+					ConnectParams.Database);
 
 				//Fix Id as PRIMARY KEY
 				if (columns.Any(f => f.ColumnName.Equals("Id", StringComparison.InvariantCultureIgnoreCase))) {
@@ -650,9 +650,9 @@ namespace Worm.Provider {
 					return false;
 				if (!IsIndexed && field.IsIndexed && !IsUnique && field.Type != typeof(Guid))
 					return false;
-				// A NOT NULL column other than string or binary must carry a default, because
-				// CreateField always emits one for it; a missing default forces an ALTER.
-				if (!field.IsNullable && ((IFieldInfo)this).DataType != DbType.String && ((IFieldInfo)this).DataType != DbType.Binary && string.IsNullOrEmpty(DefValue))
+				// A NOT NULL non-identity column other than string or binary must carry a default,
+				// because CreateField always emits one for it; a missing default forces an ALTER.
+				if (!field.IsNullable && !field.IsIdentity && ((IFieldInfo)this).DataType != DbType.String && ((IFieldInfo)this).DataType != DbType.Binary && string.IsNullOrEmpty(DefValue))
 					return false;
 				bool sizeMismatch = false;
 				if (((IFieldInfo)this).DataType == DbType.String || ((IFieldInfo)this).DataType == DbType.Binary) {
