@@ -237,11 +237,12 @@ namespace Worm.Ui.Usability
             // Dispatcher.CurrentDispatcher belongs to the calling thread, so Init has to run on
             // the UI thread for this handler to catch that thread's exceptions.
             Dispatcher.CurrentDispatcher.UnhandledException += WpfProvider.DispatcherOnUnhandledException;
+            var uiDispatcher = Dispatcher.CurrentDispatcher;
             Factory.Trace += (s, e) =>
             {
                 // Logging is posted to the dispatcher at Normal priority rather than done inside
                 // the Trace handler itself.
-                Dispatcher.CurrentDispatcher.BeginInvoke(
+                uiDispatcher.BeginInvoke(
                     DispatcherPriority.Normal,
                     new Action(() =>
                     {
@@ -780,8 +781,9 @@ namespace Worm.Ui.Usability
         /// </summary>
         private static void CreateMenuActions()
         {
-            // The list is cleared so a re-login rebuilds it for the new user.
+            // The lists are cleared so a re-login rebuilds them for the new user.
             WindowHost.ToolButtons.Clear();
+            WindowHost.AdminToolButtons.Clear();
 
             if (!((ILorvirixUser)Session.LoggedUser).IsIntegrated)
             {
