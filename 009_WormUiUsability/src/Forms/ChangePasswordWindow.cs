@@ -145,13 +145,20 @@ namespace Worm.Ui.Usability.Forms
         }
 
         /// <summary>
-        /// Unlike the password window, a PIN is checked neither against the old value nor against a
+        /// Unlike the password window, a PIN is not checked against a
         /// policy.
         /// </summary>
         protected override bool Change()
         {
             if (!base.Change())
                 return false;
+
+            // The old PIN is verified only when the base window requires it.
+            if (IsOldPasswordRequired && !_user.IsPinMatch(OldPassword))
+            {
+                UiMessageBox.Show("Podałeś błędny PIN.", "Błędny PIN", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return false;
+            }
 
             if (_user.IsPinMatch(NewPassowrd))
             {
