@@ -237,13 +237,14 @@ namespace Worm.Ui.Usability
                                 draggedItems.All(m => m.Type == TemplateType.Item);
                     break;
                 default:
-                    throw new ArgumentOutOfRangeException();
+                    allowDrop = false;
+                    break;
             }
 
 
-            // Setting Handled only when the drop is allowed leaves rejected drops to the default
-            // handling together with the None effect.
-            e.Handled = allowDrop;
+            // Handled is always set so the None effect rejects the drop instead of the default
+            // handling.
+            e.Handled = true;
             e.Effects = allowDrop ? DragDropEffects.Move : DragDropEffects.None;
         }
 
@@ -334,6 +335,8 @@ namespace Worm.Ui.Usability
                 WindowHost.Instance?.ReloadWindowHost();
             }
             // This runs on both Yes and No and reloads the tree from the source.
+            _removedGroupsNames.Clear();
+            _removedViewsNames.Clear();
             SetItemsourceAction();
         }
 
