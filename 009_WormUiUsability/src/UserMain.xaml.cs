@@ -21,7 +21,7 @@ namespace Worm.Ui.Usability
         {
             InitializeComponent();
             // Bindings to HmUser re-read it when the record behind the panel is swapped.
-            DataContextChanged += delegate { OnPropertyChanged(nameof(HmUser)); };
+            DataContextChanged += delegate { OnPropertyChanged(nameof(HmUser)); OnPropertyChanged(nameof(AllowPassword)); };
         }
 
         private void CbeOperatorLoaded(object sender, RoutedEventArgs e)
