@@ -99,9 +99,9 @@ namespace Worm.Ui.Extensions
 
         private void SetCbxClassItemsSource()
         {
-            // SelectedItem is dereferenced without a null check, so clearing the control selection
-            // reaches this with nothing selected.
-            var asm = GetAssemblies().FirstOrDefault(assem => assem.GetName().Name == cbxControl.SelectedItem.ToString());
+            // Clearing the control selection reaches this with nothing selected, which matches no
+            // assembly.
+            var asm = GetAssemblies().FirstOrDefault(assem => assem.GetName().Name == cbxControl.SelectedItem?.ToString());
 
             if (asm == null) return;
             // Lists only types implementing ICustomControl that are not UI elements, the same rule
