@@ -253,7 +253,7 @@ namespace Worm.Ui.Wpf.Controls
             //If no data - Exit
             if(Table.Rows.Count == 0) return 0;
             var column = (DataColumn)((ComboBoxEdit)sender).SelectedItem;
-            return column == null ? 0 : Convert.ToDouble(Table.Rows[0][column].ToString());
+            return column == null || Table.Rows[0].IsNull(column) ? 0 : Convert.ToDouble(Table.Rows[0][column].ToString());
         }
 
         //Set gauge design

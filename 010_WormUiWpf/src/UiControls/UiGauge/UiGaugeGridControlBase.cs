@@ -210,7 +210,7 @@ namespace Worm.Ui.Wpf.UiControls.UiGauge
 
         private double GetColumnValue(string column)
         {
-            if (Table == null || Table?.Rows.Count == 0 || column == null)
+            if (Table == null || Table?.Rows.Count == 0 || column == null || Table.Rows[0].IsNull(column))
             {
                 return 0;
             }
