@@ -169,10 +169,11 @@ public partial class PeriodBarControl : INotifyPropertyChanged
             return;
         }
 
-        // jeżeli jest okres składający się z pełnych miesięcy jednego miesiąca to poprzedni/następny okres to przesunięcie o miesiąc
-        if (from.Month == to.Month && from.Day == 1 && to.Day == DateTime.DaysInMonth(to.Year, to.Month))
+        // jeżeli jest okres składający się z pełnych miesięcy zakończony ostatnim dniem miesiąca to poprzedni/następny okres to przesunięcie o liczbę jego miesięcy
+        if (from.Day == 1 && to.Day == DateTime.DaysInMonth(to.Year, to.Month))
         {
-            var add = nextPeriod ? 1 : -1;
+            var months = (to.Year - from.Year) * 12 + to.Month - from.Month + 1;
+            var add = nextPeriod ? months : -months;
             // The end is re-derived as the last day of the shifted month because AddMonths clamps
             // the day. For example, 2024-01-31 +1 gives 2024-02-29, and 2024-02-29 +1 gives
             // 2024-03-29, which would cut off two days without this. So next of
