@@ -311,6 +311,7 @@ namespace Worm.Ui.Wpf.Controls
 
             InitPivotFieldTab();
             _initComplited = true;
+            LbxFieldSelectedIndexChanged(null, null);
         }
 
         private void BtnShowAddUnbounField_OnClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
