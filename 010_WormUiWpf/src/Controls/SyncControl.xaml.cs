@@ -84,10 +84,10 @@ namespace Worm.Ui.Wpf.Controls
             // of a template.
             foreach (var items in grSync.SelectedItems.Cast<SyncItem>().GroupBy(si => si.TemplateName))
             {
-                // Rebuilding the file drops every view not in the selection, so unselected views
-                // of this template that still exist on disk are carried over from their current
-                // file contents.
-                var exists = Views.Where(si => si.TemplateName == items.Key).Except(items).Where(si => si.XmlView != null);
+                // Rebuilding the file drops every view not written from the database, so views
+                // of this template that still exist on disk and are unselected or missing from
+                // the database are carried over from their current file contents.
+                var exists = Views.Where(si => si.TemplateName == items.Key).Except(items.Where(si => si.DbView != null)).Where(si => si.XmlView != null);
 
                 var filePath = Path.Combine(path, items.Key + ".xml");
                 // The file is always deleted before writing, so the template file holds only the
