@@ -15,8 +15,7 @@ namespace Worm.Ui.Wpf.Controls
     public partial class TimeControl : UserControl
     {
         /// <summary>
-        /// Shared by all three fields, so it holds the result of whichever field was validated
-        /// last. One field passing can set it true while another is still red.
+        /// Shared by all three fields. It is true only when all three fields hold values in range.
         /// </summary>
         public bool IsValid;
 
@@ -120,7 +119,7 @@ namespace Worm.Ui.Wpf.Controls
                 this.hours.Background = new SolidColorBrush(Color.FromArgb(0, 255, 255, 255));
                 this.hours.Foreground = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
                 this.hours.ToolTip = null;
-                IsValid = true;
+                IsValid = AllFieldsInRange();
             }
 
         }
@@ -143,7 +142,7 @@ namespace Worm.Ui.Wpf.Controls
                 this.minutes.Background = new SolidColorBrush(Color.FromArgb(0, 255, 255, 255));
                 this.minutes.Foreground = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
                 this.minutes.ToolTip = null;
-                IsValid = true;
+                IsValid = AllFieldsInRange();
             }
         }
         private void SecondsValidate(object sender, ValidationEventArgs e)
@@ -164,8 +163,14 @@ namespace Worm.Ui.Wpf.Controls
                 this.seconds.Background = new SolidColorBrush(Color.FromArgb(0, 255, 255, 255));
                 this.seconds.Foreground = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
                 this.seconds.ToolTip = null;
-                IsValid = true;
+                IsValid = AllFieldsInRange();
             }
+        }
+        private bool AllFieldsInRange()
+        {
+            return this.Hours >= 0 && this.Hours <= 23
+                && this.Minutes >= 0 && this.Minutes <= 59
+                && this.Seconds >= 0 && this.Seconds <= 59;
         }
     }
 }
