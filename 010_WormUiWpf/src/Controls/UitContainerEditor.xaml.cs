@@ -211,6 +211,7 @@ public partial class UitContainerEditor : UserControl, INotifyPropertyChanged
 		if (cmbTemplates.SelectedItem is null)
 		{
 			tab.IsEnabled = false;
+			_currentTemplate = null;
 			code.Text = xaml.Text = cmbTemplates.Text = "";
 		}
 		else tab.IsEnabled = true;
@@ -260,6 +261,11 @@ public partial class UitContainerEditor : UserControl, INotifyPropertyChanged
 		var cet = CreateMessageInputBox("Podaj nazwę dla szablonu (nie może zawierać spacji)", out var msg);
 		// A cancelled box, or a name rejected by OnTextEditValidate, adds nothing.
 		if (msg != MessageBoxResult.OK || cet.ValidationError != null) return;
+		if (_container!.TemplateNames.Contains(cet.Text))
+		{
+			Refresh(cet.Text);
+			return;
+		}
 		var t = new UitTemplate(cet.Text, XamlTemplate, CodeTemplate);
 		_container!.SetTemplate(t);
 		Refresh(t.Name);
@@ -445,6 +451,7 @@ public partial class UitContainerEditor : UserControl, INotifyPropertyChanged
 		if (selectedTemplate is null) return;
 		var cet = CreateMessageInputBox("Podaj nową nazwę dla szablonu " + selectedTemplate.Name, out var msg);
 		if (msg != MessageBoxResult.OK || cet.ValidationError != null) return;
+		if (cet.Text != selectedTemplate.Name && _container!.TemplateNames.Contains(cet.Text)) return;
 		_container!.RemoveTemplate(selectedTemplate.Name);
 		selectedTemplate.Name = cet.Text;
 		_container!.SetTemplate(selectedTemplate);
