@@ -326,10 +326,9 @@ namespace Worm.Ui.Wpf.Designer
             }
             if (container.Items.Count > 0)
             {
-                // This cast assumes the item at SelectedTab is a UiPanel.
-                // TabControlSelectionChanged indexes only the UiPanel items, so the two lookups
-                // agree only when panels come first.
-                CurrentPanel = (UiPanel)container.Items[SelectedTab];
+                // Only the UiPanel items are indexed, the same way TabControlSelectionChanged
+                // looks them up.
+                CurrentPanel = container.Items.OfType<UiPanel>().ElementAtOrDefault(SelectedTab);
             }
             else
             {
@@ -485,10 +484,10 @@ namespace Worm.Ui.Wpf.Designer
             if (parent != null)
             {
                 var p = e.GetPosition(parent);
-                if (!(emptyPlaceHolder.Parent is Grid gridParent))
-                    return;
                 var uiControl = dsCtrl.Instance;
                 var froundPlaceHolder = GetEmptyElementByPiont(p);
+                if (!(froundPlaceHolder?.Parent is Grid gridParent))
+                    return;
                 var col = Grid.GetColumn(froundPlaceHolder);
                 var row = Grid.GetRow(froundPlaceHolder);
 
@@ -507,8 +506,8 @@ namespace Worm.Ui.Wpf.Designer
                 Grid.SetColumn(uiControl, col);
                 // The control is recorded in the template model and in the visual grid. Both have
                 // to change, or the template and the preview drift apart.
-                emptyPlaceHolder.UiContainer.Items.Add(uiControl.ControlTemplate);
-                SortItems(emptyPlaceHolder.UiContainer);
+                froundPlaceHolder.UiContainer.Items.Add(uiControl.ControlTemplate);
+                SortItems(froundPlaceHolder.UiContainer);
                 gridParent.Children.Add(uiControl);
                 FocusedElement = uiControl;
                 SetProperties(uiControl);
@@ -582,8 +581,11 @@ namespace Worm.Ui.Wpf.Designer
             SelectedTab = TabControl.SelectedIndex;
             var container = FormContainer;
             if (container != null)
-                if (SelectedTab <= container.Items.Count - 1)
-                    CurrentPanel = container.Items.OfType<UiPanel>().ToArray()[SelectedTab];
+            {
+                var panels = container.Items.OfType<UiPanel>().ToArray();
+                if (SelectedTab >= 0 && SelectedTab < panels.Length)
+                    CurrentPanel = panels[SelectedTab];
+            }
             CreateElementList();
         }
         #endregion
