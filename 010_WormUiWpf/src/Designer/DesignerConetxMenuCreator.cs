@@ -122,7 +122,7 @@ namespace Worm.Ui.Wpf.Designer
         {
             // Row and column commands apply only to placeholders inside a WPF Grid. Anything else
             // gets no grid section.
-            if (!(element.Parent is Grid grid)) return;
+            if (!(element?.Parent is Grid grid)) return;
                 
             // The indexes are captured when the menu is built. The click handlers use these values
             // even if the grid changes later.
