@@ -421,15 +421,20 @@ namespace Worm.Ui.Wpf.Designer
 							return;
 
 						PropertyInfo contextPropertyInfo = objectType.GetProperty(contextControl.EditValue.ToString());
+						if (contextPropertyInfo == null)
+							return;
 
 						// The context property is read from the object, and its type replaces
 						// objectType. A collection is reduced to its element type, so its members
-						// are listed.
-						targetObject = contextPropertyInfo.GetValue(_propertyItem.Object, null);
+						// are listed, and its first element supplies the feature definitions.
+						targetObject = contextPropertyInfo.GetValue(propertyItem.Object, null);
 						objectType = contextPropertyInfo.PropertyType;
 
 						if (typeof(System.Collections.IEnumerable).IsAssignableFrom(objectType))
+						{
 							objectType = UiHelper.GetGenericObjectType(objectType);
+							targetObject = (targetObject as System.Collections.IEnumerable)?.Cast<object>().FirstOrDefault();
+						}
 					}
 				}
 
@@ -437,7 +442,7 @@ namespace Worm.Ui.Wpf.Designer
 
 				IEnumerable<string> propNames = properties.Select(propertyInfo => propertyInfo.Name).OrderBy(name => name).AsEnumerable();
 
-				foreach (var prop in properties.Where(p => typeof(IFeatureSet).IsAssignableFrom(p.PropertyType)))
+				foreach (var prop in properties.Where(p => typeof(IFeatureSet).IsAssignableFrom(p.PropertyType) && targetObject != null))
 				{
 					var featureDefs = ((IFeatureSet)prop.GetValue(targetObject, null)).GetDefinitions();
 					// Each feature definition adds a path such as "Features[X].Value" for a
