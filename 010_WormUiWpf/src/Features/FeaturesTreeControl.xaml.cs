@@ -354,7 +354,8 @@ namespace Worm.Ui.Wpf.Features
             var item0 = (TreeViewItemEx)featureTree.SelectedItem;
             var featureDef0 = (FeatureDef)item0.ItemObject;
             if (!string.IsNullOrEmpty(item0.FullName))
-                return "[Features[" + featureDef0.Shortcut + "\\].Value] Like '" + item0.FullName.Replace("'", "''")+"%'";
+                return "([Features[" + featureDef0.Shortcut + "\\].Value] = '" + item0.FullName.Replace("'", "''") +
+                       "' Or [Features[" + featureDef0.Shortcut + "\\].Value] Like '" + item0.FullName.Replace("'", "''") + ".%')";
             return string.Format("[{0}] = '' Or [{0}] Is Null ",
                 "Features[" + featureDef0.Shortcut + "\\].Value");
         }
@@ -533,11 +534,11 @@ namespace Worm.Ui.Wpf.Features
                     if (res.Succeed) _dataGrid.RemoveFeatureColumnAndSave(def);
                     break;
                 case TreeViewItemType.Item:
+                    if (string.IsNullOrEmpty(selectedItem.FullName)) return;
                     if (UiMessageBox.Show("Czy usunąć pozycję słownika" + Environment.NewLine + "'" + def.Shortcut + "." + selectedItem.FullName + "'?", "Usuwanie pozycji słownika", MessageBoxButton.YesNo,
                         MessageBoxImage.Warning) != MessageBoxResult.Yes) return;
-                    // Deleting a value also removes every value starting with its text, including
-                    // its dotted children.
-                    var toDeleteItems = def.Dictionary.Items.Where(di => StringExtension.Like(di.ValueText, selectedItem.FullName + "%")).ToArray();
+                    // Deleting a value also removes its dotted children.
+                    var toDeleteItems = def.Dictionary.Items.Where(di => di.ValueText == selectedItem.FullName || StringExtension.Like(di.ValueText, selectedItem.FullName + ".%")).ToArray();
                     foreach (var item in toDeleteItems)
                     {
                         def.Dictionary.Items.Remove(item);
