@@ -212,6 +212,9 @@ namespace Worm.Ui.Wpf.Forms
                 }
             }
 
+            btnDelContext.IsEnabled = _usersAndRoles.Any(ur => ur.IsChecked && ur.HasContext);
+            btnSave.IsEnabled = _usersAndRoles.Any(ur => ur.IsChecked);
+
             // Rows are not re-read from bindings, so the list is rebound to show the new check
             // states.
             lstUsers.ItemsSource = null;
