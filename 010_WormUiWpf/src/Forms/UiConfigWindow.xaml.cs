@@ -162,7 +162,10 @@ namespace Worm.Ui.Wpf.Forms
                 // A true result means setup failed and the constructor returns early, leaving
                 // DataGrid unset and the window without content.
                 if (SetupGrid(ItemType, ItemsSource))
+                {
+                    Succeed = false;
                     return;
+                }
             }
             // A double-click or Enter both picks the row and closes, while the plain action only
             // raises the pick.
@@ -185,8 +188,6 @@ namespace Worm.Ui.Wpf.Forms
                 UiMessageBox.Show($"Nie znaleziono widoku listy dla typu '{itemType.FullName}'.", "Błąd", MessageBoxButton.OK,
                     MessageBoxImage.Hand);
                 Succeed = false;
-                // Only a missing layout clears Succeed; a failed layout result or a layout without
-                // a grid returns true but leaves Succeed true.
                 return true;
             }
             var r = uiCont.GetResult();

@@ -60,6 +60,7 @@ namespace Worm.Ui.Wpf.UiControls
                 _filter.Arguments[0] = ObjectType.GetProperty(_filter.UiFilter.FieldValue)?.GetValue(chosen, null).ToString();
             };
 
+            if (!window.Succeed) return;
             window.ShowDialog();
         }
 

@@ -879,6 +879,7 @@ namespace Worm.Ui.Wpf.UiControls
                                                               UiHelper.SelectDbObjects(ItemType.FullName, UiDataGridTemplate.ChooseFilter, null, null)
                                                                   .Load(), this, true);
             chooseWindow.ElementChoosed += ChooseItemWindowOnElementChoosed;
+            if (!chooseWindow.Succeed) return;
             chooseWindow.ShowDialog();
             Refresh();
         }
@@ -907,6 +908,7 @@ namespace Worm.Ui.Wpf.UiControls
                 Log.Add(result, result.Fail, false, result.Fail);
                 WaitWindow.EndLongOperation();
             };
+            if (!chooseWindow.Succeed) return;
             chooseWindow.ShowDialog();
         }
 
@@ -2086,6 +2088,7 @@ namespace Worm.Ui.Wpf.UiControls
             var chooserItemSource = GetChooserItemSource(col, FocusedRow);
             var chooseWindow = new UiChooseWindow(ParentForm, chooserItemSource, this, false) {Tag = col};
             chooseWindow.ElementChoosed += ChooseWindowElementChoosed;
+            if (!chooseWindow.Succeed) return;
             chooseWindow.ShowDialog();
         }
 

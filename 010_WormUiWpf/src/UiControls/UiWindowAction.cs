@@ -40,6 +40,7 @@ namespace Worm.Ui.Wpf.UiControls
 				object chosen = null;
 				var choose = new UiChooseWindow(WindowHost.Instance, UiHelper.SelectDbObjects(type.FullName).Load());
 				choose.ElementChoosed += (s, obj) => chosen = obj;
+				if (!choose.Succeed) return null;
 				choose.ShowDialog();
 				return chosen;
 			}
