@@ -124,6 +124,7 @@ namespace Worm.Ui.Wpf.Forms
 		/// </summary>
 		public void CloseForm(bool saved)
 		{
+			ChangesSaved = saved;
 			WindowHost.Instance.CloseForm(this);
 		}
 
