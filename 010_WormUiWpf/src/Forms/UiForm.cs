@@ -141,7 +141,7 @@ namespace Worm.Ui.Wpf.Forms {
 
         public void Show(Action refreshAction = null) {
             _refreshAction = refreshAction;
-            Show();
+            base.Show();
         }
 
         public bool? ShowDialog(Window parentForm, Action refreshAction = null) {
