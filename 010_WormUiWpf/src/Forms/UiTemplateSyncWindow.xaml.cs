@@ -56,8 +56,10 @@ namespace Worm.Ui.Wpf.Forms
 		private IEnumerable<SyncItem> LoadViews()
 		{
 			// LoadViews is an iterator, so the wait window opens only when enumeration starts and
-			// closes only if it runs to the end, which the ToArray in Views ensures.
+			// closes when enumeration ends or is abandoned, which the ToArray in Views ensures.
 			WaitWindow.BeginLongOperation("Ładowanie listy szablonów");
+			try
+			{
 			var result = new Result();
 
 			var dbViewsQuery = UserView.LoadDefaultsViews();
@@ -70,15 +72,19 @@ namespace Worm.Ui.Wpf.Forms
 			{
 				foreach(var viewName in byTemplate)
 				{
-					// Matching goes by view name only, not by template, so equal view names under
-					// different templates resolve to the first match.
-					var xml	= xmlViews.FirstOrDefault(v => v.ViewName == viewName.ViewName);
-					var db	= dbViews.FirstOrDefault(v => v.ViewName == viewName.ViewName);
+					// Matching goes by template and view name, so equal view names under
+					// different templates stay apart.
+					var xml	= xmlViews.FirstOrDefault(v => v.TemplateName == byTemplate.Key && v.ViewName == viewName.ViewName);
+					var db	= dbViews.FirstOrDefault(v => v.TemplateName == byTemplate.Key && v.ViewName == viewName.ViewName);
 					yield return new SyncItem(byTemplate.Key, viewName.ViewName, xml, db);
 				}
 			}
 			Log.Add(result, false);
-			WaitWindow.EndLongOperation();
+			}
+			finally
+			{
+				WaitWindow.EndLongOperation();
+			}
 		}
 
 		private IEnumerable<ViewItem> GetXmlViews(string templateName, Result result)
