@@ -120,8 +120,8 @@ namespace Worm.Ui.Wpf.Forms
 
         private static void ShowWaitWindow()
         {
-            // The window is shown only if exactly one operation is open when the thread starts.
-            if (_operationCounter == 1)
+            // The window is shown only if an operation is still open when the thread starts.
+            if (_operationCounter > 0)
             {
                 WaitCursor();
                 // An operation that finishes within Timeout (default 0.5 s) shows only the wait
