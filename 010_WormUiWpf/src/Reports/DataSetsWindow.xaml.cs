@@ -141,18 +141,21 @@ namespace Worm.Ui.Wpf.Reports
                 _analysisReport.ClearDataSetsCache();
                 _analysisReport.SetDataSource();
                 _analysisReport.Refresh();
-                Close();
             }
+
+            base.OnClosed(e);
         }
 
         protected override void OnClosing(CancelEventArgs e)
         {
             // Any() stops at the first Cancel, so unsaved items after it are not asked about and
             // the window stays open.
-            if (ItemsSource.Where(dsi => dsi.IsChanged).Any(dataSetItem => SaveConfirmation(dataSetItem) == MessageBoxResult.Cancel))
+            if (ItemsSource.Where(dsi => dsi.IsChanged).Any(dataSetItem => SaveConfirmation(dataSetItem) == MessageBoxResult.Cancel || dataSetItem.IsChanged))
             {
                 e.Cancel = true;
             }
+
+            base.OnClosing(e);
         }
 
         private void BtnAddQueryClick(object sender, ItemClickEventArgs e)
@@ -230,7 +233,14 @@ namespace Worm.Ui.Wpf.Reports
                 // Declining the save rebuilds the list from the database, so the edited object
                 // with its unsaved text is dropped.
                 if (result == MessageBoxResult.No)
+                {
                     Init();
+                    if (e.NewItem is DataSetItem targetItem)
+                        lvDataSets.CurrentItem = ItemsSource.FirstOrDefault(dsi => dsi.DataSet.Id == targetItem.DataSet.Id);
+                    if (lvDataSets.CurrentItem is DataSetItem currentItem)
+                        InitQueryEditor(currentItem);
+                    return;
+                }
             }
 
             if (!(e.NewItem is DataSetItem newDataSetItem))
