@@ -169,7 +169,9 @@ public partial class SetParameterFilterWindow : UiBaseWindow
 
         if (selIndex == null)
             return;
-        var dictParame = _dictionaries[selIndex.FieldName];
+        _dictionaries.TryGetValue(selIndex.FieldName, out var dictParame);
+        if (dictParame == null)
+            return;
         var itemKey = val.Binding;
         _dictionaryItems.TryGetValue(itemKey, out var item);
         if (item == null)
@@ -256,7 +258,7 @@ public partial class SetParameterFilterWindow : UiBaseWindow
             ValueMember = "Binding",
             Margin = controlMargin,
             ItemsSource = itemSource,
-            EditValue = allowMulti ? GetFilterMulitValue(filter) : GetFilterValue(filter, filter.FieldType)
+            EditValue = allowMulti ? GetFilterMulitValue(filter) : GetFilterValue(filter)
         };
         if (fromDataTable)
             comboBoxEdit.GotFocus += (sender, e) =>
