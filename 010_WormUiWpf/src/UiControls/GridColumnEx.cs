@@ -171,11 +171,11 @@ namespace Worm.Ui.Wpf.UiControls
 				{ 
 					var fname = FieldName;
 					// When the field name holds no "Features[", the index is -1 and the whole name
-					// less its last character is kept.
+					// is kept.
 					var ind = fname.LastIndexOf("Features[", StringComparison.InvariantCulture);
 					// At index 0 the name is empty; otherwise the dot before "Features[" is
 					// dropped, so "Order.Features[x]" gives "Order".
-					_nestedObjName = fname.Substring(0, ind == 0 ? 0 : ind - 1);
+					_nestedObjName = ind < 0 ? fname : fname.Substring(0, ind == 0 ? 0 : ind - 1);
 				}
 				return _nestedObjName;
 			}
