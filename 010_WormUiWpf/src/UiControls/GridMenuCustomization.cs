@@ -140,8 +140,7 @@ namespace Worm.Ui.Wpf.UiControls
             };
             bbiCalc.ItemClick += (send, ea) =>
             {
-                // A column error stops the loop and closes the wait window, but EndDataUpdate is
-                // not called on that path.
+                // A column error stops the loop, ends the data update and closes the wait window.
                 WaitWindow.BeginLongOperation("Przeliczanie cechy");
                 GridControl.BeginDataUpdate();
                 var result = new Result();
@@ -150,6 +149,7 @@ namespace Worm.Ui.Wpf.UiControls
                 {
                     if (column.HasError)
                     {
+                        GridControl.EndDataUpdate();
                         WaitWindow.EndLongOperation();
                         return;
                     }
