@@ -131,6 +131,9 @@ namespace Worm.Ui.Wpf.UiControls
             {
             }
 
+            if (dataContext == null)
+                return grid;
+
             string index = UiHelper.GetFeatureBindingIndex(binding);
             Type type = dataContext.GetType();
 
