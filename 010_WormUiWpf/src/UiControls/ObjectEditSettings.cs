@@ -91,7 +91,7 @@ namespace Worm.Ui.Wpf.UiControls
             // DbObject values show the member named by FieldName; anything else shows its own
             // ToString.
             if (value is DbObject val)
-                return TypeHelper.GetMemberValue(val, _filter.UiFilter.FieldName).ToString();
+                return TypeHelper.GetMemberValue(val, _filter.UiFilter.FieldName)?.ToString();
 
             return value?.ToString();
         }
