@@ -209,11 +209,16 @@ namespace Worm.Ui.Wpf.UiControls
 					{
 						if(_action != null)
 						{
-							// If Invoke throws, EndLongOperation is skipped and the wait window
-							// stays open.
+							// The wait window is closed even if Invoke throws.
 							WaitWindow.BeginLongOperation("Wywoływanie akcji");
-							result = Invoke(DataContext, null);
-							WaitWindow.EndLongOperation();
+							try
+							{
+								result = Invoke(DataContext, null);
+							}
+							finally
+							{
+								WaitWindow.EndLongOperation();
+							}
 						}
 					}
 					else
@@ -252,12 +257,17 @@ namespace Worm.Ui.Wpf.UiControls
 			{
 				WaitWindow.BeginLongOperation("Wywoływanie akcji");
 			}
-			var result = InvokeScript();
-			if(showWaitWindow)
+			try
 			{
-				WaitWindow.EndLongOperation();
+				return InvokeScript();
 			}
-			return result;
+			finally
+			{
+				if(showWaitWindow)
+				{
+					WaitWindow.EndLongOperation();
+				}
+			}
 		}
 
 		/// <summary>Inicjalizuje skrypt.
@@ -314,11 +324,11 @@ namespace Worm.Ui.Wpf.UiControls
 			}
 			if(_action == null)
 			{
-				return result.AddError("Nie znaleziono metody " + _uiAction.Binding + " w " + _invokeContext.GetType().Name);
+				return result.AddError("Nie znaleziono metody " + _uiAction.Binding + " w " + _invokeContext?.GetType().Name);
 			}
-			// Script methods are always invoked without arguments, so the Action<string> overload
-			// would fail here.
-			result.Data = _action.Invoke(_invokeContext, null);
+			// The Action<string> overload receives Update; other script methods are invoked
+			// without arguments.
+			result.Data = _action.Invoke(_invokeContext, _action.GetParameters().Length == 1 ? new object[] { new Action<string>(Update) } : null);
 			if(result.Data is not null)
 			{
 				// A Result returned by the script is merged in; any other non-null value is
@@ -490,6 +500,8 @@ namespace Worm.Ui.Wpf.UiControls
 		private Tuple<Result, bool> InvokeGridAction()
 		{
 			WaitWindow.BeginLongOperation("Wywoływanie akcji");
+			try
+			{
 			// Editing in progress is committed first so that the action sees the values as they
 			// were edited.
 			_dataGrid.PostEditor();
@@ -544,8 +556,12 @@ namespace Worm.Ui.Wpf.UiControls
 			// refresh.
 			_dataGrid.MoveNextRow();
 			_dataGrid.MovePrevRow();
-			WaitWindow.EndLongOperation();
 			return new Tuple<Result, bool>(result, confirmed);
+			}
+			finally
+			{
+				WaitWindow.EndLongOperation();
+			}
 		}
 
 		/// <summary>Pobiera wynik wywołania akcji.</summary>
