@@ -328,6 +328,11 @@ namespace Worm.Ui.Wpf.UiControls
                 var rProperty = TypeHelper.GetMemberByPath(rightSrc.GetType(), swap ? lProp : rProp, rightSrc) as PropertyInfo;
                 var lst = swap ? rProp : lProp;
                 var lProperty = TypeHelper.GetMemberByPath(leftDst.GetType(), lst, leftDst) as PropertyInfo;
+                if (lProperty == null)
+                {
+                    UiMessageBox.Show($"DST property not found.\r\n{onAddExpression}", nameof(TryCopyObjectPropertyValue), MessageBoxButton.OK, MessageBoxImage.Error);
+                    return false;
+                }
 
                 // Nullable wrappers are ignored here, so an int? target accepts an int source and
                 // the reverse.
