@@ -55,7 +55,7 @@ namespace Worm.Ui.Wpf.UiControls
         /// chosen value then becomes the column's AutoFilterValue and no record property is
         /// written.
         /// </summary>
-        private const int FilterRowHandle = -2147483645;
+        private static readonly int FilterRowHandle = DevExpress.Xpf.Grid.DataControlBase.AutoFilterRowHandle;
 
         private bool _allowReloadData = true;
         protected internal new DevExpress.Xpf.Grid.GridControl DataGrid;
@@ -397,7 +397,7 @@ namespace Worm.Ui.Wpf.UiControls
             {
                 _featurePanel = new UiLayoutPanel
                 {
-                    Content = new FeaturesTreeControl(this),
+                    Content = FeatTreeControl ?? (FeatTreeControl = new FeaturesTreeControl(this)),
                     Name = "featurePanel",
                     PanelName = HostPanels.Feature,
                     Caption = "Grupuj według cech",
@@ -685,7 +685,7 @@ namespace Worm.Ui.Wpf.UiControls
         protected void CreatePanelControls()
         {
             TableSettings = new GridColumnChooserControl(this);
-            if (IsFeatureable)
+            if (IsFeatureable && FeatTreeControl == null)
                 FeatTreeControl = new FeaturesTreeControl(this);
             if (IsAttachable)
                 AttachmentTabControl = new AttachmentTab(false);
@@ -1620,9 +1620,12 @@ namespace Worm.Ui.Wpf.UiControls
                 var uitWindow = uit
                     .GetTemplate(uitAction.UitTemplateName)
                     .Create<Window>(dataContext, result, true);
-                // If template creation fails, the result is not logged.
+                // If template creation fails, the result is logged and no window is shown.
                 if (result.Fail)
+                {
+                    Log.Add(result);
                     return;
+                }
                 uitWindow?.Show();
             }
 
