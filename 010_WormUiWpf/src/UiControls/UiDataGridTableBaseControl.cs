@@ -275,8 +275,12 @@ namespace Worm.Ui.Wpf.UiControls {
             if ( this.SelectedRows.Count > 0 ) {
                 var reports = this.ControlTemplate.Container.ObjectName.LoadPrints().ToArray();
                 // An empty name picks the first report. If nothing matches or no reports exist,
-                // report is null and reading report.Name throws.
+                // report is null and only an error is logged.
                 var report = GetReport( reports, name );
+                if ( report is null ) {
+                    Log.Add( new Result().AddError( "Brak zdefiniowanych wydruków." ), true, false );
+                    return;
+                }
                 Log.Add( ReportHelper.QuickPrint(this.SelectedRows, report.Name, default, default, default, report.Container ), true, true );
                 return;
             }
