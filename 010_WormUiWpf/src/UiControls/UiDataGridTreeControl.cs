@@ -116,7 +116,8 @@ namespace Worm.Ui.Wpf.UiControls
             // Expands the ancestors of the target node before selecting it, so a row inside a
             // collapsed branch becomes visible; a handle with no node or a root node skips
             // expansion.
-            this.TreeListView.GetNodeByRowHandle(rowHandle)?.ParentNode?.ExpandAll();
+            for (var node = this.TreeListView.GetNodeByRowHandle(rowHandle)?.ParentNode; node != null; node = node.ParentNode)
+                node.IsExpanded = true;
             base.SetRowSelectedByRowHandle(rowHandle);
         }
         public override Int32[] GetSelectedRowHandles()
@@ -361,8 +362,8 @@ namespace Worm.Ui.Wpf.UiControls
         }
         internal protected override void AllowEditingChanged(Boolean isEditing)
         {
-            // Dragging rows is permitted exactly when editing is allowed.
-            this.AllowDragDropRecords(isEditing);
+            // Dragging rows is permitted when editing is allowed on a tree set up for drag and drop.
+            this.AllowDragDropRecords(isEditing && this.TreeListView.AllowDrop);
         }
         private Boolean AllowDragDropRecords(Boolean allow)
         {
@@ -410,11 +411,11 @@ namespace Worm.Ui.Wpf.UiControls
                 Boolean succeed;
                 ITreeLine targetObject;
                 // A drop is accepted only onto an ITreeLine target that agrees to become parent of
-                // all dragged records; anything else shows no move effect.
+                // all dragged records; anything else is handled here and shows no move effect.
                 succeed = ((targetObject = args.TargetRecord as ITreeLine) != null &&
                            targetObject.CanBeParentOf(dob).Succeed);
 
-                args.Handled = succeed;
+                args.Handled = true;
                 args.Effects = succeed ? DragDropEffects.Move : DragDropEffects.None;
             };
         }
