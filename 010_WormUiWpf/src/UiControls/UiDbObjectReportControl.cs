@@ -116,7 +116,7 @@ namespace Worm.Ui.Wpf.UiControls
         protected override bool SetFilters()
         {
             // In preview mode the filter dialog result is ignored and the layout is always saved.
-            if (!IsPreviewMode && !base.SetFilters())
+            if (!base.SetFilters() && !IsPreviewMode)
                 return false;
 
             SaveReport();
