@@ -54,8 +54,10 @@ namespace Worm.Ui.Wpf.UiControls.UiGauge
         protected static GaugeModel GetModel(GaugeModelBase actualModel,
             string baseModelName)
         {
-            // Removing the prefix must leave an exact enum name; otherwise Enum.Parse throws.
+            // Removing the prefix and the "Model" suffix must leave an exact enum name; otherwise Enum.Parse throws.
             var modelName = actualModel.GetType().Name.Replace(baseModelName, "");
+            if (modelName.EndsWith("Model"))
+                modelName = modelName.Substring(0, modelName.Length - "Model".Length);
             return (GaugeModel)Enum.Parse(typeof(GaugeModel), modelName);
         }
     }
