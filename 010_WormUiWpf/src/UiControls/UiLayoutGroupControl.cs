@@ -222,7 +222,11 @@ namespace Worm.Ui.Wpf.UiControls
             var uiViewControl = groupControl.Template
             .Children.OfType<UiViewControl>()
             .FirstOrDefault();
+            if (uiViewControl == null)
+                return;
             var newView = UserView.LoadUserViews(null).FirstOrDefault(v => v.ViewName == (string.IsNullOrEmpty(uiViewControl.FullViewName) ? uiViewControl.Name : uiViewControl.FullViewName));
+            if (newView == null)
+                return;
             WindowHost.Instance.LoadView(newView.Container.ObjectName, newView.Container.Name, false, null, null);
         }
         /// <summary>
@@ -230,6 +234,8 @@ namespace Worm.Ui.Wpf.UiControls
         /// </summary>
         private void ParamsOnClick(object sender, MouseButtonEventArgs e)
         {
+            if (_childBar == null)
+                return;
             var button = (GroupBoxButtonSet)sender;
             var pop = (BarPopup)button.Content;
             pop.PopupContent = _childBar;
