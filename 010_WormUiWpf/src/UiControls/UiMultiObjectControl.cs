@@ -168,8 +168,13 @@ namespace Worm.Ui.Wpf.UiControls
         void SetUiMultiObjectBinding(string binding)
         {
             if (_objects == null) return;
-            // An empty list leaves the previous text and items unchanged.
-            if (!_objects.Cast<object>().Any()) return;
+            // An empty list clears the text and items.
+            if (!_objects.Cast<object>().Any())
+            {
+                _comboBoxEdit.EditValue = "";
+                SetItems(binding);
+                return;
+            }
 
             var displays = new System.Collections.Generic.List<string>();
 
