@@ -120,10 +120,10 @@ namespace Worm.Ui.Wpf.UiControls
       get
       {
         ReadOnlyCells selectedCells = PivotGrid.MultiSelection.SelectedCells;
-        // Every selected cell value goes through Convert.ToDecimal, so each must be numeric or
-        // convertible; a null cell value counts as zero. The sum is worked out before the count
+        // Every selected cell value goes through Convert.ToDecimal; a null cell value, or one that
+        // cannot be converted, counts as zero. The sum is worked out before the count
         // check, so it runs even when the result is thrown away.
-        var sum = selectedCells.Sum( cell => Convert.ToDecimal( PivotGrid.GetCellValue( cell.X, cell.Y ) ) );
+        var sum = selectedCells.Sum( cell => ToDecimalOrZero( PivotGrid.GetCellValue( cell.X, cell.Y ) ) );
 
         // With one cell or none selected the summary bar stays empty; only a selection of two or
         // more cells shows a count and a sum.
@@ -133,6 +133,22 @@ namespace Worm.Ui.Wpf.UiControls
         }
 
         return string.Format( "Zaznaczone komórki:{0}; suma:{1}", selectedCells.Count, sum );
+      }
+    }
+
+    static decimal ToDecimalOrZero( object value )
+    {
+      try
+      {
+        return Convert.ToDecimal( value );
+      }
+      catch (FormatException)
+      {
+        return 0;
+      }
+      catch (InvalidCastException)
+      {
+        return 0;
       }
     }
     #endregion
@@ -201,6 +217,7 @@ namespace Worm.Ui.Wpf.UiControls
           // subscribe it twice.
           ChartControl.BoundDataChanged -= ChartControlOnBoundDataChanged;
           ChartControl.BoundDataChanged += ChartControlOnBoundDataChanged;
+          ChartControl.CustomDrawSeriesPoint -= ChartControlOnCustomDrawSeriesPoint;
           ChartControl.CustomDrawSeriesPoint += ChartControlOnCustomDrawSeriesPoint;
 
           Core.UiChart uiChart = UiPivotGridTemplate.Chart;
@@ -1254,8 +1271,6 @@ namespace Worm.Ui.Wpf.UiControls
 
       if (dropInfo is null) return;
 
-      WaitWindow.BeginLongOperation( "Trwa dodawanie pola do widoku.", false );
-
       // Only the four header areas accept a field.
       if (dropInfo.DropArea != FieldArea.FilterArea && dropInfo.DropArea != FieldArea.RowArea && dropInfo.DropArea != FieldArea.DataArea && dropInfo.DropArea != FieldArea.ColumnArea)
       {
@@ -1266,6 +1281,8 @@ namespace Worm.Ui.Wpf.UiControls
       {
         return;
       }
+
+      WaitWindow.BeginLongOperation( "Trwa dodawanie pola do widoku.", false );
 
       switch (dropInfo.DropArea)
       {
