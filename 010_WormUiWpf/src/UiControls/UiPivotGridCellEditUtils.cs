@@ -143,17 +143,15 @@ namespace Worm.Ui.Wpf.UiControls
                     var subCnt = ds[i][field];
                     if (UiHelper.IsIntegerType(fieldType))
                     {
-                        // For integer fields the ratio is rounded to an int before scaling, so 0.2
-                        // becomes 0 and that row stays as it was.
-                        var cnt = Convert.ToInt32(
-                            diff == newValue
+                        // For integer fields the ratio stays decimal and only the scaled result is
+                        // rounded to an int.
+                        var cnt = diff == newValue
                                 ? diff / ds.RowCount
-                                : diff / oldValue
-                        );
+                                : diff / oldValue;
                         var subCntInt = Convert.ToInt32(subCnt);
                         ds[i][field] = subCntInt == 0
-                            ? cnt
-                            : subCntInt * (1 + cnt);
+                            ? Convert.ToInt32(cnt)
+                            : Convert.ToInt32(subCntInt * (1 + cnt));
                     }
                     else
                     {
