@@ -469,20 +469,18 @@ namespace Worm.Ui.Wpf.UiControls
         private static BaseEditSettings CreateQueryFilterItem(UiFilter uiFilter)
         {
             UiComboBoxValue[] itemsSource;
+            Dictionary<string, string> dictionary;
 
             try
             {
                 itemsSource = FilterHelper.GetItemSource(uiFilter, uiFilter.DataSet).ToArray();
+                dictionary = itemsSource.ToDictionary(k => k.Binding, v => v.Text);
             }
             catch (Exception ex)
             {
                 Log.Add(new Result().AddError(ex));
                 return new ErrorEditSettings();
             }
-
-            // Outside the try, so a repeated Binding value throws to the caller instead of showing
-            // the error editor.
-            var dictionary = itemsSource.ToDictionary(k => k.Binding, v => v.Text);
 
             var cbEditSettings = CreateCbEditSettings(dictionary);
             if (uiFilter.UseAdvancedSearch)
