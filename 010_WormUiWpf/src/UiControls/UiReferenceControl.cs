@@ -148,7 +148,9 @@ namespace Worm.Ui.Wpf.UiControls
                 : TypeHelper.GetMemberValue(DataContext, UiReferenceTemplate.NestedBinding) as IFeaturable;
             if (iFObject == null) return false;
             // The feature is cleared through its text value before the editor is reset.
-            iFObject.Features[context].ValueText = null;
+            var feature = iFObject.Features[context];
+            if (feature == null) return false;
+            feature.ValueText = null;
             if (buttonEdit == null) return false;
             buttonEdit.DataContext = Value = null;
             View?.Refresh();
