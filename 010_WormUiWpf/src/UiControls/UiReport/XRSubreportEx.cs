@@ -69,8 +69,11 @@ namespace Worm.Ui.Wpf.UiControls.UiReport
                 // open.
                 reportHolder.ReportSource = new XtraReport();
             }
-            IDesignForm designForm = null;
-            designForm.OpenReport(reportHolder.ReportSource);
+            using (var designForm = new XRDesignForm())
+            {
+                designForm.OpenReport(reportHolder.ReportSource);
+                designForm.ShowDialog();
+            }
         }
 
 
