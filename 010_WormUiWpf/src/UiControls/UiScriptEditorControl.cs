@@ -121,6 +121,7 @@ namespace Worm.Ui.Wpf.UiControls
         {
             if (dataContext != null)
             {
+                DataContext = dataContext;
                 _editor.DataContext = dataContext;
                 // Calls the handler directly because setting DataContext to the same object raises
                 // no change event.
