@@ -121,6 +121,7 @@ namespace Worm.Ui.Wpf.UiControls
 
 		protected override void OnIsKeyboardFocusWithinChanged(DependencyPropertyChangedEventArgs e)
 		{
+			base.OnIsKeyboardFocusWithinChanged(e);
 			if (SelectionCounter > 1)
 				return;
 			SelectAll();
