@@ -299,6 +299,8 @@ namespace Worm.Ui.Wpf.UiControls
                 // wrap.
                 var rRes = TimeSpan.Parse(referingObjectTime) + TimeSpan.Parse(_oldPickerValue) -
                            TimeSpan.Parse(referingObjectOldTime);
+                if (rRes < TimeSpan.Zero)
+                    rRes += TimeSpan.FromDays(1);
 
                 var rHour = rRes.Hours < 10 ? $"0{rRes.Hours}" : rRes.Hours.ToString();
                 var rMin = rRes.Minutes < 10 ? $"0{rRes.Minutes}" : rRes.Minutes.ToString();
@@ -349,7 +351,10 @@ namespace Worm.Ui.Wpf.UiControls
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return TimeSpan.Parse(value.ToString());
+            var text = value?.ToString();
+            if (text != null && text.Contains(":") && TimeSpan.TryParse(text, out var span))
+                return span;
+            return Binding.DoNothing;
         }
     }
 }
