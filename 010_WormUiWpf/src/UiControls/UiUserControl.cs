@@ -157,7 +157,7 @@ namespace Worm.Ui.Wpf.UiControls
             //NULL
             if (contextType != null && resultValue == null)
             {
-                var leftPropertyType = contextType.GetProperty(left).PropertyType;
+                var leftPropertyType = ((PropertyInfo)contextType.GetMemberByPath(left)).PropertyType;
                 bool isNullable = leftPropertyType.IsGenericType && leftPropertyType.GetGenericTypeDefinition() == typeof(Nullable<>);
                 return $"{left}{(isNullable ? " IS NULL" : "=" + leftPropertyType.DefaultValue())}";
             }
