@@ -72,9 +72,9 @@ namespace Worm.Ui.Wpf
                 if (WindowHost.Instance == null)
                     return DefaultTheme;
 
-                // The application theme name is looked up among the display-name keys; an unknown
+                // The application theme name is matched against each theme's name; an unknown
                 // name yields the default theme.
-                return _current ?? (_current = GetUiTheme(DevExpress.Xpf.Utils.Themes.GlobalThemeHelper.Instance.ApplicationThemeName));
+                return _current ?? (_current = GetUiThemeByThemeName(DevExpress.Xpf.Utils.Themes.GlobalThemeHelper.Instance.ApplicationThemeName));
             }
 
             set
@@ -82,6 +82,15 @@ namespace Worm.Ui.Wpf
                 _current = value;
                 DevExpress.Xpf.Utils.Themes.GlobalThemeHelper.Instance.ApplicationThemeName = _current.Theme.Name;
             }
+        }
+
+        private static UiTheme GetUiThemeByThemeName(string themeName)
+        {
+            foreach (var uiTheme in UiThemes.Values)
+                if (uiTheme.Theme.Name == themeName)
+                    return uiTheme;
+
+            return DefaultTheme;
         }
 
         public static UiTheme GetUiTheme(string themeName)
