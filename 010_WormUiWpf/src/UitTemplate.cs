@@ -88,8 +88,8 @@ namespace Worm.Ui.Wpf
                                     if (reader.Name == "x:Name" && reader.LocalName == "Name")
                                     {
                                         // Names on elements the WPF schema cannot resolve, such as
-                                        // custom types, get no field, so SetFieldsValues reports
-                                        // them as missing.
+                                        // custom types, get no field here; SetFieldsValues skips
+                                        // them unless the code declares the field itself.
                                         if (xamlType != null)
                                             members.Add(reader.Value, xamlType.UnderlyingType);
                                         // Stops scanning this element's attributes after x:Name,
@@ -231,16 +231,14 @@ namespace Worm.Ui.Wpf
             where T : FrameworkElement
         {
             var type = control.GetType();
-            // Every named element must have a public field of the same name on the compiled type;
-            // the first one missing fails the whole creation.
+            // Each named element is set into the public field of the same name on the compiled
+            // type. A name no field declares (a plain Name, or x:Name on a type the schema cannot
+            // resolve) is not used by the code, so it is skipped.
             foreach (var item in (INameScopeDictionary)writer.RootNameScope)
             {
                 var field = type.GetField(item.Key);
                 if (field == null)
-                {
-                    result.AddError($"Nie znaleziono pola o nazwie '{item.Key}' w obiekcie '{type}'");
-                    return false;
-                }
+                    continue;
 
                 field.SetValue(control, item.Value);
             }
