@@ -407,7 +407,9 @@ namespace Worm.Ui.Wpf {
                 var enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapsource));
                 enc.Save(outStream);
-                bitmap = new Bitmap(outStream);
+                using (var streamBitmap = new Bitmap(outStream)) {
+                    bitmap = new Bitmap(streamBitmap);
+                }
             }
             return bitmap;
         }
