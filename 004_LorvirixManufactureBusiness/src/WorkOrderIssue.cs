@@ -717,8 +717,8 @@ namespace Lorvirix.Manufacture.Business
         public HmDocumentLine CreateHmDocumentLine(Store store, bool addScrapQty = true, double? quantity = null)
         {
             // The sign follows direction: consumed materials (Input) go out as negative quantity,
-            // products come in as positive. An explicit quantity bypasses IssueQty and ScrapQty
-            // but is still negated for Input, e.g. quantity 5 on an input gives -5.
+            // products come in as positive. An explicit quantity bypasses IssueQty, ScrapQty and
+            // the sign, so the caller gives it signed, e.g. -5 for a lot issued from an input.
             var line = Item.CreateHmDocumentLine(store,
                 quantity ?? (Convert.ToDouble(IssueQty) + (addScrapQty ? Convert.ToDouble(ScrapQty) : 0)) *
                 (Input ? -1 : 1));
