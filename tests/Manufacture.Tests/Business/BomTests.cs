@@ -46,6 +46,26 @@ namespace Manufacture.Tests.Business
         }
 
         [Fact]
+        public void MergeBomAddsTheDefaultBomsMissingLinesToThisBomAtItsBatch()
+        {
+            Item product = NewItem(ItemType.Manufacture), a = NewItem(), b = NewItem();
+            BOM defaultBom = NewBom(product, 10, (a, 3), (b, 1)), other = NewBom(product, 20, (a, 6));
+            try
+            {
+                Assert.True(other.MergeBOM().Succeed);
+
+                Assert.Equal(2m, Qty(BOM.Get(other.Id), b));
+                Assert.Single(BOM.Get(defaultBom.Id).Lines, l => l.ItemId == b.Id && l.Input);
+            }
+            finally
+            {
+                // The demo version's thirty base BOMs are shared by the collection.
+                Assert.True(BOM.Get(other.Id).Delete().Succeed);
+                Assert.True(BOM.Get(defaultBom.Id).Delete().Succeed);
+            }
+        }
+
+        [Fact]
         public void ProcessIsSavedWithItsOperations()
         {
             var center = new WorkCenter { Shortcut = Code("WC"), Name = "Stanowisko" };

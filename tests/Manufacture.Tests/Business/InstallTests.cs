@@ -31,6 +31,8 @@ namespace Manufacture.Tests.Business
             Assert.Equal(10, Event.All().Count());
             Assert.All(Enum.GetValues(typeof(SerialStateType)).Cast<SerialStateType>().Where(t => t != SerialStateType.None), t => Assert.NotNull(SerialState.Get(t)));
             Assert.False(Location.GetOrCreateSystem().IsNew);
+            // A database installed without stores has no store keys, and its lists are empty.
+            Assert.Empty(new Lorvirix.Manufacture.Business.Settings { Dictionary = new System.Collections.Generic.Dictionary<string, Setting>() }.ProductStores);
 
             // A second install (an upgrade of the same version) keeps one of each.
             Assert.True(WormModule.InstallModules().Succeed);

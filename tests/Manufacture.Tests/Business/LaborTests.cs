@@ -88,6 +88,14 @@ namespace Manufacture.Tests.Business
         public void UpdateEmployeesLabors_CopiesTheWorkOrderLaborOntoItsEmployeeLabors()
         {
             var plant = new LaborPlant("LAB");
+            // A time sheet that books the routing line's labour, saved again after a failed save, books it once.
+            var sheet = new TimeSheet { SheetDate = new DateTime(2026, 3, 5), WorkOrder = plant.WorkOrder, WorkCenter = plant.WorkCenter, Shift = new string('x', 151) };
+            sheet.RoutingLines.Single().ToIssue = true;
+            Assert.True(sheet.Save().Fail);
+            sheet.Shift = null;
+            Ok(sheet.Save());
+            Assert.Equal(new[] { 10m }, WorkOrderLabor.Select(plant.Routing).Load().Select(l => l.LaborQty));
+
             var employee = Hire("L1", null);
             var labor = new WorkOrderLabor { WorkOrderLine = plant.Line, RoutingLine = plant.Routing, LaborQty = 4, StartDate = new DateTime(2026, 3, 2, 6, 0, 0) };
             labor.EmployeeLabors.Add(new EmployeeLabor { WorkOrderLabor = labor, Employee = employee, WorkCenter = plant.WorkCenter, Quantity = 4 });

@@ -35,6 +35,37 @@ namespace Manufacture.Tests.Business
 
             var demand = DbObject<SubManufacture>.All().Load().Single(s => s.ManufactureParentId == plan.Id);
             Assert.Equal((semi.Id, 22m, 22m, semiBom.Id), (demand.ItemId, demand.PlanQty, demand.RequiredQty, demand.BomId));
+
+            // Stock that covers the demand leaves none stored when the plan line's demand is made again.
+            foreach (var store in DbObject<Store>.All().Load())
+                Ok(new LotGroup { Shortcut = BusinessDatabase.Code("L"), ArticleId = semi.ArticleId.Value, StoreId = store.Id, Quantity = 100, Date = System.DateTime.Today }.Save());
+            Ok(plan.CreateSubManufactures());
+            Assert.Equal(0m, DbObject<SubManufacture>.All().Load().Single(s => s.ManufactureParentId == plan.Id).RequiredQty);
+        }
+
+        [Fact]
+        public void PlanLineComponentsUnderAPhantomTakeThePhantomsQuantity()
+        {
+            Item product = BusinessDatabase.NewItem(ItemType.Manufacture), phantom = BusinessDatabase.NewItem(ItemType.Phantom), component = BusinessDatabase.NewItem();
+            var phantomBom = new PhantomBOM { Item = phantom, BatchSize = 2 };
+            Ok(phantomBom.Save());
+            phantomBom.AddLine(component, 3);
+            var phantomBase = new BOM { Type = BOMType.BaseBOM, BatchSize = 1, Item = phantom };
+            Ok(phantomBase.Save());
+            var productBom = BusinessDatabase.NewBom(product, 5, (Item.Get(phantom.Id), 4));
+            var plan = Lorvirix.Manufacture.Business.Manufacture.Get(BusinessDatabase.NewPlanLine(product, 10).Id);
+            try
+            {
+                // 10 of the product need 10 × 4 / 5 = 8 of the phantom, and those 8 × 3 / 2 = 12 of its component.
+                Assert.Equal(12m, plan.Components.Single(c => c.ItemId == component.Id).RequiredQty);
+            }
+            finally
+            {
+                // The demo version's thirty base BOMs are shared by the collection.
+                Ok(plan.Delete());
+                Ok(BOM.Get(productBom.Id).Delete());
+                Ok(BOM.Get(phantomBase.Id).Delete());
+            }
         }
 
         private static Contractor NewSupplier()

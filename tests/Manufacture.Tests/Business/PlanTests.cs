@@ -28,6 +28,30 @@ namespace Manufacture.Tests.Business
         }
 
         [Fact]
+        public void ProductAddedWithItsSubManufactureGetsEachSemiProductOnce()
+        {
+            Item product = NewItem(ItemType.Manufacture), semi = NewItem(ItemType.Manufacture);
+            BOM semiBom = NewBom(semi, 1, (NewItem(), 1)), productBom = NewBom(product, 1, (semi, 2));
+            var autoAdd = ManufactureModule.Settings.AutoAddSubManufactureToPlan;
+            ManufactureModule.Settings.AutoAddSubManufactureToPlan = true;
+            var plan = NewPlanLine(product, 3);
+            var children = DbObject<Plan>.Where(m => m.ManufactureParentId == plan.Id).Load().ToList();
+            try
+            {
+                Assert.Equal(new[] { semi.Id }, children.Select(m => m.ItemId));
+            }
+            finally
+            {
+                // The demo version's thirty base BOMs and plan lines are shared by the collection.
+                ManufactureModule.Settings.AutoAddSubManufactureToPlan = autoAdd;
+                children.ForEach(m => Assert.True(m.Delete().Succeed));
+                Assert.True(Plan.Get(plan.Id).Delete().Succeed);
+                Assert.True(BOM.Get(productBom.Id).Delete().Succeed);
+                Assert.True(BOM.Get(semiBom.Id).Delete().Succeed);
+            }
+        }
+
+        [Fact]
         public void SalesOrderLinesOfAnArticleMakeOnePlanLineLinkedToThem()
         {
             var item = NewItem(ItemType.Manufacture);

@@ -108,10 +108,14 @@ namespace Manufacture.Tests.Business
             // The window lists the store's lots (Hydra.Forte.Lot) and builds the allocation from the chosen row.
             var listed = DbObject<global::Hydra.Forte.Lot>.Where(l => l.ArticleId == a.ArticleId && l.StoreId == lot.StoreId && l.Available > 0).Where(l => l.Accepted == 1).Load().Single();
             line.LotIssues.Add(new LotIssue { Article = listed.Article, Quantity = 6, LotGroup = listed, StoreId = listed.StoreId });
+            // 4 reserved in stock and 5 as a resource: the issue of 6 takes the stock's 4, then 2 of the resource's.
+            Assert.True(BOMLineRes.CreateReservation(line, 4, LineResType.Warehouse).Succeed);
+            Assert.True(BOMLineRes.CreateReservation(line, 5, LineResType.OnlyResource).Succeed);
             var issued = WorkOrder.CreateIssue(new[] { line }, true, false);
 
             Assert.True(issued.Succeed, issued.ToString());
             Assert.Equal(6, BOMLine.Get(line.Id).IssueQty);
+            Assert.Equal(new[] { 3m }, DbObject<BOMLineRes>.Where(r => r.BOMLineId == line.Id).Load().Select(r => r.Quantity));
             var lotIssue = DbObject<LotIssue>.Where(li => li.LotGroupShortcut == lot.Shortcut).Load().Single();
             Assert.Equal((6m, lot.StoreId), (lotIssue.Quantity, lotIssue.StoreId));
             Assert.Equal(6, DbObject<HMDocumentLot>.Where(l => l.Lot == lot.Shortcut).Load().Single().Quantity);
