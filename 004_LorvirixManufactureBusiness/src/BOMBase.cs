@@ -784,7 +784,7 @@ namespace Lorvirix.Manufacture.Business
         /// Walks the structure recursively and sums material, sub-structure and routing costs for
         /// one batch. The depth cap guards against cyclic references.
         /// </summary>
-        private static decimal SetEstimatedCost(IBOM bom, int level = 0)
+        private static decimal CalculateEstimatedCost(IBOM bom, int level = 0)
         {
             decimal estimatedCost = 0.0M;
             if (level > 99)
@@ -810,14 +810,14 @@ namespace Lorvirix.Manufacture.Business
                     }
                     else
                     {
-                        var parentBom = bomLine.Item.DefaultBOM;
-                        if (parentBom != null)
+                        var subBom = bomLine.Item.DefaultBOM;
+                        if (subBom != null)
                         {
-                            var estimatedCostDefaultBom = SetEstimatedCost(parentBom, level + 1);
+                            var estimatedCostDefaultBom = CalculateEstimatedCost(subBom, level + 1);
                             // The sub-structure's cost for one of its own batches is scaled to the
                             // quantity used here. For example, a sub-cost of 50 for batch 10 with
                             // IssuePlanQty 4 gives 20.
-                            estimatedCost += parentBom.BatchSize > 0 ? bomLine.IssuePlanQty * estimatedCostDefaultBom / parentBom.BatchSize : 0;
+                            estimatedCost += subBom.BatchSize > 0 ? bomLine.IssuePlanQty * estimatedCostDefaultBom / subBom.BatchSize : 0;
                         }
                     }
                 }
@@ -854,11 +854,11 @@ namespace Lorvirix.Manufacture.Business
                 {
                     // Phantom lines not expanded into lines of this structure are costed through
                     // the item's phantom structure with the same per-batch scaling.
-                    var parentBom = bomLine.Item.PhantomBOM;
-                    if (parentBom != null)
+                    var phantomBom = bomLine.Item.PhantomBOM;
+                    if (phantomBom != null)
                     {
-                        var estimatedCostDefaultBom = SetEstimatedCost(parentBom, level + 1);
-                        estimatedCost += parentBom.BatchSize > 0 ? bomLine.IssuePlanQty * estimatedCostDefaultBom / parentBom.BatchSize : 0;
+                        var subBomCost = CalculateEstimatedCost(phantomBom, level + 1);
+                        estimatedCost += phantomBom.BatchSize > 0 ? bomLine.IssuePlanQty * subBomCost / phantomBom.BatchSize : 0;
                     }
                 }
             }
@@ -1705,7 +1705,7 @@ namespace Lorvirix.Manufacture.Business
             IsTemp = false;
             // Cost and labour time are recalculated on every save, so stored values follow the
             // current lines.
-            EstimatedCost = SetEstimatedCost(this);
+            EstimatedCost = CalculateEstimatedCost(this);
             LaborTime = GetLaborTime(BatchSize);
             if (Type == BOMType.BaseBOM)
             {

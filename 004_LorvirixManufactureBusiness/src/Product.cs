@@ -163,9 +163,7 @@ namespace Lorvirix.Manufacture.Business
 
                     foreach (var workOrderLine in workOrderLines)
                     {
-                        // Despite the name, this is the quantity still to be completed on the
-                        // line.
-                        var completedQty = workOrderLine.PlanQty - workOrderLine.CompletedQty;
+                        var remainingQty = workOrderLine.PlanQty - workOrderLine.CompletedQty;
 
                         var lines = workOrderLine.BOM.LinesTree.Where(bomLine => bomLine.Item.Type == ItemType.Manufacture).ToArray();
 
@@ -176,7 +174,7 @@ namespace Lorvirix.Manufacture.Business
                             // quantity; for example, with 6 remaining, 4 per line and a batch size
                             // of 2, the quantity becomes 12. The BOM line objects themselves are
                             // changed.
-                            line.Quantity = completedQty * line.Quantity / workOrderLine.BOM.BatchSize;
+                            line.Quantity = remainingQty * line.Quantity / workOrderLine.BOM.BatchSize;
                             _subManufactureBomLines.Add(line);
                         }
                     }

@@ -91,13 +91,13 @@ namespace Lorvirix.Manufacture.Business
             // Splits decimal hours into parts, e.g. 1.5125 gives 1 h 30 min 45 s 0 ms. Each part
             // is rounded to 5 places before truncation so a value such as 44.99999 seconds is not
             // cut down to 44.
-            var rows = IntFromDecimal(GetRounded(value, 5));
+            var hours = IntFromDecimal(GetRounded(value, 5));
             var minutes = IntFromDecimal(GetRounded(MinutesFromDecimal(value), 5));
             var seconds = IntFromDecimal(GetRounded(SecondsFromDecimal(value), 5));
             var milisiconds = IntFromDecimal(GetRounded(MilisecondsFromDecimal(value), 5));
 
             // Hours go in the hours argument, so 25 h overflows into 1 day 1 h.
-            return new TimeSpan(0, rows, minutes, seconds, milisiconds);
+            return new TimeSpan(0, hours, minutes, seconds, milisiconds);
         }
         public static string DataBaseTimeSpan(decimal value)
         {

@@ -1641,56 +1641,55 @@ namespace Lorvirix.Manufacture.Schedule
 
       timeline.BeginUpdate();
 
-      var firstBrick = targetBrick;
-      var routingLine = targetBrick.Ex.RoutingLine;
-      // The names are reversed. firstBrick walks forward to the last same-process part, and
-      // lastBrick walks back to the first. The loop below then walks backward from the end, adding
-      // every other part into targetBrick.
-      while (firstBrick.Next != null && firstBrick.Next.Ex.RoutingLine.Id == routingLine.Id)
-        firstBrick = firstBrick.Next;
-
       var lastBrick = targetBrick;
-      while (lastBrick.Prev != null && lastBrick.Prev.Ex.RoutingLine.Id == routingLine.Id)
-        lastBrick = lastBrick.Prev;
+      var routingLine = targetBrick.Ex.RoutingLine;
+      // The loop below walks backward from lastBrick, the last same-process part, adding every
+      // other part into targetBrick.
+      while (lastBrick.Next != null && lastBrick.Next.Ex.RoutingLine.Id == routingLine.Id)
+        lastBrick = lastBrick.Next;
 
-      var minStart = lastBrick.Start;
-      var setupTime = lastBrick.SetupTime;
+      var firstBrick = targetBrick;
+      while (firstBrick.Prev != null && firstBrick.Prev.Ex.RoutingLine.Id == routingLine.Id)
+        firstBrick = firstBrick.Prev;
+
+      var minStart = firstBrick.Start;
+      var setupTime = firstBrick.SetupTime;
 
       bool joinDone = false;
 
-      while (firstBrick != null && firstBrick.Ex.RoutingLine.Id == routingLine.Id)
+      while (lastBrick != null && lastBrick.Ex.RoutingLine.Id == routingLine.Id)
       {
-        if (firstBrick != targetBrick)
+        if (lastBrick != targetBrick)
         {
-          targetBrick.PlanQty += firstBrick.PlanQty;
-          targetBrick.CompletedQty += firstBrick.CompletedQty;
+          targetBrick.PlanQty += lastBrick.PlanQty;
+          targetBrick.CompletedQty += lastBrick.CompletedQty;
 
           var workOrderLine = targetBrick.Ex.WorkOrderLine;
           // The schedule to drop is found by matching start and end dates against the brick. A
           // part whose dates have drifted from its schedule leaves the schedule as it is, and null
           // is passed on.
           var schedule = workOrderLine.Schedules.FirstOrDefault(s =>
-            s.StartDate == firstBrick.Start &&
-            s.FinishDate == firstBrick.End);
+            s.StartDate == lastBrick.Start &&
+            s.FinishDate == lastBrick.End);
 
           RemoveSchedule(workOrderLine, routingLine, schedule);
 
-          firstBrick.Resource.Remove(firstBrick);
-          firstBrick.Unchain();
+          lastBrick.Resource.Remove(lastBrick);
+          lastBrick.Unchain();
           joinDone = true;
         }
 
-        firstBrick = firstBrick.Prev;
+        lastBrick = lastBrick.Prev;
       }
 
       if (joinDone)
       {
         // The earliest part, if it is not the target, is removed after the loop. The target then
         // takes its start and setup time, so the joined brick begins where the first part began.
-        if (lastBrick != targetBrick)
+        if (firstBrick != targetBrick)
         {
-          lastBrick.Resource.Remove(lastBrick);
-          lastBrick.Unchain();
+          firstBrick.Resource.Remove(firstBrick);
+          firstBrick.Unchain();
         }
 
         targetBrick.Start = targetBrick.Start = minStart;
@@ -1744,33 +1743,33 @@ namespace Lorvirix.Manufacture.Schedule
         // divide-by-zero when the cycle is shorter than one tick per item.
         var ticksPerItem = brick.CycleTime.Ticks / brick.ItemsPerCycle;
 
-        // Despite its name, this is the number of items that fit in the region after both setup
+        // The number of items that fit in the region after both setup
         // times. It is then rounded down to a whole number of cycles. Example: 8 h region, 0
         // setup, 10 min per 2-item cycle gives 96 items.
-        var numCyclesInTime = (pd.Duration - brick.SetupTime - newTpz).Ticks / (double)(ticksPerItem == 0 ? 1 : ticksPerItem);
+        var itemsInRegion = (pd.Duration - brick.SetupTime - newTpz).Ticks / (double)(ticksPerItem == 0 ? 1 : ticksPerItem);
 
-        if (numCyclesInTime % brick.ItemsPerCycle != 0)
-          numCyclesInTime -= numCyclesInTime % brick.ItemsPerCycle;
+        if (itemsInRegion % brick.ItemsPerCycle != 0)
+          itemsInRegion -= itemsInRegion % brick.ItemsPerCycle;
 
-        if (numCyclesInTime > brick.PlanQty)
-          numCyclesInTime = brick.PlanQty;
+        if (itemsInRegion > brick.PlanQty)
+          itemsInRegion = brick.PlanQty;
 
-        if (numCyclesInTime <= 0.0)
+        if (itemsInRegion <= 0.0)
         {
           // A region too short for even one cycle still takes one item, so the loop makes
           // progress, unless nothing is planned at all.
           if (!(brick.PlanQty > 0.0))
             break;
 
-          numCyclesInTime = 1.0;
+          itemsInRegion = 1.0;
         }
 
         // Stop once the current region would take the whole rest; splitting would leave an empty
         // brick.
-        if (brick.PlanQty - numCyclesInTime <= 0.0)
+        if (brick.PlanQty - itemsInRegion <= 0.0)
           break;
 
-        brick = SplitBrick(brick, brick.PlanQty - numCyclesInTime, newTpz);
+        brick = SplitBrick(brick, brick.PlanQty - itemsInRegion, newTpz);
 
         var newRegion = availRegions[iRegion + 1];
 

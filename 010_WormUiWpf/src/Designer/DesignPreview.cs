@@ -807,7 +807,7 @@ namespace Worm.Ui.Wpf.Designer
             // selecting anything.
             if (TrySelectPanel(gridLocation, out SelectedElement selectedElement))
                 return selectedElement;
-            GetFocusedEmptyElement(e);
+            UpdateFocusedPlaceholder(e);
             // While an element is stored, for example for pasting, the empty cell under the
             // pointer is remembered as the target.
             if (StoredElement != null)
@@ -852,7 +852,7 @@ namespace Worm.Ui.Wpf.Designer
             #endregion
         }
 
-        private void GetFocusedEmptyElement(MouseEventArgs e)
+        private void UpdateFocusedPlaceholder(MouseEventArgs e)
         {
             var emptyPlaceholder = _uiFormView.FindVisualChildren<Placeholder>().FirstOrDefault();
             if (emptyPlaceholder == null)
