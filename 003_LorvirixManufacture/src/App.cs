@@ -59,8 +59,8 @@ namespace Lorvirix.Manufacture
 				// the collections first so no item is duplicated.
 				SetReloadAction(CreateBarItems);
 
-				var mi = ManufactureModule.CompanyName;
-				var app = "LORVIRIX Produkcja - " + mi;
+				var companyName = ManufactureModule.CompanyName;
+				var title = "LORVIRIX Produkcja - " + companyName;
 				Logo = WpfProvider.GetBitmapSource(Lorvirix.Manufacture.Properties.Resources.up64?.ToBitmap());
 
 				// Transactions are only switched on when the provider is exactly MsSqlProvider. A
@@ -71,7 +71,7 @@ namespace Lorvirix.Manufacture
 					DbProvider.TransactionTimeout = 120;
 				}
 
-				Start(app, LicenceBarText);
+				Start(title, LicenceBarText);
 			}
 			// Runs whether Init succeeded or not, so the factory is always shut down.
 			Factory.Terminate();

@@ -325,10 +325,10 @@ namespace Lorvirix.Manufacture.Business
         private static void RestoreTemplate(Result result, string templateName)
         {
             var templateProvider = new ResourceTemplateProvider(TemplateModule.AssemblyResources);
-            var t160 = templateProvider.Templates.FirstOrDefault(t => t.Name ==  templateName);
-            if (t160 != null)
+            var template = templateProvider.Templates.FirstOrDefault(t => t.Name ==  templateName);
+            if (template != null)
             {
-                result.Append(TemplateProvider.CurrentProvider.RestoreToFactory(t160));
+                result.Append(TemplateProvider.CurrentProvider.RestoreToFactory(template));
             }
         }
 
@@ -1203,25 +1203,25 @@ namespace Lorvirix.Manufacture.Business
             var isChanged = false;
             var newPanel = container.Items.OfType<UiPanel>()
                 .FirstOrDefault(p => p.Text == "Produkty");
-            var len160 = newPanel?.Items.OfType<UiLabel>()
+            var emptyLabel = newPanel?.Items.OfType<UiLabel>()
                 .FirstOrDefault(l => String.IsNullOrEmpty(l.Text));
 
-            var chb167 = newPanel?.Items.OfType<UiCheckBox>()
+            var existingCheckBox = newPanel?.Items.OfType<UiCheckBox>()
                 .FirstOrDefault(c => c.Binding == "GoodsReceiptOnLastProcess");
             
             // The empty label marks the row where the check box goes. Without that label, the
             // method makes no change.
-            if (len160 == null || chb167 != null) return false;
+            if (emptyLabel == null || existingCheckBox != null) return false;
             
-            var chb168 = new UiCheckBox()
+            var checkBox = new UiCheckBox()
             {
                 Name = "CBX".GetUniqueName(),
                 Binding = "GoodsReceiptOnLastProcess",
                 Text = "Wystawiaj dokument przyjęcia przy rejestrowaniu wykonania ostatniego procesu",
                 Hint = "Kiedy operator na MES rejestruje wykonanie cykli ostatniego w kolejności procesu, to system wystawi dokument przychodu na wyrób. Ilość wyrobu zostanie przeliczona według wzoru:  podana liczba wykonanych cykli * ilość wyrobu przypadająca na jeden cykl",
-                Row = len160.Row
+                Row = emptyLabel.Row
             };
-            Insert(newPanel, chb168);
+            Insert(newPanel, checkBox);
             isChanged = true;
 
             return isChanged;

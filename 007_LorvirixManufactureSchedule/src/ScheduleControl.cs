@@ -1358,22 +1358,22 @@ namespace Lorvirix.Manufacture.Schedule
       if (ex == null)
         return 0;
 
-      var batch2 = 0;
+      var usedCycles = 0;
       var relatives = brick.Relatives.Where(rel => !ReferenceEquals(rel, except) &&
                                                    rel.Ex.RoutingLine.Id != ex.RoutingLine.Id &&
                                                    rel.Start < brick.End &&
                                                    rel.Start > brick.Start);
 
       var relLs = new List<Brick>();
-      var rel2 = brick.Next;
+      var next = brick.Next;
       var nextRelatives = new List<Brick>();
 
-      for (; rel2 != null; rel2 = rel2.Next)
+      for (; next != null; next = next.Next)
       {
         // Only successors in the chain that overlap this brick's time span count. Only the last of
-        // them sets the result, because each pass overwrites batch2.
-        if (relatives.Contains(rel2))
-          nextRelatives.Add(rel2);
+        // them sets the result, because each pass overwrites usedCycles.
+        if (relatives.Contains(next))
+          nextRelatives.Add(next);
       }
 
       relLs.AddRange(nextRelatives);
@@ -1386,10 +1386,10 @@ namespace Lorvirix.Manufacture.Schedule
         // Converts the cycle time already used on this brick, before the successor ends, into
         // whole cycles. The integer division truncates, so a partly finished cycle does not count.
         // CycleTime must be non-zero here.
-        batch2 = (int)(durObrOnCurBrick.Ticks / brick.CycleTime.Ticks);
+        usedCycles = (int)(durObrOnCurBrick.Ticks / brick.CycleTime.Ticks);
       }
 
-      return batch2;
+      return usedCycles;
     }
 
     private IEnumerable<WorkOrderLine> GetWithChildren(WorkOrderLine line)

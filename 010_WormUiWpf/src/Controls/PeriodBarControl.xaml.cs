@@ -187,8 +187,8 @@ public partial class PeriodBarControl : INotifyPropertyChanged
         var numberOfDaysInPeriod = to - from;
         // Shifts by the inclusive day count. For example, 2024-03-04...2024-03-10 spans 6 days, so
         // next gives 2024-03-11...2024-03-17. A single day moves by one.
-        var add2 = nextPeriod ? numberOfDaysInPeriod.Days + 1 : (numberOfDaysInPeriod.Days + 1) * -1;
-        ChangeText(from.AddDays(add2), to.AddDays(add2));
+        var dayShift = nextPeriod ? numberOfDaysInPeriod.Days + 1 : (numberOfDaysInPeriod.Days + 1) * -1;
+        ChangeText(from.AddDays(dayShift), to.AddDays(dayShift));
     }
 
     private MenuItem CreateItemYearsSubitem(int yearToAdd)

@@ -351,13 +351,13 @@ namespace Worm.Ui.Wpf.Features
             }
             // In single-select mode the filter follows the selected tree item.
             if (!(featureTree.SelectedItem is TreeViewItemEx)) return "";
-            var item0 = (TreeViewItemEx)featureTree.SelectedItem;
-            var featureDef0 = (FeatureDef)item0.ItemObject;
-            if (!string.IsNullOrEmpty(item0.FullName))
-                return "([Features[" + featureDef0.Shortcut + "\\].Value] = '" + item0.FullName.Replace("'", "''") +
-                       "' Or [Features[" + featureDef0.Shortcut + "\\].Value] Like '" + item0.FullName.Replace("'", "''") + ".%')";
+            var selectedItem = (TreeViewItemEx)featureTree.SelectedItem;
+            var selectedFeatureDef = (FeatureDef)selectedItem.ItemObject;
+            if (!string.IsNullOrEmpty(selectedItem.FullName))
+                return "([Features[" + selectedFeatureDef.Shortcut + "\\].Value] = '" + selectedItem.FullName.Replace("'", "''") +
+                       "' Or [Features[" + selectedFeatureDef.Shortcut + "\\].Value] Like '" + selectedItem.FullName.Replace("'", "''") + ".%')";
             return string.Format("[{0}] = '' Or [{0}] Is Null ",
-                "Features[" + featureDef0.Shortcut + "\\].Value");
+                "Features[" + selectedFeatureDef.Shortcut + "\\].Value");
         }
 
         /// <summary>

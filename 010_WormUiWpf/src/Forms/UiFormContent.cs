@@ -843,12 +843,12 @@ namespace Worm.Ui.Wpf.Forms
 				else
 				{
 				    // Errors tied to a property are shown on the matching field controls.
-				    var rrr = result.Errors.Where(message => message.PropertyName != "");
-                    if (rrr.Any())
+				    var propertyErrors = result.Errors.Where(message => message.PropertyName != "");
+                    if (propertyErrors.Any())
                     {
                         foreach (var u in WpfProvider.GetChildren(UiViewContent).OfType<UiUserControl>())
                         {
-                            u.SetErrorMessage(rrr);
+                            u.SetErrorMessage(propertyErrors);
                         }
                     }
                 }

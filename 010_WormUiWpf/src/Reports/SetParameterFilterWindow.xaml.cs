@@ -63,14 +63,14 @@ public partial class SetParameterFilterWindow : UiBaseWindow
                 ToolTip = filter.Description
             };
 
-            BaseEdit c1Control1 = null;
+            BaseEdit editor = null;
 
             var pf = (ParameterFilter)filter.CreatePreFilter();
             if (pf is not null)
             {
                 if (pf.FieldType == typeof(bool))
                 {
-                    c1Control1 = new CheckEdit
+                    editor = new CheckEdit
                     {
                         Tag = filter.Binding,
                         Margin = controlMargin,
@@ -79,44 +79,44 @@ public partial class SetParameterFilterWindow : UiBaseWindow
                 }
                 else if (pf.FieldType == typeof(string))
                 {
-                    c1Control1 = AddTextFilter(pf, filter.AllowMultiChoose);
+                    editor = AddTextFilter(pf, filter.AllowMultiChoose);
                 }
                 else if (pf.FieldType == typeof(int) || pf.FieldType == typeof(decimal))
                 {
                     switch (filter.ValuesType)
                     {
                         case ValuesType.Constants:
-                            c1Control1 = AddComboValues(pf, false, false);
+                            editor = AddComboValues(pf, false, false);
                             break;
                         case ValuesType.DataTable:
-                                c1Control1 = filter.UseAdvancedSearch
+                                editor = filter.UseAdvancedSearch
                                     ? AddAdvanecedSearch(filter)
                                     : AddComboValues(pf, false, true);
                                 break;
                         default:
-                            c1Control1 = AddSpinEdit(pf, pf.FieldType == typeof(decimal));
+                            editor = AddSpinEdit(pf, pf.FieldType == typeof(decimal));
                             break;
                     }
                 }
                 else if (pf.FieldType == typeof(DateTime))
                 {
-                    c1Control1 = new DateEdit
+                    editor = new DateEdit
                     {
                         Tag = filter.Binding,
                         EditValue = GetFilterValue(pf, DateTime.Now.Date),
                         Margin = controlMargin
                     };
                 }
-                if (c1Control1 is not null)
+                if (editor is not null)
                 {
-                    c1Control1.ToolTip = filter.Description;
-                    _lControls.Add(c1Control1);
+                    editor.ToolTip = filter.Description;
+                    _lControls.Add(editor);
                     Grid.SetRow(lbl, _currentRowIndex);
                     grdParams.Children.Add(lbl);
 
-                    Grid.SetColumn(c1Control1, 1);
-                    Grid.SetRow(c1Control1, _currentRowIndex);
-                    grdParams.Children.Add(c1Control1);
+                    Grid.SetColumn(editor, 1);
+                    Grid.SetRow(editor, _currentRowIndex);
+                    grdParams.Children.Add(editor);
 
                     _currentRowIndex++;
                 }

@@ -1057,8 +1057,8 @@ namespace Worm.Ui.Wpf.UiControls
           Type type = UiHelper.ResolveType( filter.Type );
           if (type == typeof( DateTime ))
           {
-            object t2 = TypeHelper.ChangeType( filter.Value, typeof( long ), null );
-            var dateVal = new DateTime( (long)t2 );
+            object ticks = TypeHelper.ChangeType( filter.Value, typeof( long ), null );
+            var dateVal = new DateTime( (long)ticks );
             pivotField.FilterValues.Add( dateVal );
           }
           else
