@@ -57,8 +57,8 @@ namespace Worm.Ui.Wpf.Controls
                 highlighting = HighlightingLoader.Load(reader, HighlightingManager.Instance);
             }
             // Besides being applied here, the definition is registered globally under "SQL" for
-            // the ".cool" extension.
-            HighlightingManager.Instance.RegisterHighlighting("SQL", new[] { ".cool" }, highlighting);
+            // the ".sql" extension.
+            HighlightingManager.Instance.RegisterHighlighting("SQL", new[] { ".sql" }, highlighting);
             seQuery.SyntaxHighlighting = highlighting;
 
             Loaded += OnLoaded;

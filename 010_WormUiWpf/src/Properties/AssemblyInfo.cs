@@ -1,3 +1,0 @@
-using System.Windows.Markup;
-
-[assembly: XmlnsDefinition("http://hell.com/hell", "Worm.Ui.Wpf")]
