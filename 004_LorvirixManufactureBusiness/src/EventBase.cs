@@ -34,7 +34,7 @@ namespace Lorvirix.Manufacture.Business
         [DbField(FieldFlags.Optional | FieldFlags.Indexed)]
         public int? MachineId { get; set; }
 
-        [DbField(2147483647, FieldFlags.Optional)]
+        [DbField(int.MaxValue, FieldFlags.Optional)]
         public string Reason { get; set; }
 
         [DbField]

@@ -24,7 +24,7 @@ namespace Lorvirix.Manufacture.Business
         protected override Expression<Func<Manufacture, bool>> ManufactureFilter
         {
             // Only top-level manufactures are counted.
-            get { return m => m.ManufactureParentId == 0; }
+            get { return m => m.ManufactureParentId == DbObject.ZeroId; }
         }
 
         public override string ToString()

@@ -86,7 +86,7 @@ namespace Lorvirix.Manufacture.Business
         public int? WorkOrderLineId { get; set; }
         #endregion
 
-        [DbField(2147483647, FieldFlags.AllowNull)]
+        [DbField(int.MaxValue, FieldFlags.AllowNull)]
         public string Description
         {
             get => _description;

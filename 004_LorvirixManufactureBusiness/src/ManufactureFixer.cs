@@ -186,7 +186,7 @@ namespace Lorvirix.Manufacture.Business
             var subResult = new Result();
             // Only lines with an item and a positive planned quantity are rewritten. A ParentId of
             // 0 becomes null, so those lines read as having no parent.
-            var manufactureScheduleLines = DbObject<ManufactureScheduleLine>.Where(msl => msl.ParentId == (int?)0 && msl.ItemId > 0 && msl.PlanQty > 0)
+            var manufactureScheduleLines = DbObject<ManufactureScheduleLine>.Where(msl => msl.ParentId == DbObject.ZeroId && msl.ItemId > 0 && msl.PlanQty > 0)
                     .Load();
             for (int i = 0; i < manufactureScheduleLines.Count; i++)
             {

@@ -22,7 +22,7 @@ namespace Lorvirix.Manufacture.Business
         
         protected override Expression<Func<Manufacture, bool>> ManufactureFilter
         {
-            get { return m => m.ManufactureParentId == 0; }
+            get { return m => m.ManufactureParentId == DbObject.ZeroId; }
         }
 
         /// <summary>

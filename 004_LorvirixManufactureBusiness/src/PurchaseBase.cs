@@ -35,7 +35,7 @@ namespace Lorvirix.Manufacture.Business
         public int? ParentId { get; set; }
 
 
-        [DbField(Size = 2147483647, Flags = FieldFlags.Optional)]
+        [DbField(Size = int.MaxValue, Flags = FieldFlags.Optional)]
         public string Description { get; set; }
 
         private string _um;

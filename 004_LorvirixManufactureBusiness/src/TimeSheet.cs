@@ -66,7 +66,7 @@ namespace Lorvirix.Manufacture.Business
         [DbField]
         public int Rate { get; set; }
 
-        [DbField(2147483647, FieldFlags.Optional)]
+        [DbField(int.MaxValue, FieldFlags.Optional)]
         public string Description { get; set; }
 
         [DbField(150, FieldFlags.Optional)]

@@ -25,7 +25,7 @@ namespace Lorvirix.Manufacture.Business
         
         protected override Expression<Func<Manufacture, bool>> ManufactureFilter
         {
-            get { return m => m.ManufactureParentId == 0; }
+            get { return m => m.ManufactureParentId == DbObject.ZeroId; }
         }
 
         protected internal override void Init()

@@ -107,7 +107,7 @@ namespace Lorvirix.Manufacture.Business
         /// Opis
         /// </summary>
         #region string Description
-        [DbField(2147483647, FieldFlags.AllowNull)]
+        [DbField(int.MaxValue, FieldFlags.AllowNull)]
         public string Description
         {
             get

@@ -21,22 +21,22 @@ namespace Lorvirix.Manufacture.Location
 
         public Location() {
         }
-        [DbField((FieldFlags) 2)]
+        [DbField(FieldFlags.Required)]
         public string Shortcut { get; set; }
 
-        [DbField((FieldFlags) 10)]
+        [DbField(FieldFlags.Required | FieldFlags.Nullable)]
         public int? StoreId { get; set; }
 
         [DbField]
         public bool IsDisabled { get; set; }
 
-        [DbField((FieldFlags) 2)]
+        [DbField(FieldFlags.Required)]
         public bool IsSystem { get; set; }
 
         [DbField]
         public LocationType Type { get; set; }
 
-        [DbField((FieldFlags) 8)]
+        [DbField(FieldFlags.Nullable)]
         public int? EntityId { get; set; }
 
         /// <summary>

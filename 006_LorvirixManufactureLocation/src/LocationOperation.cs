@@ -28,16 +28,16 @@ namespace Lorvirix.Manufacture.Location
             Employee = employee;
         }
 
-        [DbField((FieldFlags) 2)]
+        [DbField(FieldFlags.Required)]
         public string Ware { get; set; }
 
-        [DbField((FieldFlags) 2)]
+        [DbField(FieldFlags.Required)]
         public int ArticleId { get; set; }
 
-        [DbField((FieldFlags) 10)]
+        [DbField(FieldFlags.Required | FieldFlags.Nullable)]
         public int? SourceLocationId;
 
-        [DbField((FieldFlags) 10)]
+        [DbField(FieldFlags.Required | FieldFlags.Nullable)]
         public int? TargetLocationId;
 
         Location _targetLocation;
@@ -57,7 +57,7 @@ namespace Lorvirix.Manufacture.Location
             }
         }
 
-        [DbField((FieldFlags) 10)]
+        [DbField(FieldFlags.Required | FieldFlags.Nullable)]
         public int? EmployeeId { get; set; }
 
         public T GetUser<T>() where T : UserBase<T>, new() => DbObject<T>.Get(this.UserId);

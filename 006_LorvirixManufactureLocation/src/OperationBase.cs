@@ -21,7 +21,7 @@ namespace Lorvirix.Manufacture.Location
         [DbField]
         public DateTime Date { get; set; }
 
-        [DbField((FieldFlags) 2)]
+        [DbField(FieldFlags.Required)]
         public int UserId { get; set; }
 
         [DbField]

@@ -22,16 +22,16 @@ namespace Lorvirix.Manufacture.Location
             this.Definition = def;
         }
 
-        [DbField((FieldFlags) 2 | (FieldFlags) 32)]
+        [DbField(FieldFlags.Required | FieldFlags.Indexed)]
         public string Shortcut { get; set; }
 
-        [DbField((FieldFlags) 4)]
+        [DbField(FieldFlags.Unique)]
         public string Ean { get; set; }
 
-        [DbField((FieldFlags) 32 | (FieldFlags) 2)]
+        [DbField(FieldFlags.Indexed | FieldFlags.Required)]
         public int DefinitionId { get; set; }
 
-        [DbField((FieldFlags) 10)]
+        [DbField(FieldFlags.Required | FieldFlags.Nullable)]
         public int? ContractorId { get; set; }
 
         private Contractor _contractor;

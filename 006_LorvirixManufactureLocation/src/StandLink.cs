@@ -34,22 +34,22 @@ namespace Lorvirix.Manufacture.Location
             this.Quantity = qty;
         }
 
-        [DbField((FieldFlags) 2 | (FieldFlags) 32)]
+        [DbField(FieldFlags.Required | FieldFlags.Indexed)]
         public int StandId { get; set; }
 
-        [DbField((FieldFlags) 10)]
+        [DbField(FieldFlags.Required | FieldFlags.Nullable)]
         public int? DocumentId { get; set; }
 
-        [DbField((FieldFlags) 10)]
+        [DbField(FieldFlags.Required | FieldFlags.Nullable)]
         public int? DocumentLineId { get; set; }
 
         /// <summary>
         /// A null quantity is allowed, meaning no quantity was given.
         /// </summary>
-        [DbField((FieldFlags) 8)]
+        [DbField(FieldFlags.Nullable)]
         public int? Quantity { get; set; }
 
-        [DbField((FieldFlags) 2)]
+        [DbField(FieldFlags.Required)]
         public LinkType Type { get; set; }
 
         private Stand _stand;

@@ -71,13 +71,13 @@ namespace Lorvirix.Manufacture.Business.Schedules {
         [DbField(120)]
         public string Name { get; set; }
 
-        [DbField(2147483647, FieldFlags.SaveNull)]
+        [DbField(int.MaxValue, FieldFlags.SaveNull)]
         public string Description { get; set; }
 
         [DbField]
         public bool Plan { get; set; }
 
-        [DbField(2147483647, FieldFlags.SaveNull)]
+        [DbField(int.MaxValue, FieldFlags.SaveNull)]
         public string Reason { get; set; }
 
         [DbField]
