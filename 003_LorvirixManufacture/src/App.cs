@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -128,10 +127,8 @@ namespace Lorvirix.Manufacture
 
 		private static void OnDuringLogin()
 		{
-			var sw = Stopwatch.StartNew();
-			var tp = TemplateProvider.CurrentProvider;
-			var tt = TypeResolver.GetAllTypes();
-			sw.Stop();
+			_ = TemplateProvider.CurrentProvider;
+			_ = TypeResolver.GetAllTypes();
 		}
 
 		private static void OnAfterLogin()

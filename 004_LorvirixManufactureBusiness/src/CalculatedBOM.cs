@@ -92,7 +92,7 @@ namespace Lorvirix.Manufacture.Business
                 IBOM copiedBom = retValue.Data as IBOM;
                 if (copiedBom != null)
                     retValue.Append(Link.CreateLink(BusinessObject.CalculatedBOM, BusinessObject.BOM, sourceBom.Id,
-                        ((IDbObject)copiedBom).Id));
+                        copiedBom.Id));
             }
 
             return retValue;

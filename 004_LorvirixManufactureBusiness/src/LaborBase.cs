@@ -334,21 +334,21 @@ namespace Lorvirix.Manufacture.Business
             return Where(wol => wol.MachineId == machine.Id).OnLoad(
                 wol =>
                 {
-                    ((LaborBase<T>)wol)._machine = machine;
-                    ((LaborBase<T>)wol)._workCenter = machine.WorkCenter;
+                    wol._machine = machine;
+                    wol._workCenter = machine.WorkCenter;
                 });
         }
 
         public static DbSet<T> Load(WorkCenter workCenter)
         {
-            return Where(el => el.WorkCenterId == workCenter.Id).OnLoad(el => ((LaborBase<T>)el)._workCenter = workCenter)
+            return Where(el => el.WorkCenterId == workCenter.Id).OnLoad(el => el._workCenter = workCenter)
                 .Load();
         }
 
         public static DbSet<T> Load(Employee employee)
         {
             return Where(labor => labor.EmployeeId == employee.Id)
-                .OnLoad(el => ((LaborBase<T>)el)._employee = employee)
+                .OnLoad(el => el._employee = employee)
                 .Load();
         }
         #endregion

@@ -33,7 +33,7 @@ namespace Lorvirix.Manufacture.Business
             {
                 // GetScalar is read as decimal and stored, so once set the cached value stays
                 // non-null and is never queried again.
-                return _planQty ?? (decimal?)(_planQty = AllRoutings.Where(RoutingFilter).GetScalar<decimal>("SUM(Quantity)"));
+                return _planQty ?? (_planQty = AllRoutings.Where(RoutingFilter).GetScalar<decimal>("SUM(Quantity)"));
             }
         }
 
@@ -42,7 +42,7 @@ namespace Lorvirix.Manufacture.Business
         {
             get
             {
-                return _manufactureQty ?? (decimal?)(_manufactureQty = AllManufacture.Where(ManufactureFilter).GetScalar<decimal>("SUM(PlanQty)"));
+                return _manufactureQty ?? (_manufactureQty = AllManufacture.Where(ManufactureFilter).GetScalar<decimal>("SUM(PlanQty)"));
             }
         }
 
@@ -51,7 +51,7 @@ namespace Lorvirix.Manufacture.Business
         {
             get
             {
-                return _laborQty ?? (decimal?)(_laborQty = AllLabors.Where(LaborFilter).GetScalar<decimal>("SUM(LaborQty)"));
+                return _laborQty ?? (_laborQty = AllLabors.Where(LaborFilter).GetScalar<decimal>("SUM(LaborQty)"));
             }
         }
 

@@ -91,7 +91,7 @@ namespace Lorvirix.Manufacture.Business
 		public ITreeLine Parent
 		{
 			// Parent is loaded lazily by ParentId; a null ParentId is passed to Get as is.
-			get { return _parent ?? (_parent = (ITreeLine)Get(ParentId)); }
+			get { return _parent ?? (_parent = Get(ParentId)); }
 			set
 			{
 				_parent = value;

@@ -233,7 +233,7 @@ namespace Lorvirix.Manufacture.Business
 
 		public bool HasAttachments
 		{
-			get { return _hasAttachments ?? (_hasAttachments = (bool?) Attachment.Select(this).Any()).GetValueOrDefault(); }
+			get { return _hasAttachments ?? (_hasAttachments = Attachment.Select(this).Any()).GetValueOrDefault(); }
 		}
 		#endregion
 

@@ -221,7 +221,7 @@ namespace Lorvirix.Manufacture.Business
             foreach (var serial in Children)
                 serial.ParentId = Id;
 
-            result += Children.Save();
+            result.Append(Children.Save());
 
             if (_isTemp)
             {

@@ -86,7 +86,7 @@ namespace Lorvirix.Manufacture.Business
                     .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
                     .Where(sid => !string.IsNullOrEmpty(sid))
                     .Select(sid => DbObject<T>.Get(Convert.ToInt32(sid)))
-                    .Where(dbo => (DbObject)dbo != null);
+                    .Where(dbo => dbo != null);
         }
 
         /// <summary>

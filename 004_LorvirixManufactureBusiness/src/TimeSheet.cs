@@ -286,7 +286,7 @@ namespace Lorvirix.Manufacture.Business
 
             if (vTimeSheet.SaveTemporary().Succeed)
             {
-                foreach (var newEts in source.EmployeeTimeSheets.Select(ets => ets.CloneAsNew(true) as EmployeeTimeSheet))
+                foreach (var newEts in source.EmployeeTimeSheets.Select(ets => ets.CloneAsNew(true)))
                 {
                     newEts.TimeSheetId = vTimeSheet.Id;
                     vResult += newEts.Save();

@@ -29,7 +29,7 @@ namespace Lorvirix.Manufacture.Business
         {
             get
             {
-                return (WorkOrderState)BaseState;
+                return BaseState;
             }
             set
             {

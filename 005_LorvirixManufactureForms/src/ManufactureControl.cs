@@ -853,7 +853,7 @@ namespace Lorvirix.Manufacture.Forms
 				if (item == null)
 				{
 					item = new Item();
-					item.Article = (Article)recipe.Article;
+					item.Article = recipe.Article;
 					item.Type = ItemType.Manufacture;
 					result += item.Save();
 				}
@@ -882,7 +882,7 @@ namespace Lorvirix.Manufacture.Forms
 						if (component == null)
 						{
 							component = new Item();
-							component.Article = (Article)line.Article;
+							component.Article = line.Article;
 							component.Type = ItemType.Purchase;
 							result += component.Save();
 						}

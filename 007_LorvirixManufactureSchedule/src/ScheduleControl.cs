@@ -1913,7 +1913,7 @@ namespace Lorvirix.Manufacture.Schedule
         {
           var ex = rel.Ex;
 
-          result += ((DbObject)ex.Schedule).Save();
+          result += ex.Schedule.Save();
           result += ex.WorkOrderLine?.WorkOrder.Save();
         }
       }

@@ -70,7 +70,7 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
             get => workOrderState ?? WorkOrderState.Buffer;
             set
             {
-                if ((WorkOrderState)value == workOrderState) return;
+                if (value == workOrderState) return;
                 workOrderState = value;
                 OnPropertyChanged(nameof(WorkOrderState));
             }
@@ -83,7 +83,7 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
             get => generateType ?? ManufactureModule.Settings.WorkOrderGenareteType;
             set
             {
-                if ((WorkOrderGenerateType)value == generateType) return;
+                if (value == generateType) return;
                 generateType = value;
                 OnPropertyChanged(nameof(GenerateType));
             }

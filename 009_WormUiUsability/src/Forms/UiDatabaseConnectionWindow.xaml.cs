@@ -349,7 +349,7 @@ namespace Worm.Ui.Usability.Forms
 				AppHelper.ValidateDatabase(result);
 				if (result.Succeed)
 				{
-					var ver = CheckVersion(out var assembly);
+					var ver = CheckVersion(out _);
 					// The order matters. A missing product is checked first, because the version
 					// comparisons below read DbVersion.
 					if (ver.DbVersion == null)

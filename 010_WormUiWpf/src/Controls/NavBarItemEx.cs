@@ -21,7 +21,7 @@ namespace Worm.Ui.Wpf.Controls
             Content = item.Name;
             GroupName = groupName;
             // The icon is looked up by the user view's name.
-            ImageSource = (ImageSource)WpfProvider.GetImage(container, iconName);
+            ImageSource = WpfProvider.GetImage(container, iconName);
             // Only report containers get a tooltip, using the report's short description or else
             // the view name.
             ToolTip = container.IsReport ? (report?.ShortDescription ?? iconName) : null;

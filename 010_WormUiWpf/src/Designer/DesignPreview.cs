@@ -214,7 +214,7 @@ namespace Worm.Ui.Wpf.Designer
             var wind = new UserChooserWindow(FormContainer, UserOrRole, true)
             {
                 WindowStartupLocation = WindowStartupLocation.CenterScreen,
-                Owner = (Window) Owner
+                Owner = this.Owner
             };
             // The chooser dialog is shown later on the dispatcher, so the button click handler
             // returns before the modal loop starts.

@@ -433,7 +433,7 @@ namespace Worm.Ui.Wpf.Features
             // Each dragged object gets the feature created if needed and set to the target value;
             // a non-empty value is saved, the empty item deletes the feature. The results are
             // summed into one Result for the log.
-            retVal = objs.Select(item => ((Feature)Feature.GetOrCreate(featureDef, item)).SetValue(dest.FullName))
+            retVal = objs.Select(item => Feature.GetOrCreate(featureDef, item).SetValue(dest.FullName))
                 .Aggregate(retVal, (current, feature) => current + (!string.IsNullOrEmpty(dest.FullName)
                     ? feature.Save()
                     : feature.Delete()));

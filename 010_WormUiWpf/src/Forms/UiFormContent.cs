@@ -674,7 +674,7 @@ namespace Worm.Ui.Wpf.Forms
 
             WaitWindow.BeginLongOperation("Trwa przełączanie w tryb projektanta");
             // The current form view is kept so CloseDesigner can restore it.
-            _tabs = (UIElement)barManager.Child;
+            _tabs = barManager.Child;
             var objectName = ParentForm.ObjectType.Name;
             // The template cache is cleared so the designer loads the stored template.
             TemplateProvider.CurrentProvider.ClearTemplateCache(objectName);
@@ -804,7 +804,7 @@ namespace Worm.Ui.Wpf.Forms
                     {
                         var resultFeature = new Result();
                         resultFeature = ((IFeaturable)sourceObject).Features.Aggregate(resultFeature,
-                            (current1, feature) => current1 + ((DbObject)feature).Save());
+                            (current1, feature) => current1 + feature.Save());
 
                         result += resultFeature;
                     }

@@ -52,7 +52,7 @@ namespace Worm.Ui.Wpf.Helpers
 			ref bool isTreeListDragStarted,
 			Action<bool> isTreeListDraging)
 		{
-			var grid = ((DataViewBase) treeListView).DataControl;
+			var grid = treeListView.DataControl;
 
 			var draggedToPoint = e.GetPosition(grid);
 			// Only vertical movement is measured, so a purely horizontal move never starts a drag.

@@ -199,7 +199,7 @@ namespace Worm.Ui.Wpf.UiControls
 				case UiActionType.Object:
 					if(!string.IsNullOrEmpty(uiCustomControlId))
 					{
-						var customControlAction = ((UiContainer)_uiAction.Container).FindElement(uiCustomControlId) as UiCustomControl;
+						var customControlAction = _uiAction.Container.FindElement(uiCustomControlId) as UiCustomControl;
 						if(customControlAction != null)
 						{
 							result = InvokeCustomControlAction(customControlAction);
@@ -284,7 +284,7 @@ namespace Worm.Ui.Wpf.UiControls
 				}
 				else
 				{
-					var container = (UiContainer)_uiAction.Container;
+					var container = _uiAction.Container;
 					if(container != null)
 					{
 						// The container's own elements are searched before its panels, and only

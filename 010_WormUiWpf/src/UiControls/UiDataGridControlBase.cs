@@ -637,7 +637,7 @@ namespace Worm.Ui.Wpf.UiControls
         {
             // Nothing is bound in design mode or when the container lacks read rights. ItemType
             // and the panel controls then stay as they are.
-            if (_isDesignMode || !((UiContainer) UiDataGridTemplate.Container).CanRead) return;
+            if (_isDesignMode || !UiDataGridTemplate.Container.CanRead) return;
             if (string.IsNullOrEmpty(UiGridTemplate.Binding) == false)
                 SetBindings();
             else
@@ -745,7 +745,7 @@ namespace Worm.Ui.Wpf.UiControls
 
         protected virtual void CreatePrefilterBar()
         {
-            if (UiGridTemplate.Container != null && ((UiContainer) UiGridTemplate.Container).AllowPreFilter &&
+            if (UiGridTemplate.Container != null && UiGridTemplate.Container.AllowPreFilter &&
                 IsWindowHost) UiPreFilters.CreatePreFilters(this);
         }
 

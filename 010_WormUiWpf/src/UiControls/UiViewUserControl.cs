@@ -222,7 +222,7 @@ namespace Worm.Ui.Wpf.UiControls
         {
             // Walks down nested views through Content until it finds a bar manager set on a view
             // or held as content.
-            var parent = this as UiViewUserControl;
+            var parent = this;
             while (parent != null)
             {
                 if (parent.UiBarManager != null)

@@ -147,7 +147,7 @@ namespace Worm.Ui.Wpf.Views
             var group = groupControl is UiLayoutGroupControl
                 ? ((UiLayoutGroupControl)groupControl).Template
                 : new UiLayoutGroup();
-            if (groupControl.Header != null && ((UiControl)group).Text != groupControl.Header.ToString())
+            if (groupControl.Header != null && group.Text != groupControl.Header.ToString())
             {
                 group.DisplayText = groupControl.Header.ToString();
                 group.OnHeaderChanged(group);
