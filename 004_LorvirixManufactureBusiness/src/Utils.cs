@@ -1,7 +1,7 @@
 using System;
 namespace Lorvirix.Manufacture.Business
 {
-    // FIX US#97306: Ujednolicenie konwersji czasów zarówno dla TimeSpana jak i wartości float(wykorzystywanych np. przy produkcji)
+    // Ujednolicenie konwersji czasów zarówno dla TimeSpana jak i wartości float(wykorzystywanych np. przy produkcji)
     public static class Utils
     {
         static Decimal HoursPerDay = 24m;
@@ -104,7 +104,7 @@ namespace Lorvirix.Manufacture.Business
             return TimeSpanToString(TimeSpanFromDecimal(value));
         }
 
-        // FIX US#96708: Używać tego sposobu wyliczanie mamy pewność, że poprawnie zaokrągli czas operacji.
+        // Używać tego sposobu wyliczanie mamy pewność, że poprawnie zaokrągli czas operacji.
         public static decimal ProcessesPerHourFromDecimal(decimal value)
         {
             return ProcessesPerHourFromTimeSpan(TimeSpanFromDecimal(value));
@@ -123,13 +123,13 @@ namespace Lorvirix.Manufacture.Business
             return "00:00:00";
         }
 
-        // FIX US#96708: Poprawiamy sposób wyliczania wartości do postaci znormalizowanej.
+        // Poprawiamy sposób wyliczania wartości do postaci znormalizowanej.
         public static string TimeStringFromRefa(decimal refa)
         {
             return TimeSpanToString(TimeSpanFromRefa(refa));
         }
 
-        // FIX US#96708: Poprawiamy sposób wyliczania wartości do postaci znormalizowanej.
+        // Poprawiamy sposób wyliczania wartości do postaci znormalizowanej.
         public static TimeSpan TimeSpanFromRefa(decimal refa)
         {
             // Refa is minutes per piece, e.g. 1.5 gives 90 seconds; zero or below gives an empty
@@ -137,7 +137,7 @@ namespace Lorvirix.Manufacture.Business
             return refa <= 0 ? new TimeSpan() : TimeSpan.FromSeconds((double)(refa * SecondsPerMinute));
         }
 
-        // FIX US#96708: Używać tego sposobu wyliczania mamy pewność, że poprawnie zaokrągli czas operacji.
+        // Używać tego sposobu wyliczania mamy pewność, że poprawnie zaokrągli czas operacji.
         public static decimal ProcessesPerHourFromRefa(decimal refa)
         {
             // Example: 1.5 minutes per piece gives 60 / 1.5 = 40 pieces per hour.
@@ -148,7 +148,7 @@ namespace Lorvirix.Manufacture.Business
             return processesPerHour <= 0 ? 0 : MinutesPerHour / processesPerHour;
         }
 
-        // FIX US#96708: Używać tego sposobu wyliczania mamy pewność, że poprawnie zaokrągli czas operacji.
+        // Używać tego sposobu wyliczania mamy pewność, że poprawnie zaokrągli czas operacji.
         public static string TimeStringFromProcessPerHour(decimal processesPerHour)
         {
             // 1 / processesPerHour is hours per piece, e.g. 40 per hour gives 0.025 h =
