@@ -97,8 +97,8 @@ namespace Lorvirix.Manufacture
 				{
 					lic = "Licencja na " + ManufactureModule.Licence.Quantity + " stanowisk";
 					// Polish plural agreement: 1 takes "stanowisko", 2-4 take "stanowiska", and 0
-					// or 5 and up keep "stanowisk". 12, 13 and 14 fall in the 2-4 branch and get
-					// "a".
+					// or 5 and up keep "stanowisk". Only 2, 3 and 4 get "a": 22-24, 32-34 and so
+					// on keep "stanowisk".
 					if (ManufactureModule.Licence.Quantity == 1) lic += "o";
 					else if (ManufactureModule.Licence.Quantity >= 2 && ManufactureModule.Licence.Quantity <= 4) lic += "a";
 					// Only the date part of the warranty is compared, so the warning appears once

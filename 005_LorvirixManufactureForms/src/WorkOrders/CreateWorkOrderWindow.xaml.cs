@@ -66,7 +66,7 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
         private WorkOrderState? workOrderState;
         public WorkOrderState WorkOrderState
         {
-            // Until the user picks a state, New is used.
+            // Until the user picks a state, Buffer ("Bufor") is used.
             get => workOrderState ?? WorkOrderState.Buffer;
             set
             {
