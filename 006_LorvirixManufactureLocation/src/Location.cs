@@ -40,7 +40,7 @@ namespace Lorvirix.Manufacture.Location
         public int? EntityId { get; set; }
 
         /// <summary>
-        /// An unset (Default) issue type falls back to Stock.IssueMethod on first read, and that
+        /// An unset (None) issue type falls back to Stock.IssueMethod on first read, and that
         /// value is then kept in the field, so a later save stores the fallback.
         /// </summary>
         public StockIssueType StockType {
@@ -195,8 +195,8 @@ namespace Lorvirix.Manufacture.Location
 
         /// <summary>
         /// Issues each BOM lot issue out of the location named by its shortcut. Issues whose
-        /// shortcut matches no location are skipped. Results from Move are not collected, so the
-        /// returned Result is always empty.
+        /// shortcut matches no location are skipped. The results of the moves are collected, so a
+        /// failed stock deduction or operation record fails the whole call.
         /// </summary>
         public static Result MoveIssued(IEnumerable<BOMLine> bomLines)
         {
@@ -208,7 +208,7 @@ namespace Lorvirix.Manufacture.Location
                     var loc = Get(issue.LocationShortcut);
                     if (!(loc is null))
                     {
-                        Move(loc, null, issue.LotGroup, (double)issue.Quantity);
+                        result.Append(Move(loc, null, issue.LotGroup, (double)issue.Quantity));
                     }
                 }
             }

@@ -82,6 +82,10 @@ namespace Manufacture.Tests.Business
             Ok(Location.MoveIssued(new[] { line }));
 
             Assert.Equal(3, Qty(a, lot));
+            var tooMuch = new BOMLine();
+            tooMuch.LotIssues.Add(new LotIssue { LotGroup = lot, Quantity = 4, LocationShortcut = "LOC-ISS" });
+            Assert.True(Location.MoveIssued(new[] { tooMuch }).Fail);
+            Assert.Equal(3, Qty(a, lot));
         }
 
         [Fact]
