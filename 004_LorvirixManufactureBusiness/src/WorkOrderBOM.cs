@@ -40,7 +40,8 @@ namespace Lorvirix.Manufacture.Business
 
         /// <summary>
         /// Only for closed or canceled work orders: issues one unreservation document per store for
-        /// the documented reservations, then deletes those reservations.
+        /// the documented reservations, then deletes the reservations of each store whose document
+        /// was made.
         /// </summary>
         public Result CreateUReservation(WorkOrderLine line)
         {
@@ -54,11 +55,13 @@ namespace Lorvirix.Manufacture.Business
 
                 foreach (IGrouping<Store, BOMLineRes> groupedReservation in reservations.GroupBy(r => r.Store))
                 {
-                    result.Append(HMDocument.CreateUnReservationDocument(groupedReservation.ToArray(),
+                    Result unreservation = HMDocument.CreateUnReservationDocument(groupedReservation.ToArray(),
                         line.WorkOrder,
-                        groupedReservation.Key));
+                        groupedReservation.Key);
+                    result.Append(unreservation);
+                    if (unreservation.Succeed)
+                        result.Append(new DbSet<BOMLineRes>(groupedReservation).Delete());
                 }
-                result.Append(reservations.Delete());
             }
 
             return result;
