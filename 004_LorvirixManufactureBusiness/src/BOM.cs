@@ -414,11 +414,10 @@ namespace Lorvirix.Manufacture.Business
             destLine.BOMId = destBom.Id;
             if (destLine.IsRoutingLine)
             {
-                // A routing line with no quantity takes the whole destination batch; otherwise it
-                // scales by the batch ratio. This divides by sourceBom.BatchSize with no zero
-                // check, unlike the material branch below. Example: destBatchSize 50, quantity 4,
-                // source batch 10 gives 20.
-                destLine.Quantity = destLine.Quantity > 0 ? destBatchSize * destLine.Quantity / sourceBom.BatchSize : destBatchSize;
+                // A routing line with no quantity, or from a source whose batch is not positive,
+                // takes the whole destination batch; otherwise it scales by the batch ratio.
+                // Example: destBatchSize 50, quantity 4, source batch 10 gives 20.
+                destLine.Quantity = destLine.Quantity > 0 && sourceBom.BatchSize > 0 ? destBatchSize * destLine.Quantity / sourceBom.BatchSize : destBatchSize;
             }
             else
             {

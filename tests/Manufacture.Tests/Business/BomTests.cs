@@ -101,6 +101,13 @@ namespace Manufacture.Tests.Business
             Assert.True(BOMLine.AddTreeLine(bom, new BOMLine { BOM = bom, Item = a, Quantity = 2, Input = true, ParentId = routingLine.Id }, false).Succeed);
             Assert.Equal(routingLine.Id, bom.Lines.Single(l => l.ItemId == a.Id).ParentId);
 
+            // Copied from a structure whose batch size is 0, the process takes the whole batch.
+            var calculated = (CalculatedBOM)BOM.CopyBOMToCalculatedBOM(bom).Data;
+            bom.BatchSize = 0;
+            bom.Lines.Single(l => l.IsRoutingLine).Quantity = 1;
+            BOMLine.CopyLines(bom, calculated, null, 10);
+            Assert.Contains(CalculatedBOM.Get(calculated.Id).Lines, l => l.IsRoutingLine && l.Quantity == 10);
+
             var deleted = BOMLine.DeleteTreeLine(BOMLine.Get(routingLine.Id));
 
             Assert.True(deleted.Succeed, deleted.ToString());
