@@ -38,15 +38,27 @@ namespace Manufacture.Tests.Hydra
             public void Ping() => Released.Wait();
         }
 
+        /// <summary>An opened Forte whose program has died: its factory's ping throws.</summary>
+        public class DeadApplication
+        {
+            public object PropertyAp(string name) => this;
+            public void Ping() => throw new System.Runtime.InteropServices.COMException("RPC server is unavailable");
+        }
+
         [Fact]
-        public void Ping_OfAnInstanceThatDoesNotAnswer_ReturnsFalse()
+        public void Ping_OfAnInstanceThatDoesNotAnswerOrHasDied_ReturnsFalse()
         {
             var app = new ForteApp();
             var hung = new HungApplication();
-            typeof(ForteApp).GetField("_application", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, hung);
+            var application = typeof(ForteApp).GetField("_application", BindingFlags.NonPublic | BindingFlags.Instance);
+            application.SetValue(app, hung);
 
             Assert.False(app.Ping(100));
             hung.Released.Set();
+
+            var dead = new ForteApp();
+            application.SetValue(dead, new DeadApplication());
+            Assert.False(dead.Ping(1000));
         }
     }
 }

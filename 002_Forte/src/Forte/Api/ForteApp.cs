@@ -141,12 +141,14 @@ namespace Forte.Api
                 {
                     // The ping runs on its own thread so a hung COM call can be abandoned after
                     // the timeout.
+                    bool responded = false;
                     Thread thread = new Thread(f =>
                     {
                         try
                         {
                             ((CFactory)f).Ping();
                             _lastRespondingTime = DateTime.Now;
+                            responded = true;
                         }
                         catch (ThreadAbortException)
                         {
@@ -154,11 +156,16 @@ namespace Forte.Api
                             // exception.
                             Thread.ResetAbort();
                         }
+                        catch (Exception)
+                        {
+                            // A ping that throws (the program died, RPC failed) is no answer, and
+                            // must not end the process as an unhandled exception.
+                        }
                     }) { IsBackground = true };
                     thread.Start(CFactory);
                     if (thread.Join(timeout))
                     {
-                        return true;
+                        return responded;
                     }
                     // A thread cannot be aborted on this runtime: the hung one is left behind, as a background
                     // thread that does not keep the process alive.
