@@ -230,8 +230,6 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
 
         private void BtnAllocte_OnClick(object sender, RoutedEventArgs e)
         {
-            // The allocations are rebuilt from scratch from the non-zero rows.
-            LotIssues.Clear();
             if (ManufactureModule.Settings.WorkOrderIssueChooseNotAcceptedLotBehavior ==
                 ChoiceOption.Warn)
             {
@@ -245,6 +243,9 @@ namespace Lorvirix.Manufacture.Forms.WorkOrders
                         MessageBoxButton.YesNo, MessageBoxImage.Warning, null, true) == MessageBoxResult.No)
                     return;
             }
+            // The allocations are rebuilt from scratch from the non-zero rows, once the user has
+            // confirmed them, so answering No keeps the ones held before.
+            LotIssues.Clear();
             foreach (var ad in _allocateQties.Where(al => al.Value != 0))
             {
                 var lotModel = grLots.GetRowByListIndex(ad.Key) as LotIssueModel;
