@@ -158,7 +158,14 @@ namespace Worm.Ui.Wpf.UiControls
                     // Shows progress as a percentage, for example i = 5 of 20 gives 25 %.
                     WaitWindow.SetMessage($"Przeliczanie cechy {i / (float)values.Length:P0}");
                     IFeaturable obj = column.GetFeatureContextObject(row);
-                    featDef.SetScriptValue(obj, null);
+                    try
+                    {
+                        featDef.SetScriptValue(obj, null);
+                    }
+                    catch (WormException ex)
+                    {
+                        result.Append(ex.Result);
+                    }
                     if (result.Fail)
                         column.SetError(result);
                     // The index in the ItemsSource is used as the list index to find the row to
