@@ -457,6 +457,10 @@ namespace Worm.Ui.Wpf.UiControls
                 {
                     // continue
                 }
+                catch (NotSupportedException)
+                {
+                    // A gesture WPF does not support, such as a plain letter key, gives no shortcut.
+                }
             }
 
             return null;
