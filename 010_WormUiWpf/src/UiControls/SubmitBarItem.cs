@@ -47,13 +47,13 @@ namespace Worm.Ui.Wpf.UiControls
                     }
                 }
 
-                // Query filters on DatePeriod fields read the text the same way but leave it as
-                // typed.
-                if (preFilter is QueryFilter qFilter && qFilter.FieldType == typeof(DatePeriod))
+                // Other filters on DatePeriod fields, shown with a period control of their own, read
+                // the text the same way but leave it as typed.
+                if (!(preFilter is PeriodFilter) && preFilter.FieldType == typeof(DatePeriod))
                 {
                     var ctrl = GetPeriodBarControl(preFilter);
                     if (ctrl != null)
-                        qFilter.Arguments = DateParser.SplitPeriodDates(ctrl.periodEdit.Text);
+                        preFilter.Arguments = DateParser.SplitPeriodDates(ctrl.periodEdit.Text);
                 }
 
                 // Matched by name and type; a bar filter with no match changes nothing that is
